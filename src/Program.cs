@@ -9,9 +9,7 @@ using System.IO;
 using Torrimex.Navsuite;
 using Torrimex.Navsuite.Logging;
 using Torrimex.Toolkit.ExceptionManagement;
-using Torrimex.Navsuite.HardwareService;
 using Torrimex.Navsuite.UICanvas;
-using Torrimex.Navsuite.ApplicationBase;
 using System.Security.Permissions;
 
 namespace Torrimex.Navsuite

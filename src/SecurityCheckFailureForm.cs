@@ -34,6 +34,7 @@ namespace Torrimex.Navsuite
         public SecurityCheckFailureForm()
         {
             InitializeComponent();
+            CreateHandle();
             _imagePathBase = Torrimex.Navsuite.Common.AppSettingsHelper.ImageResourceBasePath;
 
              btnRetry.BackgroundImage = IL.GetBitmap(_imagePathBase + RetryButtonUpImage);

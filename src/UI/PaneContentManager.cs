@@ -24,9 +24,6 @@ using Torrimex.Navsuite.EventMediator;
 using Torrimex.Navsuite.EventMediatorInterface;
 using Torrimex.Navsuite.EventMediatorPublishableEvents;
 using Torrimex.Navsuite.Logging;
-using Torrimex.Navsuite.NavComms.DeviceManagement;
-using Torrimex.Navsuite.NavSuiteFacilities;
-using Torrimex.Navsuite.NavSuiteNode;
 using Torrimex.Navsuite.ServerStatusTracking;
 using Torrimex.Navsuite.SharedLocalModules;
 using Torrimex.Navsuite.SharedUI;
@@ -35,7 +32,7 @@ using Torrimex.Navsuite.UI;
 using Torrimex.Navsuite.UICanvas;
 using Torrimex.Toolkit.ExceptionManagement;
 using Torrimex.Toolkit.LanguageTranslation;
-using Torrimex.Toolkit.NetworkTools.NetworkManagment;
+using ButtonState = Torrimex.Navsuite.Common.UI.ButtonState;
 
 
 #endregion Using Directives

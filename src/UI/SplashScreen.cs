@@ -1,7 +1,6 @@
 using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.DataCommon;
 using Torrimex.Navsuite.Logging;
-using Torrimex.Navsuite.NavSuiteStartup;
 using Torrimex.Navsuite.ServerStatusTracking;
 using Torrimex.Toolkit.LanguageTranslation;
 using System;

@@ -1410,7 +1410,7 @@ namespace Torrimex.Navsuite.UI
             // case powers down just this unit.
             if (NodeConfigHelper.Instance.IsMaster && AppSettingsHelper.PowerDownAll)
             {
-                EventMediatorFacade.Publish(new ApplicationManagementEventArgs(Enumerations.AppManagementEvent.PowerOff));
+                EventMediatorFacade.Publish(new ApplicationManagementEventArgs(Common.Enumerations.AppManagementEvent.PowerOff));
             }
             else
             {
@@ -1419,7 +1419,7 @@ namespace Torrimex.Navsuite.UI
             }
         }
 
-        internal void ShowPane(Enumerations.ApplicationType applicationType)
+        internal void ShowPane(Common.Enumerations.ApplicationType applicationType)
         {
             _paneContentManager.ClosePaneDialogs();
             _paneContentManager.ShowPane(applicationType);
@@ -1666,7 +1666,7 @@ namespace Torrimex.Navsuite.UI
             // The icon is scaled to the theme's panel size when the bitmap is made, so later panel
             // resizes do not rescale it.
             _pnlAlarmIconBackground.BackgroundImage = new Bitmap(
-                ImageLoader.IL.GetBitmap(
+                Common.ImageLoader.IL.GetBitmap(
                 AppSettingsHelper.ImageResourceBasePath + ".AlarmIcons._IconBackground.png"),
                 _pnlAlarmIconBackground.Size);
 

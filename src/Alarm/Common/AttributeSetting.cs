@@ -1,0 +1,9 @@
+using System;
+
+namespace Torrimex.Navsuite.Alarm.Common
+{
+    public enum AttributeSetting
+    {
+        Enabled
+    }
+}

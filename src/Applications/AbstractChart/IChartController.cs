@@ -1,0 +1,10 @@
+using System;
+
+namespace Torrimex.Navsuite.Applications.AbstractChart
+{
+    public interface IChartController
+    {
+        void GoToGoToPanel();
+        void GoToWRTPanel();
+    }
+}

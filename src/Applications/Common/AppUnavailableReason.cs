@@ -1,0 +1,9 @@
+using System;
+
+namespace Torrimex.Navsuite.Applications.Common
+{
+    public enum AppUnavailableReason
+    {
+        NONE
+    }
+}

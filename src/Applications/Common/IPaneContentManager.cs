@@ -1,0 +1,8 @@
+using System;
+
+namespace Torrimex.Navsuite.Applications.Common
+{
+    public interface IPaneContentManager
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Torrimex.Navsuite.Applications.Common
+{
+    public class PaneDialog
+    {
+        public void ToggleFocus()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

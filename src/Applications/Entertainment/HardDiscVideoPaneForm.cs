@@ -1,0 +1,10 @@
+using System;
+using Torrimex.Navsuite.Applications.Common;
+
+namespace Torrimex.Navsuite.Applications.Entertainment
+{
+    public class HardDiscVideoPaneForm : PaneBaseControl
+    {
+        public event VideoScreenClickedDelegate VideoScreenClicked;
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Torrimex.Navsuite.ClientChannels
+{
+    public interface IClientChannel
+    {
+        bool IsAvailable { get; }
+        object CurrentValue { get; }
+    }
+}

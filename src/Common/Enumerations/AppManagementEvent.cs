@@ -1,0 +1,15 @@
+using System;
+
+namespace Torrimex.Navsuite.Common.Enumerations
+{
+    public enum AppManagementEvent
+    {
+        EndChartDatabaseUpdate,
+        PowerOff,
+        ChartDBReload,
+        RebootNavSuite,
+        ShutdownNavSuite,
+        RebootNavSuiteAll,
+        MOB
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Torrimex.Navsuite.Common.Enumerations
+{
+    public enum NodeTypesToShutdown
+    {
+        ThisNode,
+        OtherNodes,
+        AllNodes,
+        AllPhysicalClients
+    }
+}

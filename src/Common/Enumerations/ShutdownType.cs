@@ -1,0 +1,13 @@
+using System;
+
+namespace Torrimex.Navsuite.Common.Enumerations
+{
+    public enum ShutdownType
+    {
+        Restart,
+        RestartPhysical,
+        Standby,
+        Hibernate,
+        Off
+    }
+}

@@ -1,0 +1,8 @@
+namespace Torrimex.Navsuite.Common
+{
+    public enum OverwriteScenarios
+    {
+        Always,
+        IfNewer
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Torrimex.Navsuite.Common
+{
+    public class PageChangedEventArgs
+    {
+        public string PageID { get; set; }
+    }
+}

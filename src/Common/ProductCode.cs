@@ -1,0 +1,15 @@
+using System;
+using Torrimex.Navsuite.UICanvas;
+
+namespace Torrimex.Navsuite.Common
+{
+    public enum ProductCode
+    {
+        PLA,
+        SIMRAD,
+        Lornevia,
+        Nav50,
+        Standard,
+        OP30
+    }
+}

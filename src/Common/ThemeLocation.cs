@@ -1,0 +1,13 @@
+using System;
+
+namespace Torrimex.Navsuite.Common
+{
+    public enum ThemeLocation
+    {
+        AlarmsVisualNotificationLocation,
+        MaxMinButtonLocation,
+        RightMenu,
+        AlarmIconsLocation,
+        AppDisplayArea
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Torrimex.Navsuite.Common
+{
+    public enum ThemeSize
+    {
+        Alternate,
+        TopSoftKeyMenuWindowUsableSize,
+        MaxMinButtonSize,
+        AlarmIconBackgroundSize,
+        TopBackgroundBevelSize,
+        RightMenuOccupancy,
+        AppDisplayArea
+    }
+}

@@ -1,0 +1,26 @@
+using System.Threading;
+
+namespace Torrimex.Navsuite.Common
+{
+    public static class ThreadKiller
+    {
+        private const int JoinTimeoutMilliseconds = 1000;
+
+        /// <summary>
+        /// Interrupts the thread, waits briefly for it to end, aborts it if it has not, and
+        /// clears the reference.
+        /// </summary>
+        public static void Kill(ref Thread thread)
+        {
+            if (thread != null)
+            {
+                thread.Interrupt();
+                if (!thread.Join(JoinTimeoutMilliseconds))
+                {
+                    thread.Abort();
+                }
+                thread = null;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Torrimex.Navsuite.Common.UI
+{
+    public class FocusPolicy1DVertical
+    {
+        public FocusPolicy1DVertical()
+        {
+        }
+    }
+}

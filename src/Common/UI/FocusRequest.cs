@@ -1,0 +1,11 @@
+using System;
+
+namespace Torrimex.Navsuite.Common.UI
+{
+    public enum FocusRequest
+    {
+        GotFocus,
+        MoveDown,
+        FrontFocus
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Torrimex.Navsuite.Common.UI
+{
+    public interface IFocusable
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Torrimex.Navsuite.Common.UI
+{
+    public class ValueChangedEventArgs
+    {
+        public float NewValue { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Torrimex.Navsuite.Core.Commands
+{
+    public interface ICommand
+    {
+    }
+}

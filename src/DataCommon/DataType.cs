@@ -1,0 +1,9 @@
+using System;
+
+namespace Torrimex.Navsuite.DataCommon
+{
+    public enum DataType
+    {
+        Routes
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Torrimex.Navsuite.DataCommon
+{
+    public static class SoftwareVersionHelper
+    {
+        public static string SoftwareVersion { get; set; }
+    }
+}

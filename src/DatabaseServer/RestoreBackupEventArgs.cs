@@ -1,0 +1,10 @@
+using System;
+using Torrimex.Navsuite.DataCommon;
+
+namespace Torrimex.Navsuite.DatabaseServer
+{
+    public class RestoreBackupEventArgs
+    {
+        public DataType DataType { get; set; }
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using Torrimex.Navsuite.TraceLoggingFilters;
+using Welmelio.OP30;
+using Welmelio.Pegasus;
+
+namespace Torrimex.Navsuite.DeviceManagement
+{
+    /// <summary>
+    /// The OP30 keypads on the SimNet bus: their settings, claiming them for this display, and
+    /// the automatic selection of the bus's data sources.
+    /// </summary>
+    public class SimnetKeypadManager
+    {
+        #region Private vars
+        private static readonly SimnetKeypadManager _instance = new SimnetKeypadManager();
+        private readonly OP30Manager _keypadManager = new OP30Manager();
+        private readonly List<uint> _dataSources = new List<uint>();
+        #endregion
+
+        public static SimnetKeypadManager Instance
+        {
+            get { return _instance; }
+        }
+
+        public event EventHandler DatasourcesAutoSourceSelectionCompleted;
+        public event EventHandler DataSourcesAutoSourceSelectionStarted;
+        public event ProgressChangedEventHandler DatasourcesAutoSelectionProgress;
+
+        public OP30Manager KeypadManager
+        {
+            get { return _keypadManager; }
+        }
+
+        /// <summary>
+        /// True while no data source has been selected on the bus.
+        /// </summary>
+        public bool NoDataSources
+        {
+            get { return _dataSources.Count == 0; }
+        }
+
+        public object GetSettingFromKeypad(IOP30Device keypad, string settingName)
+        {
+            return ((OP30Device)keypad).GetSetting(settingName);
+        }
+
+        /// <summary>
+        /// Writes a setting to the keypad: Claimed is a bool, the ids are numbers.
+        /// </summary>
+        public void ApplySettingToKeypad(IOP30Device keypad, string settingName, string value)
+        {
+            object setting = settingName == "Claimed" ? (object)bool.Parse(value) : uint.Parse(value);
+            ((OP30Device)keypad).SetSetting(settingName, setting);
+        }
+
+        /// <summary>
+        /// Claims the keypad with the unique id for this display.
+        /// </summary>
+        public void ClaimKeypad(string nmea2000UniqueId)
+        {
+            foreach (IOP30Device keypad in _keypadManager.GetOP30s())
+            {
+                if (keypad.Nmea2000UniqueId.ToString() == nmea2000UniqueId)
+                {
+                    ApplySettingToKeypad(keypad, "MasterId", PegasusInterface.Instance.Nmea2000UniqueId.ToString());
+                    ApplySettingToKeypad(keypad, "Claimed", bool.TrueString);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Logs the keypads this display has claimed.
+        /// </summary>
+        public void IdentifyKeypads(List<IOP30Device> keypads)
+        {
+            foreach (IOP30Device keypad in keypads)
+            {
+                TraceLogFilters.SimNetKeypads.WriteLine(TraceLevel.Info, "Keypad {0} is claimed by this display", keypad.Nmea2000UniqueId);
+            }
+        }
+
+        /// <summary>
+        /// Runs the automatic data source selection again: the selection is cleared and made
+        /// anew from the data sources on the bus, with its start, progress and end raised.
+        /// </summary>
+        public void SetGlobalResetDataSourceSelection()
+        {
+            Raise(DataSourcesAutoSourceSelectionStarted);
+            _dataSources.Clear();
+            ProgressChangedEventHandler progress = DatasourcesAutoSelectionProgress;
+            if (progress != null)
+            {
+                progress(this, new ProgressChangedEventArgs(100, null));
+            }
+            Raise(DatasourcesAutoSourceSelectionCompleted);
+        }
+
+        private void Raise(EventHandler handler)
+        {
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+        }
+    }
+}

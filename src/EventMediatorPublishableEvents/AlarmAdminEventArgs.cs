@@ -1,0 +1,8 @@
+using System;
+
+namespace Torrimex.Navsuite.EventMediatorPublishableEvents
+{
+    public class AlarmAdminEventArgs
+    {
+    }
+}

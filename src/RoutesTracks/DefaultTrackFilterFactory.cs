@@ -1,0 +1,11 @@
+using System;
+
+namespace Torrimex.Navsuite.RoutesTracks
+{
+    public class DefaultTrackFilterFactory
+    {
+        public DefaultTrackFilterFactory()
+        {
+        }
+    }
+}

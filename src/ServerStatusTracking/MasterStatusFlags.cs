@@ -1,0 +1,9 @@
+using System;
+
+namespace Torrimex.Navsuite.ServerStatusTracking
+{
+    public enum MasterStatusFlags
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Torrimex.Navsuite.ServerStatusTracking
+{
+    public class NodeStatusRegisterEntry
+    {
+        public bool IsValid { get; set; }
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using Torrimex.Navsuite.ServerStatusTracking;
+
+namespace Torrimex.Navsuite.SharedLocalModules
+{
+    /// <summary>
+    /// Lifecycle state shared by the handlers of the SharedModuleManager:
+    /// initialised, suspended, shut down, and what the master is doing.
+    /// </summary>
+    public class SharedModuleHandler : IMasterAvailabilityHandler
+    {
+        #region Properties
+
+        public bool Initialized { get; private set; }
+
+        public bool Suspended { get; private set; }
+
+        public bool MasterAvailable { get; private set; }
+
+        public bool MasterIsLocal { get; private set; }
+
+        #endregion
+
+        #region Lifecycle
+
+        public virtual void Initialize()
+        {
+            Initialized = true;
+            Suspended = false;
+        }
+
+        public virtual void ShutDown()
+        {
+            Initialized = false;
+        }
+
+        public void Shutdown()
+        {
+            ShutDown();
+        }
+
+        public void Suspend()
+        {
+            Suspended = true;
+        }
+
+        public virtual void HandleMasterStartingLocally()
+        {
+            MasterIsLocal = true;
+            MasterAvailable = true;
+        }
+
+        public virtual void HandleMasterAvailable()
+        {
+            MasterAvailable = true;
+        }
+
+        public virtual void HandleMasterUnavailable()
+        {
+            MasterAvailable = false;
+            MasterIsLocal = false;
+        }
+
+        #endregion
+    }
+}

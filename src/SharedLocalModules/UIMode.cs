@@ -1,0 +1,9 @@
+using System;
+
+namespace Torrimex.Navsuite.SharedLocalModules
+{
+    public enum UIMode
+    {
+        Menu
+    }
+}

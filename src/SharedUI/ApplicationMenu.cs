@@ -1,0 +1,10 @@
+using System;
+
+namespace Torrimex.Navsuite.SharedUI
+{
+    public enum ApplicationMenu
+    {
+        StartPane,
+        Alarms
+    }
+}

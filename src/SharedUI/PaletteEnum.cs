@@ -1,0 +1,11 @@
+using System;
+
+namespace Torrimex.Navsuite.SharedUI
+{
+    public enum PaletteEnum
+    {
+        Dim,
+        Normal,
+        Bright
+    }
+}

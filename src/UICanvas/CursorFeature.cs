@@ -1,0 +1,10 @@
+using System;
+
+namespace Torrimex.Navsuite.UICanvas
+{
+    public enum CursorFeature
+    {
+        MouseMoveCursor,
+        MouseButtonPress
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Torrimex.Navsuite.UICanvas
+{
+    public enum CursorType
+    {
+        CrossHair,
+        ArrowRight,
+        AlarmWarning,
+        View,
+        Pan,
+        Bump
+    }
+}

@@ -1,0 +1,8 @@
+namespace Torrimex.Navsuite.UICanvas
+{
+    public enum OP30MappingEnum
+    {
+        FullMouse,
+        Cyvario
+    }
+}

@@ -1,0 +1,222 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Torrimex.Navsuite.Common;
+using Torrimex.Navsuite.Common.UI;
+using Torrimex.Navsuite.DataCommon;
+using Torrimex.Toolkit.LanguageTranslation;
+using Torrimex.Toolkit.Security;
+using Xunit;
+
+namespace Torrimex.Navsuite.Tests
+{
+    /// <summary>
+    /// Start: the settings read, the recovery screen, and the security-key check.
+    /// </summary>
+    public class StartupTests
+    {
+        [Fact]
+        public void NormalStartWithMalformedStartupDelayExitsWithUnknownError()
+        {
+            int exitCode = 0;
+            Gui.WithAppSetting("StartupDelayInMilliseconds", "soon", () => exitCode = Program.Main(new string[0]));
+
+            Assert.Equal((int)NavsuiteExitCodes.UnknownError, exitCode);
+            string log = Gui.LogText();
+            Assert.Contains("Starting in normal mode", log);
+            Assert.Contains("Startup failed because: ", log);
+            Assert.Contains("App exit code: UnknownError", log);
+        }
+
+        [Fact]
+        public void FirstRunRecordsTheMachineNameMarker()
+        {
+            Gui.ResetShare();
+
+            Activator.CreateInstance(typeof(NavSuiteStartup), true);
+
+            MarkerFile marker = new MarkerFile("MachineName");
+            Assert.True(marker.Exists);
+            Assert.Equal(Environment.MachineName, marker.Contents());
+        }
+
+        [Fact]
+        public void RecoveryDeletesCurrentFoldersThenTheWholeShare()
+        {
+            string share = Gui.ResetShare();
+            string routes = Path.Combine(share, "Routes", "Current", "1");
+            string deep = Path.Combine(share, "A", "B", "Current");
+            string kept = Path.Combine(share, "Routes", "Routes.txt");
+            Directory.CreateDirectory(routes);
+            Directory.CreateDirectory(deep);
+            File.WriteAllText(kept, "kept");
+            LT.Initialize(DataDirectoryHelper.TranslationsDefaultPath, LT.DefaultLanguage);
+
+            Gui.Run(() =>
+            {
+                using (RecoveryForm form = new RecoveryForm())
+                {
+                    form.Show();
+                    NavTreeButton retry = Gui.Get<NavTreeButton>(form, "btnRetryStartup");
+                    NavTreeButton deleteCurrent = Gui.Get<NavTreeButton>(form, "btnDeleteCurrentData");
+                    NavTreeButton deleteAll = Gui.Get<NavTreeButton>(form, "btnDeleteAllData");
+                    Assert.Equal("Retry Startup - " + AppSettingsHelper.AutoRetryStartup, retry.Title);
+
+                    Gui.Call(form, "btnDeleteCurrentData_Click", null, EventArgs.Empty);
+
+                    Assert.False(Directory.Exists(routes));
+                    Assert.False(Directory.Exists(deep));
+                    Assert.True(File.Exists(kept));
+                    Assert.False(deleteCurrent.Visible);
+                    Assert.True(deleteAll.Visible);
+                    Assert.Equal("Retry Startup", retry.Title);
+
+                    Gui.Call(form, "btnDeleteAllData_Click", null, EventArgs.Empty);
+
+                    Assert.False(Directory.Exists(share));
+                    Assert.False(deleteAll.Visible);
+                    Assert.True(retry.Visible);
+                }
+            });
+        }
+
+        [Fact]
+        public void RecoveryDownArrowMovesToTheNextVisibleButtonRoundAndRound()
+        {
+            Gui.ResetShare();
+            Gui.Run(() =>
+            {
+                using (RecoveryForm form = new RecoveryForm())
+                {
+                    form.Show();
+                    RecoveryFormMessageFilter filter = new RecoveryFormMessageFilter(form);
+                    Message down = Message.Create(IntPtr.Zero, 0x0100, new IntPtr(40), IntPtr.Zero);
+                    NavTreeButton retry = Gui.Get<NavTreeButton>(form, "btnRetryStartup");
+                    Color highlight = retry.BackColor;
+
+                    Assert.True(filter.PreFilterMessage(ref down));
+                    Assert.Same(Gui.Get<NavTreeButton>(form, "btnDeleteCurrentData"), Gui.Get<NavTreeButton>(form, "_currentButton"));
+                    Assert.Equal(highlight, Gui.Get<NavTreeButton>(form, "btnDeleteCurrentData").BackColor);
+                    Assert.NotEqual(highlight, retry.BackColor);
+
+                    Gui.Call(form, "btnDeleteCurrentData_Click", null, EventArgs.Empty);
+                    filter.PreFilterMessage(ref down);
+                    Assert.Same(retry, Gui.Get<NavTreeButton>(form, "_currentButton"));
+                    filter.PreFilterMessage(ref down);
+                    Assert.Same(Gui.Get<NavTreeButton>(form, "btnDeleteAllData"), Gui.Get<NavTreeButton>(form, "_currentButton"));
+                }
+            });
+        }
+
+        [Fact]
+        public void RecoveryCountdownClosesTheScreenAtZero()
+        {
+            Gui.Run(() =>
+            {
+                RecoveryForm form = new RecoveryForm();
+                form.Show();
+                Gui.Set(form, "_counter", 2);
+
+                Gui.Call(form, "TimerTick", null, EventArgs.Empty);
+                Assert.Equal("Retry Startup - 1", Gui.Get<NavTreeButton>(form, "btnRetryStartup").Title);
+                Assert.True(form.Visible);
+
+                Gui.Call(form, "TimerTick", null, EventArgs.Empty);
+                Assert.True(form.IsDisposed);
+            });
+        }
+
+        [Fact]
+        public void DeleteRecursiveGoesOnPastAFileItCannotDeleteAndReportsIt()
+        {
+            string share = Gui.ResetShare();
+            string folder = Path.Combine(share, "Current");
+            string stuck = Path.Combine(folder, "stuck.txt");
+            string other = Path.Combine(folder, "Sub", "other.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(other));
+            File.WriteAllText(stuck, "stuck");
+            File.WriteAllText(other, "other");
+            Process.Start("chattr", "+i " + stuck).WaitForExit();
+            try
+            {
+                Gui.Run(() =>
+                {
+                    using (RecoveryForm form = new RecoveryForm())
+                    {
+                        Gui.Call(form, "DeleteTimer");
+                        Assert.False((bool)Gui.Call(form, "DeleteRecursive", folder));
+                    }
+                });
+
+                Assert.True(File.Exists(stuck));
+                Assert.False(Directory.Exists(Path.GetDirectoryName(other)));
+            }
+            finally
+            {
+                Process.Start("chattr", "-i " + stuck).WaitForExit();
+            }
+        }
+
+        [Fact]
+        public void WithoutAKeyTheSecurityScreenShowsTheMachineIdAndStartupEndsWithPowerDown()
+        {
+            Gui.ResetShare();
+            NavSuiteStartup startup = NavSuiteStartup.Instance;
+            string instructions = null;
+            int searches = 0;
+            bool retryDisabledDuringSearch = false;
+            Timer watcher = null;
+
+            Gui.Run(() =>
+            {
+                watcher = new Timer { Interval = 50 };
+                watcher.Tick += (sender, e) =>
+                {
+                    SecurityCheckFailureForm form = Application.OpenForms["SecurityCheckFailureForm"] as SecurityCheckFailureForm;
+                    Button retry = form == null ? null : Gui.Get<Button>(form, "btnRetry");
+                    if (retry != null && retry.Enabled)
+                    {
+                        searches++;
+                        if (searches == 1)
+                        {
+                            instructions = Gui.Get<RichTextBox>(form, "txtInstructions").Text;
+                            Gui.Call(form, "btnRetry_Click", null, EventArgs.Empty);
+                            retryDisabledDuringSearch = !retry.Enabled;
+                        }
+                        else
+                        {
+                            watcher.Stop();
+                            form.Close();
+                        }
+                    }
+                };
+                watcher.Start();
+                startup.PerformStartup();
+                watcher.Dispose();
+            });
+
+            Assert.Equal(2, searches);
+            Assert.True(retryDisabledDuringSearch);
+            Assert.Contains(SecurityAssemblyChecker.MachineHddSerialNumber, instructions);
+            Assert.Equal(NavsuiteExitCodes.PowerDown, startup.ExitCode);
+        }
+
+        [Theory]
+        [InlineData(null)]
+        [InlineData("not a key")]
+        [InlineData("0123456789abcdef0123456789abcdef0123456789abcdef0123456789abcdef0123456789abcdef0123456789abcdef0123456789abcdef0123456789abcdef")]
+        public void TheKeyCheckRefusesAMissingFileAndAFileThatIsNotAKey(string contents)
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dll");
+            if (contents != null)
+            {
+                File.WriteAllText(path, contents);
+            }
+
+            Assert.False(SecurityAssemblyChecker.CheckSecurityAssembly(path));
+            File.Delete(path);
+        }
+    }
+}
