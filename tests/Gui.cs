@@ -104,31 +104,34 @@ namespace Torrimex.Navsuite.Tests
         }
 
         /// <summary>
-        /// Runs the action with an appSettings value changed (null removes the key).
+        /// Runs the action with an appSettings value of the config file changed (null removes
+        /// the key), then puts it back.
         /// </summary>
         public static void WithAppSetting(string key, string value, Action action)
         {
-            var settings = ConfigurationManager.AppSettings;
-            PropertyInfo readOnly = typeof(System.Collections.Specialized.NameObjectCollectionBase)
-                .GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
-            readOnly.SetValue(settings, false, null);
-            string old = settings[key];
+            ExeConfigurationFileMap map = new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
+            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
+            string old = config.AppSettings.Settings[key].Value;
             try
             {
-                if (value == null)
-                {
-                    settings.Remove(key);
-                }
-                else
-                {
-                    settings[key] = value;
-                }
+                SaveAppSetting(config, key, value);
                 action();
             }
             finally
             {
-                settings[key] = old;
+                SaveAppSetting(config, key, old);
             }
+        }
+
+        private static void SaveAppSetting(Configuration config, string key, string value)
+        {
+            config.AppSettings.Settings.Remove(key);
+            if (value != null)
+            {
+                config.AppSettings.Settings.Add(key, value);
+            }
+            config.Save();
+            ConfigurationManager.RefreshSection("appSettings");
         }
 
         /// <summary>
