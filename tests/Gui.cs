@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -12,7 +11,7 @@ namespace Torrimex.Navsuite.Tests
 {
     /// <summary>
     /// Test helpers: every form is made and driven on one GUI thread, as in the program;
-    /// private members are reached by reflection; settings and the data share are reset.
+    /// private members are reached by reflection; the data share is reset.
     /// </summary>
     internal static class Gui
     {
@@ -104,37 +103,6 @@ namespace Torrimex.Navsuite.Tests
         }
 
         /// <summary>
-        /// Runs the action with an appSettings value of the config file changed (null removes
-        /// the key), then puts it back.
-        /// </summary>
-        public static void WithAppSetting(string key, string value, Action action)
-        {
-            ExeConfigurationFileMap map = new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
-            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
-            string old = config.AppSettings.Settings[key].Value;
-            try
-            {
-                SaveAppSetting(config, key, value);
-                action();
-            }
-            finally
-            {
-                SaveAppSetting(config, key, old);
-            }
-        }
-
-        private static void SaveAppSetting(Configuration config, string key, string value)
-        {
-            config.AppSettings.Settings.Remove(key);
-            if (value != null)
-            {
-                config.AppSettings.Settings.Add(key, value);
-            }
-            config.Save();
-            ConfigurationManager.RefreshSection("appSettings");
-        }
-
-        /// <summary>
         /// Empties the NSData share and returns its folder.
         /// </summary>
         public static string ResetShare()
@@ -146,28 +114,6 @@ namespace Torrimex.Navsuite.Tests
             }
             Directory.CreateDirectory(share);
             return share;
-        }
-
-        /// <summary>
-        /// The text of the log file that App.config's trace listener writes.
-        /// </summary>
-        public static string LogText()
-        {
-            foreach (TraceListener listener in Trace.Listeners)
-            {
-                TextWriterTraceListener fileListener = listener as TextWriterTraceListener;
-                if (fileListener != null && fileListener.Writer is StreamWriter)
-                {
-                    fileListener.Flush();
-                    string path = ((FileStream)((StreamWriter)fileListener.Writer).BaseStream).Name;
-                    using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                    using (StreamReader reader = new StreamReader(stream))
-                    {
-                        return reader.ReadToEnd();
-                    }
-                }
-            }
-            return string.Empty;
         }
     }
 }

@@ -20,14 +20,25 @@ namespace Torrimex.Navsuite.Tests
         [Fact]
         public void NormalStartWithMalformedStartupDelayExitsWithUnknownError()
         {
-            int exitCode = 0;
-            Gui.WithAppSetting("StartupDelayInMilliseconds", "soon", () => exitCode = Program.Main(new string[0]));
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            string program = typeof(Program).Assembly.Location;
+            File.Copy(program, Path.Combine(folder, "Navsuite.exe"));
+            File.WriteAllText(Path.Combine(folder, "Navsuite.exe.config"),
+                File.ReadAllText(program + ".config").Replace("\"StartupDelayInMilliseconds\" value=\"0\"", "\"StartupDelayInMilliseconds\" value=\"soon\""));
 
-            Assert.Equal((int)NavsuiteExitCodes.UnknownError, exitCode);
-            string log = Gui.LogText();
+            ProcessStartInfo start = new ProcessStartInfo("mono", "Navsuite.exe") { WorkingDirectory = folder, UseShellExecute = false };
+            using (Process process = Process.Start(start))
+            {
+                Assert.True(process.WaitForExit(60000));
+                Assert.Equal(255, process.ExitCode);
+            }
+
+            string log = File.ReadAllText(Path.Combine(folder, "Navsuite.log"));
             Assert.Contains("Starting in normal mode", log);
             Assert.Contains("Startup failed because: ", log);
             Assert.Contains("App exit code: UnknownError", log);
+            Directory.Delete(folder, true);
         }
 
         [Fact]
