@@ -1,5 +1,3 @@
-using System;
-
 namespace Torrimex.Navsuite.Alarm.Common
 {
     public enum State

@@ -1,7 +1,9 @@
-using System;
-
 namespace Torrimex.Navsuite.Common.Enumerations
 {
+    /// <summary>
+    /// The layout of a page's panes. The page data names each layout by its DisplayType_ name,
+    /// which is the same value as the layout's own name.
+    /// </summary>
     public enum DisplayType
     {
         Single,
@@ -9,10 +11,10 @@ namespace Torrimex.Navsuite.Common.Enumerations
         TriWithSmall,
         QuadEqual,
         TriWith3to1,
-        DisplayType_Single,
-        DisplayType_Side_by_Side,
-        DisplayType_Three_Split,
-        DisplayType_Four_Split,
-        DisplayType_Large_Small
+        DisplayType_Single = Single,
+        DisplayType_Side_by_Side = BiHorizontalEqual,
+        DisplayType_Three_Split = TriWithSmall,
+        DisplayType_Four_Split = QuadEqual,
+        DisplayType_Large_Small = TriWith3to1
     }
 }
