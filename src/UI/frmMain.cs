@@ -139,7 +139,7 @@ namespace Torrimex.Navsuite.UI
                      ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer, true);
 
             //Set the cursor
-            string path = Path.Combine(AppSettingsHelper.NavsuiteStaticDataDirectory, "Cursors\\view.cur");
+            string path = Path.Combine(AppSettingsHelper.NavsuiteStaticDataDirectory, "Cursors", "view.cur");
             Cursor = new Cursor(path);
 
             // Register the window message used by the shell to ask whether AutoPlay should be cancelled.
