@@ -28,6 +28,24 @@ namespace Torrimex.Navsuite.DataCommon
         public static string WeatherConfigDefaultPath { get { return Default("WeatherConfig"); } }
         public static string WeatherDataPath { get { return Data("WeatherData"); } }
         public static string MarkersPath { get { return Data("Markers"); } }
+        public static string GUIUserSettingsPath { get { return Path.Combine(Data("GUIUserSettings"), "Current"); } }
+        public static string DataMigrationLogPath { get { return Data("DataMigration.log"); } }
+
+        /// <summary>
+        /// The shipped folder of the data type's schemas, one "&lt;version&gt;.txt" file per version.
+        /// </summary>
+        public static string SchemaPath(DataType dataType)
+        {
+            return Path.Combine(Default("Schemas"), dataType.ToString());
+        }
+
+        /// <summary>
+        /// The shipped factory default files of the data type, for its current schema version.
+        /// </summary>
+        public static string FactoryDefaultsPath(DataType dataType)
+        {
+            return Path.Combine(Default("FactoryDefaults"), dataType.ToString());
+        }
 
         /// <summary>
         /// The folder holding one sub-folder per schema version of the data type.

@@ -1,9 +1,13 @@
-using System;
-
 namespace Torrimex.Navsuite.DataCommon
 {
     public static class SoftwareVersionHelper
     {
-        public static string SoftwareVersion { get; set; }
+        /// <summary>
+        /// The version of the program assembly.
+        /// </summary>
+        public static string SoftwareVersion
+        {
+            get { return typeof(SoftwareVersionHelper).Assembly.GetName().Version.ToString(); }
+        }
     }
 }

@@ -5,6 +5,12 @@ namespace Torrimex.Navsuite.DatabaseServer
 {
     public static class DataMigratationHelper
     {
-        public static DataType[] MigratableDataTypes { get; set; }
+        /// <summary>
+        /// Every data type kept with a schema version, checked and migrated at startup.
+        /// </summary>
+        public static DataType[] MigratableDataTypes
+        {
+            get { return (DataType[])Enum.GetValues(typeof(DataType)); }
+        }
     }
 }

@@ -3,8 +3,16 @@ using Torrimex.Navsuite.DataCommon;
 
 namespace Torrimex.Navsuite.DatabaseServer
 {
-    public class RestoreBackupEventArgs
+    public class RestoreBackupEventArgs : EventArgs
     {
-        public DataType DataType { get; set; }
+        public RestoreBackupEventArgs(DataType dataType)
+        {
+            DataType = dataType;
+        }
+
+        /// <summary>
+        /// The data type whose files are being restored.
+        /// </summary>
+        public DataType DataType { get; private set; }
     }
 }

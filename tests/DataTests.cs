@@ -1,0 +1,91 @@
+using System.IO;
+using Torrimex.Navsuite.Core;
+using Torrimex.Navsuite.DatabaseServer;
+using Torrimex.Navsuite.DataCommon;
+using Torrimex.Navsuite.UserObjects;
+using Xunit;
+
+namespace Torrimex.Navsuite.Tests
+{
+    /// <summary>
+    /// The unit's data: validity against the schemas, factory defaults, migration, marks.
+    /// </summary>
+    public class DataTests
+    {
+        private static string VersionFolder(int version)
+        {
+            return Path.Combine(DataDirectoryHelper.CurrentPath(DataType.Routes), version.ToString());
+        }
+
+        private static void WriteRoutesVersion1(string marks)
+        {
+            Directory.CreateDirectory(VersionFolder(1));
+            File.WriteAllText(Path.Combine(VersionFolder(1), "Routes.txt"), "Name=Home\nWaypoints=59.9 10.7;60.0 10.8\n");
+            File.WriteAllText(Path.Combine(VersionFolder(1), "Marks.txt"), marks);
+        }
+
+        [Fact]
+        public void FactoryDefaultsAreRestoredWhenNoVersionIsValid()
+        {
+            Gui.ResetShare();
+            Assert.Equal(2, DatabaseVersion.GetDataSchemaVersion(DataType.Routes));
+            Assert.False(DataRecovery.EnsureFilesAreValid(DataType.Routes, 2));
+            Assert.False(DataRecovery.EnsureFilesAreValid(DataType.Routes, 1));
+
+            DataRecovery.RestoreFactoryDefaults(DataType.Routes);
+
+            Assert.True(DataRecovery.EnsureFilesAreValid(DataType.Routes, 2));
+        }
+
+        [Fact]
+        public void OlderValidDataIsMigratedToTheCurrentSchema()
+        {
+            Gui.ResetShare();
+            WriteRoutesVersion1("Name=Reef\nTime=2024-05-01T10:00:00\nPosition=59.9 10.7\n");
+            Assert.False(DataRecovery.EnsureFilesAreValid(DataType.Routes, 2));
+            Assert.True(DataRecovery.EnsureFilesAreValid(DataType.Routes, 1));
+
+            DataRecovery.PerformMigration(DataType.Routes,
+                new DirectoryInfo(DataDirectoryHelper.CurrentSchemaCurrentPath(DataType.Routes)),
+                new DirectoryInfo(VersionFolder(1)), 1, 2);
+
+            Assert.True(DataRecovery.EnsureFilesAreValid(DataType.Routes, 2));
+            UserObjectManager marks = new UserObjectManager(NavSpace.Proxy);
+            Assert.Equal("Reef", marks.Marks[0]["Name"]);
+            Assert.Equal("Event", marks.Marks[0]["Symbol"]);
+            NavSpace.RouteLib.Load(new Torrimex.Navsuite.RoutesTracks.DefaultRouteFactory(NavSpace.Proxy));
+            Assert.Equal("59.9 10.7;60.0 10.8", NavSpace.RouteLib.Routes[0]["Waypoints"]);
+            Assert.Contains("Migrated Marks.txt of Routes from schema 1 to 2: 1 records, fields added: Symbol",
+                File.ReadAllText(DataDirectoryHelper.DataMigrationLogPath));
+        }
+
+        [Theory]
+        [InlineData(null)]
+        [InlineData("Name=Reef\nPosition=59.9 10.7\n")]
+        [InlineData("Name=Reef\nnot a field\n")]
+        public void FilesMissingOrNotMatchingTheSchemaAreNotValid(string marks)
+        {
+            Gui.ResetShare();
+            WriteRoutesVersion1(marks ?? string.Empty);
+            if (marks == null)
+            {
+                File.Delete(Path.Combine(VersionFolder(1), "Marks.txt"));
+            }
+
+            Assert.False(DataRecovery.EnsureFilesAreValid(DataType.Routes, 1));
+        }
+
+        [Fact]
+        public void EventMarkIsSavedAndReadBack()
+        {
+            Gui.ResetShare();
+            DataRecovery.RestoreFactoryDefaults(DataType.Routes);
+
+            new UserObjectManager(NavSpace.Proxy).AddEventMark("59.9 10.7");
+
+            UserObjectManager loaded = new UserObjectManager(NavSpace.Proxy);
+            Assert.Equal("59.9 10.7", Assert.Single(loaded.Marks)["Position"]);
+            Assert.True(DataRecovery.EnsureFilesAreValid(DataType.Routes, 2));
+        }
+    }
+}
