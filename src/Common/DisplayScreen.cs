@@ -1,21 +1,33 @@
-using System;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace Torrimex.Navsuite.Common
 {
+    /// <summary>
+    /// Places forms on the primary screen.
+    /// </summary>
     public static class DisplayScreen
     {
+        /// <summary>
+        /// Puts the form at the top-left corner of the screen.
+        /// </summary>
         public static void MoveFormIntoVisibleArea(Form form)
         {
-            throw new NotImplementedException();
+            form.Location = Screen.PrimaryScreen.Bounds.Location;
         }
+
+        /// <summary>
+        /// Puts the form just past the right edge of the screen, out of sight but still shown.
+        /// </summary>
         public static void MoveFormOutOfVisibleArea(Form form)
         {
-            throw new NotImplementedException();
+            Rectangle screen = Screen.PrimaryScreen.Bounds;
+            form.Location = new Point(screen.Right + 1, screen.Top);
         }
+
         public static void SetFormSizeToScreenSize(Form form)
         {
-            throw new NotImplementedException();
+            form.Size = Screen.PrimaryScreen.Bounds.Size;
         }
     }
 }

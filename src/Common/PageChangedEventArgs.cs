@@ -2,8 +2,13 @@ using System;
 
 namespace Torrimex.Navsuite.Common
 {
-    public class PageChangedEventArgs
+    public class PageChangedEventArgs : EventArgs
     {
-        public string PageID { get; set; }
+        public PageChangedEventArgs(string pageId)
+        {
+            PageID = pageId;
+        }
+
+        public string PageID { get; private set; }
     }
 }

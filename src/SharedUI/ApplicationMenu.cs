@@ -1,10 +1,17 @@
-using System;
-
 namespace Torrimex.Navsuite.SharedUI
 {
+    /// <summary>
+    /// The menus of the menus data file, by name.
+    /// </summary>
     public enum ApplicationMenu
     {
         StartPane,
-        Alarms
+        Alarms,
+        PlainPane,
+        ChangePaneDialog,
+        ChangePaneMatrix,
+        DisplayDialog,
+        SetupDialog,
+        SetupMatrix
     }
 }

@@ -1,11 +1,9 @@
-using System;
-
 namespace Torrimex.Navsuite.SharedUI
 {
     public enum PaletteEnum
     {
-        Dim,
         Normal,
+        Dim,
         Bright
     }
 }

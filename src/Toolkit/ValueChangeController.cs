@@ -1,25 +1,38 @@
-using System;
-
 namespace Torrimex.Toolkit
 {
+    /// <summary>
+    /// Tracks a value being changed: Init starts a change and remembers the value, Accept keeps
+    /// the changed value, Cancel returns to the remembered one.
+    /// </summary>
     public class ValueChangeController<T>
     {
-        public ValueChangeController()
-        {
-        }
+        private T _original;
+
         public T Value { get; set; }
+
+        /// <summary>
+        /// True between Init and Accept or Cancel.
+        /// </summary>
+        public bool IsActive { get; private set; }
+
         public void Init(T value)
         {
-            throw new NotImplementedException();
+            _original = value;
+            Value = value;
+            IsActive = true;
         }
+
         public T Accept()
         {
-            throw new NotImplementedException();
+            IsActive = false;
+            return Value;
         }
+
         public T Cancel()
         {
-            throw new NotImplementedException();
+            IsActive = false;
+            Value = _original;
+            return Value;
         }
-        public bool IsActive { get; set; }
     }
 }

@@ -1,11 +1,10 @@
-using System;
-
 namespace Torrimex.Navsuite.Common.UI
 {
     public enum FocusRequest
     {
         GotFocus,
         MoveDown,
+        MoveUp,
         FrontFocus
     }
 }

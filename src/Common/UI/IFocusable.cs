@@ -1,8 +1,10 @@
-using System;
-
 namespace Torrimex.Navsuite.Common.UI
 {
+    /// <summary>
+    /// A control that a FocusManager moves the focus to.
+    /// </summary>
     public interface IFocusable
     {
+        void HandleFocusRequest(FocusRequest request);
     }
 }

@@ -2,8 +2,16 @@ using System;
 
 namespace Torrimex.Navsuite.Common.UI
 {
-    public class MultiChangedEventArgs
+    /// <summary>
+    /// The button whose press raised StateChanged.
+    /// </summary>
+    public class MultiChangedEventArgs : EventArgs
     {
-        public MultiButton EventTemplate { get; set; }
+        public MultiChangedEventArgs(MultiButton eventTemplate)
+        {
+            EventTemplate = eventTemplate;
+        }
+
+        public MultiButton EventTemplate { get; private set; }
     }
 }

@@ -2,8 +2,13 @@ using System;
 
 namespace Torrimex.Navsuite.Common.UI
 {
-    public class ValueChangedEventArgs
+    public class ValueChangedEventArgs : EventArgs
     {
-        public float NewValue { get; set; }
+        public ValueChangedEventArgs(float newValue)
+        {
+            NewValue = newValue;
+        }
+
+        public float NewValue { get; private set; }
     }
 }
