@@ -8,6 +8,7 @@ namespace Torrimex.Navsuite.SharedUI
         StartPane,
         Alarms,
         PlainPane,
+        ChartPane,
         ChangePaneDialog,
         ChangePaneMatrix,
         DisplayDialog,

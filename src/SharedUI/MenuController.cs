@@ -35,7 +35,7 @@ namespace Torrimex.Navsuite.SharedUI
             softKeyMenu.Name = menu.ToString();
             softKeyMenu.Bounds = new Rectangle(Number(menuElement, "x"), Number(menuElement, "y"), Number(menuElement, "width"), Number(menuElement, "height"));
             Size buttonSize = new Size(Number(menuElement, "buttonWidth"), Number(menuElement, "buttonHeight"));
-            bool horizontal = bool.Parse(menuElement.GetAttribute("horizontal"));
+            int columns = Number(menuElement, "columns");
             string images = menuElement.GetAttribute("images");
 
             foreach (XmlElement panelElement in menuElement.SelectNodes("Panel"))
@@ -56,9 +56,7 @@ namespace Torrimex.Navsuite.SharedUI
                     MultiButton button = CreateButton(buttonElement, images);
                     button.Size = buttonSize;
                     int place = panel.Buttons.Count;
-                    button.Location = horizontal
-                        ? new Point(2 + place * (buttonSize.Width + 2), 2)
-                        : new Point(2, 2 + place * (buttonSize.Height + 2));
+                    button.Location = new Point(2 + place % columns * (buttonSize.Width + 2), 2 + place / columns * (buttonSize.Height + 2));
                     if (handler != null)
                     {
                         button.StateChanged += handler;

@@ -1,12 +1,15 @@
-using System;
 using Torrimex.Navsuite.Applications.Common;
 
 namespace Torrimex.Navsuite.Applications.Chart3D
 {
+    /// <summary>
+    /// 3D Chart: a renderer this machine lacks, so its panes are plain panes showing its name.
+    /// </summary>
     public class Chart3DApp : ApplicationBase
     {
-        public Chart3DApp()
+        protected override PaneBaseControl CreatePane(ChangePaneContentsEventArgs args)
         {
+            return new PlainPane(args.Application, args.ApplicationSubType, args.View, "3D Chart");
         }
     }
 }

@@ -1,8 +1,12 @@
-using System;
-
 namespace Torrimex.Navsuite.Applications.Common
 {
+    /// <summary>
+    /// Opens and closes the dialogs of a pane.
+    /// </summary>
     public interface IDialogManager
     {
+        bool HasOpenDialogs { get; }
+        void CloseDialog();
+        void CloseAllDialogs();
     }
 }

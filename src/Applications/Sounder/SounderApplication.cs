@@ -1,12 +1,15 @@
-using System;
 using Torrimex.Navsuite.Applications.Common;
 
 namespace Torrimex.Navsuite.Applications.Sounder
 {
+    /// <summary>
+    /// Echo: a renderer this machine lacks, so its panes are plain panes showing its name.
+    /// </summary>
     public class SounderApplication : ApplicationBase
     {
-        public SounderApplication()
+        protected override PaneBaseControl CreatePane(ChangePaneContentsEventArgs args)
         {
+            return new PlainPane(args.Application, args.ApplicationSubType, args.View, "Echo");
         }
     }
 }

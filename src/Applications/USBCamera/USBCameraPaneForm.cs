@@ -1,9 +1,16 @@
-using System;
 using Torrimex.Navsuite.Applications.Common;
+using Torrimex.Navsuite.Common.Enumerations;
 
 namespace Torrimex.Navsuite.Applications.USBCamera
 {
-    public class USBCameraPaneForm : PaneBaseControl
+    /// <summary>
+    /// The plain pane of USB Camera (no such device here): it shows the application's name.
+    /// </summary>
+    public class USBCameraPaneForm : PlainPane
     {
+        public USBCameraPaneForm(ApplicationType applicationType, string subType, string view)
+            : base(applicationType, subType, view, "USB Camera")
+        {
+        }
     }
 }

@@ -1,12 +1,15 @@
-using System;
 using Torrimex.Navsuite.Applications.Common;
 
 namespace Torrimex.Navsuite.Applications.Weather
 {
+    /// <summary>
+    /// Weather: a renderer this machine lacks, so its panes are plain panes showing its name.
+    /// </summary>
     public class WeatherApplication : ApplicationBase
     {
-        public WeatherApplication()
+        protected override PaneBaseControl CreatePane(ChangePaneContentsEventArgs args)
         {
+            return new PlainPane(args.Application, args.ApplicationSubType, args.View, "Weather");
         }
     }
 }
