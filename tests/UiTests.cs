@@ -3,12 +3,17 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Torrimex.Navsuite.Alarm.Common;
+using Torrimex.Navsuite.AlarmUserInterface;
 using Torrimex.Navsuite.Applications.Chart;
 using Torrimex.Navsuite.Applications.Common;
 using Torrimex.Navsuite.Applications.Dialog;
 using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.Common.Enumerations;
 using Torrimex.Navsuite.Common.UI;
+using Torrimex.Navsuite.ServerStatusTracking;
 using Torrimex.Navsuite.SharedUI;
 using Xunit;
 
@@ -151,6 +156,59 @@ namespace Torrimex.Navsuite.Tests
 
                 Assert.Null(top.GetButton("btnVol"));
                 Assert.Equal(new[] { "btnDisplay" }, raised);
+            });
+        }
+
+        [Fact]
+        public void AlarmShowsOnThePanelAndBeepsUntilTicked()
+        {
+            Gui.Run(() =>
+            {
+                using (Form main = new Form())
+                {
+                    AlarmUserInterfaceController alarms = new AlarmUserInterfaceController(main) { UseCPGUI = true, CurrentTheme = ThemeController.Instance.CurrentTheme };
+                    List<string> beeper = new List<string>();
+                    alarms.BeeperOn += (sender, e) => beeper.Add("On");
+                    alarms.BeeperOff += (sender, e) => beeper.Add("Off");
+                    alarms.Start();
+                    alarms.DoAlarmStateChange("BusOff", AttributeSetting.Enabled, AttributeSetting.Enabled, default(AttributeSetting), 0,
+                        default(AlarmLevel), (Audible)1, State.On, "Bus off", null, null, default(AttributeSetting));
+
+                    Assert.True(alarms.Panel.Visible);
+                    Assert.Equal("Bus off", alarms.Panel.AlarmText);
+                    alarms.Panel.HandleTickKey();
+
+                    Assert.False(alarms.Panel.HasAlarms);
+                    Assert.Equal(new[] { "On", "Off" }, beeper);
+                    Assert.Contains("BusOff ON Bus off", alarms.LogLines[0]);
+                    alarms.ShutDown();
+                }
+            });
+        }
+
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public void MasterStatusDialogShowsWithoutMasterUnlessHeldBack(bool inhibit, bool shown)
+        {
+            Gui.Run(() =>
+            {
+                // A status with no flags set: no master available.
+                MasterStatusChangedEventArgs noMaster = (MasterStatusChangedEventArgs)FormatterServices.GetUninitializedObject(typeof(MasterStatusChangedEventArgs));
+                MasterStatusDialog.InhibitMasterStatusDialog = inhibit;
+                try
+                {
+                    MasterStatusDialog.ShowMasterStatusDialogIfNecessary(noMaster, null);
+                    Assert.Equal(shown, MasterStatusDialog.Current != null);
+                }
+                finally
+                {
+                    MasterStatusDialog.InhibitMasterStatusDialog = false;
+                    if (MasterStatusDialog.Current != null)
+                    {
+                        MasterStatusDialog.Current.Close();
+                    }
+                }
             });
         }
 

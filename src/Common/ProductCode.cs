@@ -1,6 +1,3 @@
-using System;
-using Torrimex.Navsuite.UICanvas;
-
 namespace Torrimex.Navsuite.Common
 {
     public enum ProductCode

@@ -1,5 +1,3 @@
-using System;
-
 namespace Torrimex.Navsuite.UICanvas
 {
     public enum CursorFeature

@@ -1,5 +1,3 @@
-using System;
-
 namespace Torrimex.Navsuite.Applications.Common
 {
     public interface IAppContentControl

@@ -1,5 +1,3 @@
-using System;
-
 namespace Torrimex.Navsuite.Common.UI
 {
     public enum ButtonState
