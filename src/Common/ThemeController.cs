@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
+using Torrimex.Navsuite.SharedUI;
 
 namespace Torrimex.Navsuite.Common
 {
@@ -24,7 +25,9 @@ namespace Torrimex.Navsuite.Common
         {
             _folder = Path.Combine(AppSettingsHelper.NavsuiteStaticDataDirectory, "Themes");
             _document.Load(Path.Combine(_folder, "Themes.xml"));
-            _currentTheme = GetTheme(DefaultTheme, AppSettingsHelper.FormBorderStyle == System.Windows.Forms.FormBorderStyle.None);
+            // The palette the user last selected, when one was saved.
+            string palette = GUIUserSettingsController.Instance.GetSetting("Palette") ?? DefaultTheme;
+            _currentTheme = GetTheme(palette, AppSettingsHelper.FormBorderStyle == System.Windows.Forms.FormBorderStyle.None);
         }
 
         public static ThemeController Instance

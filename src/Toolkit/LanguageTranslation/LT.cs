@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using Torrimex.Navsuite.Logging;
 
 namespace Torrimex.Toolkit.LanguageTranslation
 {
     /// <summary>
     /// Translations of the current language, read from "{language}.txt" in the translations
-    /// folder: one "key=translation" a line. A key with no translation is shown as it is.
+    /// folder: one "key=translation" a line. A key with no translation is shown as it is; Get
+    /// also logs it, GetOptional does not.
     /// </summary>
     public static class LT
     {
@@ -41,16 +44,17 @@ namespace Torrimex.Toolkit.LanguageTranslation
 
         public static string Get(string key)
         {
-            return GetOptional(key) ?? key;
+            if (key == null || !_translations.ContainsKey(key))
+            {
+                TraceLogFilter.Default.WriteLine(TraceLevel.Verbose, "No {0} translation for '{1}'", _language, key);
+            }
+            return GetOptional(key);
         }
 
-        /// <summary>
-        /// The translation, or null when the key has none.
-        /// </summary>
         public static string GetOptional(string key)
         {
             string translation;
-            return key != null && _translations.TryGetValue(key, out translation) ? translation : null;
+            return key != null && _translations.TryGetValue(key, out translation) ? translation : key;
         }
 
         /// <summary>
