@@ -1,13 +1,22 @@
-using System;
-
 namespace Torrimex.Navsuite.Common
 {
+    /// <summary>
+    /// Owner of the named events shared with other processes; only its lifecycle is used.
+    /// </summary>
     public class NamedEventHandler
     {
-        public static NamedEventHandler Instance { get; } = new NamedEventHandler();
+        private static readonly NamedEventHandler _instance = new NamedEventHandler();
+
+        public static NamedEventHandler Instance
+        {
+            get { return _instance; }
+        }
+
+        public bool IsShutDown { get; private set; }
+
         public void Shutdown()
         {
-            throw new NotImplementedException();
+            IsShutDown = true;
         }
     }
 }

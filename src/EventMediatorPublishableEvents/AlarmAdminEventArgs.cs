@@ -1,8 +1,14 @@
-using System;
+using Torrimex.Navsuite.EventMediatorInterface;
 
 namespace Torrimex.Navsuite.EventMediatorPublishableEvents
 {
-    public class AlarmAdminEventArgs
+    /// <summary>
+    /// Asks the main window to show or hide the alarm log.
+    /// </summary>
+    public class AlarmAdminEventArgs : PublishableEventArgs
     {
+        public AlarmAdminEventArgs()
+        {
+        }
     }
 }

@@ -1,8 +1,14 @@
-using System;
+using Torrimex.Navsuite.EventMediatorInterface;
 
 namespace Torrimex.Navsuite.EventMediatorPublishableEvents
 {
-    public class AxisCameraAddedEventArgs
+    /// <summary>
+    /// An AXIS camera was found on the network.
+    /// </summary>
+    public class AxisCameraAddedEventArgs : PublishableEventArgs
     {
+        public AxisCameraAddedEventArgs()
+        {
+        }
     }
 }

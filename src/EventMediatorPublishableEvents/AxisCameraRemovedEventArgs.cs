@@ -1,8 +1,14 @@
-using System;
+using Torrimex.Navsuite.EventMediatorInterface;
 
 namespace Torrimex.Navsuite.EventMediatorPublishableEvents
 {
-    public class AxisCameraRemovedEventArgs
+    /// <summary>
+    /// An AXIS camera left the network.
+    /// </summary>
+    public class AxisCameraRemovedEventArgs : PublishableEventArgs
     {
+        public AxisCameraRemovedEventArgs()
+        {
+        }
     }
 }

@@ -1,8 +1,14 @@
-using System;
+using Torrimex.Navsuite.EventMediatorInterface;
 
 namespace Torrimex.Navsuite.EventMediatorPublishableEvents
 {
-    public class InstrumentAutoMinMaxEventArgs
+    /// <summary>
+    /// Asks the main window to toggle the active instrument pane between maximised and normal.
+    /// </summary>
+    public class InstrumentAutoMinMaxEventArgs : PublishableEventArgs
     {
+        public InstrumentAutoMinMaxEventArgs()
+        {
+        }
     }
 }

@@ -1,8 +1,14 @@
-using System;
+using Torrimex.Navsuite.EventMediatorInterface;
 
 namespace Torrimex.Navsuite.EventMediatorPublishableEvents
 {
-    public class MediaServerAvailabilityChangedEventArgs
+    /// <summary>
+    /// The media server became available or unavailable.
+    /// </summary>
+    public class MediaServerAvailabilityChangedEventArgs : PublishableEventArgs
     {
+        public MediaServerAvailabilityChangedEventArgs()
+        {
+        }
     }
 }

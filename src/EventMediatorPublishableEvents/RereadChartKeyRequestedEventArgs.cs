@@ -1,8 +1,14 @@
-using System;
+using Torrimex.Navsuite.EventMediatorInterface;
 
 namespace Torrimex.Navsuite.EventMediatorPublishableEvents
 {
-    public class RereadChartKeyRequestedEventArgs
+    /// <summary>
+    /// Asks the master to read the chart key again.
+    /// </summary>
+    public class RereadChartKeyRequestedEventArgs : PublishableEventArgs
     {
+        public RereadChartKeyRequestedEventArgs()
+        {
+        }
     }
 }

@@ -1,8 +1,16 @@
-using System;
+using Torrimex.Navsuite.SharedLocalModules;
+using Torrimex.Navsuite.EventMediatorInterface;
 
 namespace Torrimex.Navsuite.EventMediatorPublishableEvents
 {
-    public class UIModeChangedEventArgs
+    /// <summary>
+    /// The UI mode changed. Handlers take (UIMode newMode).
+    /// </summary>
+    public class UIModeChangedEventArgs : PublishableEventArgs
     {
+        public UIModeChangedEventArgs(UIMode newMode)
+            : base(newMode)
+        {
+        }
     }
 }
