@@ -1,21 +1,31 @@
-using System;
 using Torrimex.Navsuite.Core.Commands;
 
 namespace Torrimex.Navsuite.ModelServer
 {
+    /// <summary>
+    /// The way to the master's model server. Commands are executed in-process; the proxy is a
+    /// state that RefreshProxy sets and InvalidateProxy clears.
+    /// </summary>
     public static class ModelServerFacade
     {
-        public static void ExecuteCommand(ICommand command, bool flag)
+        public static bool ProxyValid { get; private set; }
+
+        /// <summary>
+        /// Executes the command locally; waitForCompletion is met since the call is synchronous.
+        /// </summary>
+        public static void ExecuteCommand(ICommand command, bool waitForCompletion)
         {
-            throw new NotImplementedException();
+            command.Execute();
         }
+
         public static void RefreshProxy()
         {
-            throw new NotImplementedException();
+            ProxyValid = true;
         }
+
         public static void InvalidateProxy()
         {
-            throw new NotImplementedException();
+            ProxyValid = false;
         }
     }
 }

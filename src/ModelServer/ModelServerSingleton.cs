@@ -1,13 +1,22 @@
-using System;
-
 namespace Torrimex.Navsuite.ModelServer
 {
+    /// <summary>
+    /// This node's model server object; only its lifecycle is used.
+    /// </summary>
     public class ModelServerSingleton
     {
-        public static ModelServerSingleton Instance { get; } = new ModelServerSingleton();
+        private static readonly ModelServerSingleton _instance = new ModelServerSingleton();
+
+        public static ModelServerSingleton Instance
+        {
+            get { return _instance; }
+        }
+
+        public bool IsShutDown { get; private set; }
+
         public void Shutdown()
         {
-            throw new NotImplementedException();
+            IsShutDown = true;
         }
     }
 }

@@ -1,30 +1,51 @@
-using System;
 using Torrimex.Navsuite.ServerStatusTracking;
 
 namespace Torrimex.Navsuite.RadarServer
 {
+    /// <summary>
+    /// This node's radar server: initialised at startup, told about the master like the shared
+    /// module handlers, disposed at shutdown.
+    /// </summary>
     public class NRadarServer : IMasterAvailabilityHandler
     {
-        public static NRadarServer Instance { get; } = new NRadarServer();
+        private static readonly NRadarServer _instance = new NRadarServer();
+
+        public static NRadarServer Instance
+        {
+            get { return _instance; }
+        }
+
+        public bool Initialized { get; private set; }
+
+        public bool MasterAvailable { get; private set; }
+
+        public bool MasterIsLocal { get; private set; }
+
         public void Init()
         {
-            throw new NotImplementedException();
+            Initialized = true;
         }
+
         public void Dispose()
         {
-            throw new NotImplementedException();
+            Initialized = false;
         }
+
         public void HandleMasterStartingLocally()
         {
-            throw new NotImplementedException();
+            MasterIsLocal = true;
+            MasterAvailable = true;
         }
+
         public void HandleMasterAvailable()
         {
-            throw new NotImplementedException();
+            MasterAvailable = true;
         }
+
         public void HandleMasterUnavailable()
         {
-            throw new NotImplementedException();
+            MasterAvailable = false;
+            MasterIsLocal = false;
         }
     }
 }

@@ -1,16 +1,21 @@
-using System;
-
 namespace Torrimex.Navsuite.RadarServer
 {
+    /// <summary>
+    /// The way to the master's radar server: a proxy state that RefreshProxy sets and
+    /// InvalidateProxy clears.
+    /// </summary>
     public static class RadarServerFacade
     {
+        public static bool ProxyValid { get; private set; }
+
         public static void RefreshProxy()
         {
-            throw new NotImplementedException();
+            ProxyValid = true;
         }
+
         public static void InvalidateProxy()
         {
-            throw new NotImplementedException();
+            ProxyValid = false;
         }
     }
 }

@@ -1,13 +1,22 @@
-using System;
-
 namespace Torrimex.Navsuite.RadarServer
 {
+    /// <summary>
+    /// This node's radar server object; only its lifecycle is used.
+    /// </summary>
     public class RadarServerSingleton
     {
-        public static RadarServerSingleton Instance { get; } = new RadarServerSingleton();
+        private static readonly RadarServerSingleton _instance = new RadarServerSingleton();
+
+        public static RadarServerSingleton Instance
+        {
+            get { return _instance; }
+        }
+
+        public bool IsShutDown { get; private set; }
+
         public void Shutdown()
         {
-            throw new NotImplementedException();
+            IsShutDown = true;
         }
     }
 }

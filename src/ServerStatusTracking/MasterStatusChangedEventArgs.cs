@@ -2,8 +2,16 @@ using System;
 
 namespace Torrimex.Navsuite.ServerStatusTracking
 {
-    public class MasterStatusChangedEventArgs
+    /// <summary>
+    /// The master status this node recorded last.
+    /// </summary>
+    public class MasterStatusChangedEventArgs : EventArgs
     {
-        public MasterStatusFlags MasterStatusFlags { get; set; }
+        public MasterStatusChangedEventArgs(MasterStatusFlags masterStatusFlags)
+        {
+            MasterStatusFlags = masterStatusFlags;
+        }
+
+        public MasterStatusFlags MasterStatusFlags { get; private set; }
     }
 }

@@ -1,17 +1,51 @@
-using System;
+using System.Net.NetworkInformation;
 
 namespace Torrimex.Navsuite.ServerStatusTracking
 {
+    /// <summary>
+    /// Tells whether a network is available, and raises NetworkAvailable / NetworkUnavailable
+    /// when that changes.
+    /// </summary>
     public class NetworkAvailabilityHandler
     {
         public delegate void AvailabilityChangedHandler();
-        public static NetworkAvailabilityHandler Instance { get; } = new NetworkAvailabilityHandler();
+
+        private static readonly NetworkAvailabilityHandler _instance = new NetworkAvailabilityHandler();
+
+        private NetworkAvailabilityHandler()
+        {
+            NetworkChange.NetworkAvailabilityChanged += HandleNetworkAvailabilityChanged;
+        }
+
+        public static NetworkAvailabilityHandler Instance
+        {
+            get { return _instance; }
+        }
+
         public event AvailabilityChangedHandler NetworkAvailable;
+
         public event AvailabilityChangedHandler NetworkUnavailable;
-        public bool IsNetworkAvailable { get; set; }
+
+        public bool IsNetworkAvailable
+        {
+            get { return NetworkInterface.GetIsNetworkAvailable(); }
+        }
+
+        /// <summary>
+        /// Stops listening for network changes.
+        /// </summary>
         public void Shutdown()
         {
-            throw new NotImplementedException();
+            NetworkChange.NetworkAvailabilityChanged -= HandleNetworkAvailabilityChanged;
+        }
+
+        private void HandleNetworkAvailabilityChanged(object sender, NetworkAvailabilityEventArgs e)
+        {
+            AvailabilityChangedHandler handler = e.IsAvailable ? NetworkAvailable : NetworkUnavailable;
+            if (handler != null)
+            {
+                handler();
+            }
         }
     }
 }

@@ -1,7 +1,11 @@
 namespace Torrimex.Navsuite.Alarm.Common
 {
+    /// <summary>
+    /// Whether an alarm attribute (visual notification, clearing after timeout, user settable) is on.
+    /// </summary>
     public enum AttributeSetting
     {
-        Enabled
+        Enabled,
+        Disabled
     }
 }

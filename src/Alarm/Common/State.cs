@@ -1,7 +1,11 @@
 namespace Torrimex.Navsuite.Alarm.Common
 {
+    /// <summary>
+    /// Whether an alarm is raised (On) or cleared (Off).
+    /// </summary>
     public enum State
     {
-        On
+        On,
+        Off
     }
 }

@@ -1,8 +1,10 @@
-using System;
-
 namespace Torrimex.Navsuite.Core.Commands
 {
+    /// <summary>
+    /// A command that a server facade executes.
+    /// </summary>
     public interface ICommand
     {
+        void Execute();
     }
 }
