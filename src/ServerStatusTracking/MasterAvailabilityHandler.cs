@@ -23,6 +23,8 @@ namespace Torrimex.Navsuite.ServerStatusTracking
 
         private static readonly MasterAvailabilityHandler _instance = new MasterAvailabilityHandler();
 
+        // _lock guards enabling and the timer; _checkLock serialises the checks, which raise the
+        // events. They are apart so disabling never waits for a check's event handlers.
         private readonly object _lock = new object();
         private readonly object _checkLock = new object();
         private Timer _timer;

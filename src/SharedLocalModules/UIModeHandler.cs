@@ -1,33 +1,48 @@
-using System;
+using Torrimex.Navsuite.EventMediator;
+using Torrimex.Navsuite.EventMediatorPublishableEvents;
 
 namespace Torrimex.Navsuite.SharedLocalModules
 {
-    public class UIModeHandler
+    /// <summary>
+    /// Keeps the UI mode (menu or pan) and publishes UIModeChangedEventArgs when asked to notify.
+    /// </summary>
+    public class UIModeHandler : SharedModuleHandler
     {
-        public UIMode Mode { get; set; }
-        public void Initialize()
+        private volatile UIMode _mode = UIMode.Menu;
+
+        /// <summary>
+        /// The current mode; setting it does not notify.
+        /// </summary>
+        public UIMode Mode
         {
-            throw new NotImplementedException();
+            get { return _mode; }
+            set { _mode = value; }
         }
-        public void ShutDown()
-        {
-            throw new NotImplementedException();
-        }
+
         public void SetMenuModeAndNotify()
         {
-            throw new NotImplementedException();
+            Mode = UIMode.Menu;
+            NotifyMode();
         }
+
         public void SetPaneModeAndNotify()
         {
-            throw new NotImplementedException();
+            Mode = UIMode.Pan;
+            NotifyMode();
         }
-        public void NotifyMode()
-        {
-            throw new NotImplementedException();
-        }
+
         public void ToggleMode()
         {
-            throw new NotImplementedException();
+            Mode = Mode == UIMode.Menu ? UIMode.Pan : UIMode.Menu;
+            NotifyMode();
+        }
+
+        /// <summary>
+        /// Publishes the current mode.
+        /// </summary>
+        public void NotifyMode()
+        {
+            EventMediatorFacade.Publish(new UIModeChangedEventArgs(Mode));
         }
     }
 }

@@ -2,8 +2,20 @@ using System;
 
 namespace Torrimex.Navsuite.SimNetInterface
 {
+    /// <summary>
+    /// Events multicast by the SimNet interface: AddressChanged gives this unit's new bus address.
+    /// </summary>
     public static class SimnetMulticastEvents
     {
         public static event Action<byte> AddressChanged;
+
+        public static void RaiseAddressChanged(byte simnetAddress)
+        {
+            Action<byte> handler = AddressChanged;
+            if (handler != null)
+            {
+                handler(simnetAddress);
+            }
+        }
     }
 }

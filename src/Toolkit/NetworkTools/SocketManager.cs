@@ -1,13 +1,40 @@
-using System;
+using System.Collections.Generic;
+using System.Net.Sockets;
 
 namespace Torrimex.Toolkit.NetworkTools
 {
+    /// <summary>
+    /// Keeps the sockets the program opens, so they can all be closed at shutdown.
+    /// </summary>
     public class SocketManager
     {
-        public static SocketManager Instance { get; } = new SocketManager();
+        private static readonly SocketManager _instance = new SocketManager();
+
+        private readonly List<Socket> _sockets = new List<Socket>();
+
+        public static SocketManager Instance
+        {
+            get { return _instance; }
+        }
+
+        public void Add(Socket socket)
+        {
+            lock (_sockets)
+            {
+                _sockets.Add(socket);
+            }
+        }
+
         public void CloseAll()
         {
-            throw new NotImplementedException();
+            lock (_sockets)
+            {
+                foreach (Socket socket in _sockets)
+                {
+                    socket.Close();
+                }
+                _sockets.Clear();
+            }
         }
     }
 }
