@@ -94,6 +94,7 @@ namespace Torrimex.Navsuite.ServerStatusTracking
                     }
                     if (!value)
                     {
+                        _startedLocally = false;
                         return;
                     }
                     int period = AppSettingsHelper.NodeStatusNotificationPeriod;
