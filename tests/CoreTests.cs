@@ -126,6 +126,8 @@ namespace Torrimex.Navsuite.Tests
             Gui.Run(() =>
             {
                 guiThread = Thread.CurrentThread.ManagedThreadId;
+                // A quit left queued by an earlier test's Application.Exit would end the loop at once.
+                Application.DoEvents();
                 probe.FormToClose = new Form { ShowInTaskbar = false };
                 probe.FormToClose.Shown += (sender, e) =>
                     new Thread(() => EventMediatorFacade.Publish(new NodeStatusRequestEventArgs())).Start();
