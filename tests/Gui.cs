@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -15,45 +14,66 @@ namespace Torrimex.Navsuite.Tests
     /// </summary>
     internal static class Gui
     {
-        private static readonly BlockingCollection<Action> _work = new BlockingCollection<Action>();
+        private static readonly Control _invoker = StartGuiThread();
 
-        static Gui()
+        /// <summary>
+        /// The GUI thread idles in a message loop; work reaches it through a control made on it,
+        /// so it also runs inside the program's own (and modal) message loops.
+        /// </summary>
+        private static Control StartGuiThread()
         {
-            Thread thread = new Thread(() =>
+            Control invoker = null;
+            using (ManualResetEventSlim ready = new ManualResetEventSlim())
             {
-                foreach (Action action in _work.GetConsumingEnumerable())
+                Thread thread = new Thread(() =>
                 {
-                    action();
-                }
-            });
-            thread.IsBackground = true;
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
+                    invoker = new Control();
+                    invoker.CreateControl();
+                    IntPtr handle = invoker.Handle;
+                    ready.Set();
+                    while (true)
+                    {
+                        // The program's Application.Exit ends this loop too; it starts again.
+                        Application.Run();
+                    }
+                });
+                thread.IsBackground = true;
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.Start();
+                ready.Wait();
+            }
+            return invoker;
         }
 
+        /// <summary>
+        /// Runs the action on the GUI thread and waits for it.
+        /// </summary>
         public static void Run(Action action)
         {
             Exception failure = null;
-            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            _invoker.Invoke(new MethodInvoker(() =>
             {
-                _work.Add(() =>
+                try
                 {
-                    try
-                    {
-                        action();
-                    }
-                    catch (Exception exception)
-                    {
-                        failure = exception;
-                    }
-                    done.Set();
-                });
-                done.Wait();
-            }
+                    action();
+                }
+                catch (Exception exception)
+                {
+                    failure = exception;
+                }
+            }));
             if (failure != null)
             {
                 throw new TargetInvocationException(failure);
             }
+        }
+
+        /// <summary>
+        /// Starts the action on the GUI thread without waiting for it.
+        /// </summary>
+        public static void Post(Action action)
+        {
+            _invoker.BeginInvoke(new MethodInvoker(action));
         }
 
         /// <summary>
