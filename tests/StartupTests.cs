@@ -22,7 +22,7 @@ namespace Torrimex.Navsuite.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(folder);
-            string program = typeof(Program).Assembly.Location;
+            string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Navsuite.exe");
             File.Copy(program, Path.Combine(folder, "Navsuite.exe"));
             File.WriteAllText(Path.Combine(folder, "Navsuite.exe.config"),
                 File.ReadAllText(program + ".config").Replace("\"StartupDelayInMilliseconds\" value=\"0\"", "\"StartupDelayInMilliseconds\" value=\"soon\""));

@@ -48,12 +48,11 @@ namespace Torrimex.Navsuite.DeviceManagement
         }
 
         /// <summary>
-        /// Writes a setting to the keypad: Claimed is a bool, the ids are numbers.
+        /// Writes a setting (an id) to the keypad.
         /// </summary>
         public void ApplySettingToKeypad(IOP30Device keypad, string settingName, string value)
         {
-            object setting = settingName == "Claimed" ? (object)bool.Parse(value) : uint.Parse(value);
-            ((OP30Device)keypad).SetSetting(settingName, setting);
+            ((OP30Device)keypad).SetSetting(settingName, uint.Parse(value));
         }
 
         /// <summary>
@@ -66,7 +65,6 @@ namespace Torrimex.Navsuite.DeviceManagement
                 if (keypad.Nmea2000UniqueId.ToString() == nmea2000UniqueId)
                 {
                     ApplySettingToKeypad(keypad, "MasterId", PegasusInterface.Instance.Nmea2000UniqueId.ToString());
-                    ApplySettingToKeypad(keypad, "Claimed", bool.TrueString);
                 }
             }
         }

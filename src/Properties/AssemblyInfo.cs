@@ -5,3 +5,4 @@ using System.Runtime.CompilerServices;
 [assembly: AssemblyProduct("Navsuite")]
 [assembly: AssemblyVersion("1.0.0.0")]
 [assembly: InternalsVisibleTo("Navsuite.Tests")]
+[assembly: InternalsVisibleTo("Navsuite.Harness")]

@@ -45,7 +45,6 @@ namespace Welmelio.OP30
         {
             Nmea2000UniqueId = nmea2000UniqueId;
             _settings["Nmea2000UniqueId"] = nmea2000UniqueId;
-            _settings["Claimed"] = false;
             _settings["MasterId"] = 0u;
             _settings["GroupId"] = 0u;
         }
@@ -54,9 +53,12 @@ namespace Welmelio.OP30
 
         public uint Nmea2000UniqueId { get; private set; }
 
+        /// <summary>
+        /// A keypad is claimed once a display has written itself as its master.
+        /// </summary>
         public bool Claimed
         {
-            get { return (bool)_settings["Claimed"]; }
+            get { return (uint)_settings["MasterId"] != 0; }
         }
 
         /// <summary>
@@ -66,7 +68,7 @@ namespace Welmelio.OP30
 
         public object GetSetting(string name)
         {
-            return _settings[name];
+            return name == "Claimed" ? Claimed : _settings[name];
         }
 
         public void SetSetting(string name, object value)

@@ -1,5 +1,6 @@
 // Stand-in for the Welmelio Pegasus library, the unit's own NMEA 2000 interface: it keeps
-// the unique id and the address it is given; UsbConnect has no device to connect to.
+// the unit's unique id (setting Nmea2000UniqueId of App.config) and the address it is given;
+// UsbConnect has no device to connect to.
 namespace Welmelio.Pegasus
 {
     public class PegasusInterface
@@ -11,7 +12,10 @@ namespace Welmelio.Pegasus
             get { return _instance; }
         }
 
-        public uint Nmea2000UniqueId { get; set; }
+        public uint Nmea2000UniqueId
+        {
+            get { return uint.Parse(System.Configuration.ConfigurationManager.AppSettings["Nmea2000UniqueId"] ?? "0"); }
+        }
 
         public uint Nmea2000Address { get; set; }
 

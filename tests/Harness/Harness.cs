@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Torrimex.Navsuite.Applications.Dialog.SetUp;
+using Torrimex.Navsuite.Common;
+using Torrimex.Navsuite.Common.Enumerations;
+using Torrimex.Navsuite.DataCommon;
+using Torrimex.Navsuite.DatabaseServer;
+using Torrimex.Navsuite.DeviceManagement;
+using Torrimex.Navsuite.EventMediator;
+using Torrimex.Navsuite.EventMediatorInterface;
+using Torrimex.Navsuite.EventMediatorPublishableEvents;
+using Torrimex.Navsuite.ServerStatusTracking;
+using Torrimex.Navsuite.UI;
+using Torrimex.Toolkit.LanguageTranslation;
+using Welmelio.OP30;
+
+namespace Torrimex.Navsuite.Harness
+{
+    /// <summary>
+    /// Runs the steps of NavSuiteStartup.PerformStartup around the security-key check, in its
+    /// order and through its own methods; the check itself stays in force and is not run. A
+    /// scenario then acts as a user would and prints what it sees as "name=value" lines.
+    /// </summary>
+    internal static class Harness
+    {
+        private static NavSuiteStartup _startup;
+        private static SplashScreen _splash;
+        private static readonly List<AppManagementEvent> _published = new List<AppManagementEvent>();
+
+        [STAThread]
+        private static int Main(string[] args)
+        {
+            string scenario = args[0];
+            _startup = NavSuiteStartup.Instance;
+            _startup.DatabaseUpdated = scenario == "alt_2";
+            EventMediatorFacade.Subscribe(new Listener());
+
+            System.Windows.Forms.Timer watch = new System.Windows.Forms.Timer { Interval = 100 };
+            DateTime deadline = DateTime.Now.AddSeconds(150);
+            watch.Tick += (sender, e) =>
+            {
+                if (Step(scenario) || DateTime.Now > deadline)
+                {
+                    watch.Stop();
+                    Report();
+                    Environment.Exit(0);
+                }
+            };
+            watch.Start();
+            PerformStartup();
+            Report();
+            return 0;
+        }
+
+        /// <summary>
+        /// One look at the screen: acts as the scenario's user and tells when it is done.
+        /// </summary>
+        private static bool Step(string scenario)
+        {
+            bool mainWindowUp = StartUpEvents.Instance.StartupComplete && frmMain.Instance.Visible;
+            switch (scenario)
+            {
+                case "terms":
+                    if (Get<Button>(_splash, "btnAcceptConditionsOfUsage") != null && !Said.ContainsKey("terms"))
+                    {
+                        Say("terms", Get<RichTextBox>(_splash, "rtbTermsAndConditions").Text.Split('\n')[0]);
+                        Say("acceptText", Get<Button>(_splash, "btnAcceptConditionsOfUsage").Text);
+                        Said["termsShownAt"] = DateTime.Now;
+                    }
+                    else if (Said.ContainsKey("termsShownAt") && !Said.ContainsKey("accepted") && DateTime.Now > ((DateTime)Said["termsShownAt"]).AddSeconds(1))
+                    {
+                        // The user reads the terms, then presses Enter, and again: it accepts once.
+                        Said["accepted"] = true;
+                        PressKey(Keys.Enter);
+                        PressKey(Keys.Enter);
+                    }
+                    break;
+                case "pla_no_keypad":
+                    if (_splash.IsOnKeypadRequiredScreen && !Said.ContainsKey("keypadRequired"))
+                    {
+                        Say("keypadRequired", Get<RichTextBox>(_splash, "_rtbKeypadRequired").Text);
+                        PressKey(Keys.Space);
+                    }
+                    break;
+                case "pla_keypad":
+                    if (StartUpEvents.Instance.WaitingForKeypad && !Said.ContainsKey("keypadAdded"))
+                    {
+                        OP30Device keypad = new OP30Device(4242);
+                        Say("keypadAdded", "4242");
+                        SimnetKeypadManager.Instance.KeypadManager.AddOP30(keypad);
+                        Said["keypad"] = keypad;
+                    }
+                    break;
+            }
+            return mainWindowUp && !_splash.Visible;
+        }
+
+        private static readonly Dictionary<string, object> Said = new Dictionary<string, object>();
+
+        private static void Say(string name, object value)
+        {
+            Said[name] = value;
+            Console.WriteLine(name + "=" + value);
+        }
+
+        private static void PressKey(Keys key)
+        {
+            Message message = Message.Create(_splash.Handle, 0x0100, new IntPtr((int)key), IntPtr.Zero);
+            if (!_startup.NavsuiteMessageFilter.PreFilterMessage(ref message))
+            {
+                _splash.PreProcessMessage(ref message);
+            }
+        }
+
+        private static void Report()
+        {
+            frmMain main = frmMain.Instance;
+            PaneContentManager panes = main.PaneContentManager;
+            Say("startupComplete", StartUpEvents.Instance.StartupComplete);
+            Say("mainWindowVisible", main.Visible);
+            Say("splashVisible", _splash != null && _splash.Visible);
+            Say("page", Get<string>(panes, "_currentPageID"));
+            Say("activePane", panes.ActivePane == null ? "none" : panes.ActivePane.GetType().Name + "@" + panes.ActivePane.PanePosition);
+            Say("isMaster", NodeConfigHelper.Instance.IsMaster);
+            Say("masterNode", NodeConfigHelper.Instance.MasterNode);
+            Say("readyToActAsMaster", NodeStatusRegister.Instance.ReadyToActAsMaster);
+            Say("databaseUpdated", _startup.DatabaseUpdated);
+            Say("endChartDatabaseUpdates", _published.FindAll(e => e == AppManagementEvent.EndChartDatabaseUpdate).Count);
+            OP30Device keypad = Said.ContainsKey("keypad") ? (OP30Device)Said["keypad"] : null;
+            if (keypad != null)
+            {
+                Say("keypadClaimed", keypad.Claimed);
+                Say("keypadMasterId", keypad.GetSetting("MasterId"));
+                Say("keypadGroupId", keypad.GetSetting("GroupId"));
+            }
+        }
+
+        private class Listener
+        {
+            [EventHandler(typeof(ApplicationManagementEventArgs))]
+            private void OnApplicationManagement(AppManagementEvent managementEvent, params object[] values)
+            {
+                _published.Add(managementEvent);
+            }
+        }
+
+        #region The steps of PerformStartup
+
+        private static void PerformStartup()
+        {
+            Set(_startup, "_simnetKeypadManager", SimnetKeypadManager.Instance);
+            Set(_startup, "_keypadManager", SimnetKeypadManager.Instance.KeypadManager);
+            SimnetKeypadManager.Instance.DatasourcesAutoSourceSelectionCompleted += Handler<EventHandler>("OnDataSourceSelectionCompleted");
+            // Here PerformStartup kills other instances and checks the security key.
+            FileSystemHelper.CopyDirectory(DataDirectoryHelper.NodeConfigDefaultPath, DataDirectoryHelper.NodeConfigPath, new string[] { "*.*" });
+            FileSystemHelper.CopyDirectory(DataDirectoryHelper.TranslationsDefaultPath, DataDirectoryHelper.TranslationsPath, new string[] { "*.*" }, OverwriteScenarios.IfNewer);
+            FileSystemHelper.CopyDirectory(DataDirectoryHelper.WeatherConfigDefaultPath, DataDirectoryHelper.WeatherConfigPath, new string[] { "*.*" }, OverwriteScenarios.IfNewer);
+            Call("CreateDirectoriesAndShares");
+            Call("PerformScreenCalibrationWorkAround");
+            Call("EraseLargeCMapLogFiles");
+            foreach (DataType dataType in DataMigratationHelper.MigratableDataTypes)
+            {
+                EnsureDataIsValid(dataType);
+            }
+            if (NodeConfigHelper.Instance.MasterNode.ToLower() == "localhost")
+            {
+                NodeConfigHelper.Instance.MasterNode = Environment.MachineName;
+            }
+            LT.Initialize(DataDirectoryHelper.TranslationsPath, LocalSetupProperties.Instance.SystemLanguage);
+
+            _splash = new SplashScreen(Handler<ThreadStart>("StartMainApp"), ThemeController.Instance.CurrentTheme);
+            Set(_startup, "_Splash", _splash);
+            NavsuiteMessageFilter filter = new NavsuiteMessageFilter(frmMain.Instance, _splash);
+            Set(_startup, "_NavsuiteMessageFilter", filter);
+            Application.AddMessageFilter(filter);
+            frmMain.Instance.KeypadClaimedDuringStartupEvent += Handler<frmMain.KeypadClaimedDuringStartupDelegate>("frmMain_KeypadClaimedOnStartup");
+            _splash.ContinueWithoutOP30EventHandler += Handler<EventHandler>("splash_KeyPressOrMouseClick");
+            _splash.ConditionsOfUseAccepted += Handler<EventHandler>("splash_ConditionsOfUseAccepted");
+            _splash.DoDataSourceSelection += Handler<EventHandler>("_Splash_DoDataSourceSelection");
+            AppRestarter.Instance.RestartApplicationRequested += Handler<EventHandler>("HandleRestartApplication");
+            SingletonApplicationContext.RunApp(_splash);
+        }
+
+        /// <summary>
+        /// The data-validity step of PerformStartup for one data type.
+        /// </summary>
+        private static void EnsureDataIsValid(DataType dataType)
+        {
+            int written = DatabaseVersion.GetDataSchemaVersion(dataType);
+            int read = written;
+            for (; read >= 1; read--)
+            {
+                if (DataRecovery.EnsureFilesAreValid(dataType, read))
+                {
+                    break;
+                }
+            }
+            if (read == 0)
+            {
+                DataMigrationLogHelper.LogMessage("Restoring Factory Defaults for " + dataType);
+                DataRecovery.RestoreFactoryDefaults(dataType);
+            }
+            else if (read != written)
+            {
+                DataMigrationLogHelper.LogMessage("Performing schema migration for " + dataType);
+                DataRecovery.PerformMigration(dataType,
+                    new DirectoryInfo(DataDirectoryHelper.CurrentSchemaCurrentPath(dataType)),
+                    new DirectoryInfo(Path.Combine(DataDirectoryHelper.CurrentPath(dataType), read.ToString())),
+                    read, written);
+            }
+        }
+
+        #endregion
+
+        #region Reflection on private members
+
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        private static T Handler<T>(string name) where T : class
+        {
+            return Delegate.CreateDelegate(typeof(T), _startup, typeof(NavSuiteStartup).GetMethod(name, Members)) as T;
+        }
+
+        private static void Call(string name)
+        {
+            typeof(NavSuiteStartup).GetMethod(name, Members).Invoke(_startup, null);
+        }
+
+        private static T Get<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, Members).GetValue(target);
+        }
+
+        private static void Set(object target, string name, object value)
+        {
+            target.GetType().GetField(name, Members).SetValue(target, value);
+        }
+
+        #endregion
+    }
+}
