@@ -25,7 +25,7 @@ namespace Torrimex.Navsuite.Harness
     /// order and through its own methods; the check itself stays in force and is not run. A
     /// scenario then acts as a user would and prints what it sees as "name=value" lines.
     /// </summary>
-    internal static class Harness
+    internal static partial class Harness
     {
         private static NavSuiteStartup _startup;
         private static SplashScreen _splash;
@@ -40,7 +40,7 @@ namespace Torrimex.Navsuite.Harness
             EventMediatorFacade.Subscribe(new Listener());
 
             System.Windows.Forms.Timer watch = new System.Windows.Forms.Timer { Interval = 100 };
-            DateTime deadline = DateTime.Now.AddSeconds(150);
+            DateTime deadline = scenario == "try" ? DateTime.MaxValue : DateTime.Now.AddSeconds(150);
             watch.Tick += (sender, e) =>
             {
                 if (Step(scenario) || DateTime.Now > deadline)
@@ -57,11 +57,25 @@ namespace Torrimex.Navsuite.Harness
         }
 
         /// <summary>
-        /// One look at the screen: acts as the scenario's user and tells when it is done.
+        /// True once startup is complete and the main window has replaced the splash.
+        /// </summary>
+        private static bool MainWindowUp
+        {
+            get { return StartUpEvents.Instance.StartupComplete && frmMain.Instance.Visible && !_splash.Visible; }
+        }
+
+        /// <summary>
+        /// One look at the screen: acts as the scenario's user and tells when it is done. A
+        /// scenario of another file is a method "bool Scenario_name()" of this class, called
+        /// once the main window is up.
         /// </summary>
         private static bool Step(string scenario)
         {
-            bool mainWindowUp = StartUpEvents.Instance.StartupComplete && frmMain.Instance.Visible;
+            MethodInfo other = typeof(Harness).GetMethod("Scenario_" + scenario, BindingFlags.Static | BindingFlags.NonPublic);
+            if (other != null)
+            {
+                return MainWindowUp && (bool)other.Invoke(null, null);
+            }
             switch (scenario)
             {
                 case "terms":
@@ -96,17 +110,23 @@ namespace Torrimex.Navsuite.Harness
                     }
                     break;
             }
-            return mainWindowUp && !_splash.Visible;
+            return scenario != "try" && MainWindowUp;
         }
 
         private static readonly Dictionary<string, object> Said = new Dictionary<string, object>();
 
+        /// <summary>
+        /// Prints a "name=value" line for the test (and keeps the value).
+        /// </summary>
         private static void Say(string name, object value)
         {
             Said[name] = value;
             Console.WriteLine(name + "=" + value);
         }
 
+        /// <summary>
+        /// A key pressed on the splash, through the program's message filter as Windows would.
+        /// </summary>
         private static void PressKey(Keys key)
         {
             Message message = Message.Create(_splash.Handle, 0x0100, new IntPtr((int)key), IntPtr.Zero);
