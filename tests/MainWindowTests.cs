@@ -41,6 +41,8 @@ namespace Torrimex.Navsuite.Tests
                 UseShellExecute = false,
                 RedirectStandardOutput = true
             };
+            // The stand-ins' folder is on the path, as the README's start commands put it.
+            start.EnvironmentVariables["PATH"] = Path.GetFullPath(Path.Combine(source, "..", "..", "..", "..", "stubs")) + ":" + Environment.GetEnvironmentVariable("PATH");
             Dictionary<string, string> said = new Dictionary<string, string>();
             using (Process process = Process.Start(start))
             {
