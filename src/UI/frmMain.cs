@@ -416,6 +416,7 @@ namespace Torrimex.Navsuite.UI
                         string strResult = "";
                         foreach (ProcessThread thread in proc.Threads)
                         {
+                            if (thread == null) continue; // Mono lists threads it cannot read as null
                             string res = String.Format("Thread ID {0} Total Time Used {1}\n", thread.Id,
                                                        thread.TotalProcessorTime);
                             TraceLogFilter.Default.WriteLine(res);
@@ -438,7 +439,7 @@ namespace Torrimex.Navsuite.UI
                     case Keys.A:
                         // Every DLL in the startup folder is loaded to read its identity; files
                         // that cannot be loaded are skipped silently.
-                        string[] Files = Directory.GetFiles(Application.StartupPath + "\\", "*.dll");
+                        string[] Files = Directory.GetFiles(Application.StartupPath, "*.dll");
                         string strResult2 =
                             "Exe:" +
                             String.Join(",", Assembly.GetExecutingAssembly().FullName.Split(new[] {','}, 3), 0, 2) + "\n\n";

@@ -1,0 +1,339 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Torrimex.Navsuite.Applications.Common;
+using Torrimex.Navsuite.Applications.Dialog;
+using Torrimex.Navsuite.Common;
+using Torrimex.Navsuite.Common.Enumerations;
+using Torrimex.Navsuite.Common.UI;
+using Torrimex.Navsuite.DataCommon;
+using Torrimex.Navsuite.DeviceManagement;
+using Torrimex.Navsuite.EventMediator;
+using Torrimex.Navsuite.EventMediatorInterface;
+using Torrimex.Navsuite.EventMediatorPublishableEvents;
+using Torrimex.Navsuite.SharedLocalModules;
+using Torrimex.Navsuite.UI;
+using Torrimex.Navsuite.UICanvas;
+using Welmelio.OP30;
+
+namespace Torrimex.Navsuite.Harness
+{
+    /// <summary>
+    /// Keys, mouse, keypads and Ctrl shortcuts on the main window, given as Windows would give
+    /// them: through the program's message filter (and, for keys it passes on, the form's own
+    /// key event). Each scenario is a list of steps, one a tick; a step runs from the message
+    /// queue, so modal windows it opens keep the steps going.
+    /// </summary>
+    internal static partial class Harness
+    {
+        private const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_MOUSEMOVE = 0x200, WM_LBUTTONDOWN = 0x201,
+            WM_LBUTTONUP = 0x202, WM_RBUTTONUP = 0x205, WM_MOUSEWHEEL = 0x20A;
+
+        private static List<Action> _keySteps;
+        private static int _keyStep;
+        private static bool _keysDone;
+        private static KeyProbePane _probe;
+        private static KeyListener _keyListener;
+
+        #region Scenarios
+
+        /// <summary>
+        /// Standard product: tick/cross, zoom, pan/focus, wheel, enum box, F4-F7, mouse, cursor
+        /// hiding, input disabled, Ctrl shortcuts (Ctrl+Z last).
+        /// </summary>
+        private static bool Scenario_keys()
+        {
+            return RunKeySteps(() => new List<Action>
+            {
+                InstallProbe,
+                // Tick and cross: a pane dialog (Ctrl+M, test values) closes on tick, the report
+                // (Ctrl+D, channel snapshot) on cross.
+                () => { Say("activeAtStart", ActiveName()); Ctrl(Keys.M); },
+                () => Say("ctrlMDialog", DialogTitle()),
+                () => Key(Keys.Enter),
+                () => Say("afterTick", DialogTitle()),
+                () => Ctrl(Keys.D),
+                () => Say("ctrlDDialog", DialogTitle()),
+                // Quick access comes before the pane: cross closes it, the dialog stays.
+                () => Up(Keys.F10),
+                () => Say("quickAccessOpen", OpenForm("QuickAccessForm") != null),
+                () => Key(Keys.Escape),
+                () => { Say("quickAccessAfterCross", OpenForm("QuickAccessForm") != null); Say("dialogAfterCross", DialogTitle()); },
+                () => Key(Keys.Escape),
+                () => Say("afterCross", DialogTitle()),
+                // Zoom, pan and focus on the probe (a pane with a canvas), then on the chart.
+                () => { Key(Keys.Add); Key(Keys.Subtract); Key(Keys.Right); Say("probeZoom", _probe.Zooms); Say("probePan", _probe.Pans); },
+                () => { Down(Keys.ControlKey); Key(Keys.Down); Up(Keys.ControlKey); Say("probePanWithCtrl", _probe.Pans); Say("probeFocusWithCtrl", FocusName()); },
+                () => { Wheel(120); Say("focusAfterWheelUp", FocusName()); },
+                () => { Key(Keys.F); Say("enumBoxAfterF", _probe.Units.SelectedValue); _probe.GetFocusManager().SetFocus(_probe.Units); Key(Keys.NumPad5); Say("enumBoxAfter5", _probe.Units.SelectedValue); },
+                // F4 and F6 tell every pane; F6 saves the mark; MOB through the application event.
+                () => { Key(Keys.F4); Key(Keys.F6); Say("probeShowBoat", _probe.Boats); Say("probeEventMarks", _probe.Marks); },
+                () => Say("marksFile", File.ReadAllText(Path.Combine(DataDirectoryHelper.CurrentSchemaCurrentPath(DataType.Routes), "Marks.txt")).Replace("\n", " ").Replace("\r", "")),
+                () => { EventMediatorFacade.Publish(new ApplicationManagementEventArgs(AppManagementEvent.MOB)); },
+                () => { Say("probeMob", _probe.Mobs); Say("activeBeforeClick", ActiveName()); },
+                // Mouse: a click on the inactive chart pane only activates it.
+                () => { Click(frmMain.Instance.PaneContentManager._panes[0]); Say("firstClickSwallowed", Said["clickSwallowed"]); Say("activeAfterClick", ActiveName()); },
+                () => { Click(frmMain.Instance.PaneContentManager._panes[0]); Say("secondClickSwallowed", Said["clickSwallowed"]); },
+                // Right click: arrow cursor first, then cross.
+                () => { Ctrl(Keys.M); RightClick(frmMain.Instance.PaneContentManager._panes[0]); Say("cursorAfterRightClick", CursorManager.Instance.CursorType); Say("dialogAfterRightClick", DialogTitle()); },
+                () => { RightClick(frmMain.Instance.PaneContentManager._panes[0]); Say("dialogAfterSecondRightClick", DialogTitle()); },
+                // Cursor hiding: hidden after a second, shown on a move.
+                () => Say("cursorShowing", CursorManager.Instance.IsCursorShowing),
+                Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait,
+                () => Say("cursorShowingAfterASecond", CursorManager.Instance.IsCursorShowing),
+                () => { Send(frmMain.Instance, WM_MOUSEMOVE, IntPtr.Zero); Say("cursorShowingAfterMove", CursorManager.Instance.IsCursorShowing); },
+                // Input disabled: keys and clicks are swallowed and do nothing.
+                () =>
+                {
+                    NavSuiteStartup.Instance.InputDisabled = true;
+                    Say("disabledKeySwallowed", Down(Keys.F4));
+                    Say("disabledClickSwallowed", Send(_probe, WM_LBUTTONDOWN, IntPtr.Zero));
+                    Say("activeWhileDisabled", ActiveName());
+                    NavSuiteStartup.Instance.InputDisabled = false;
+                },
+                // F5: the chart in full pane, then the vessel position published.
+                () => { Key(Keys.F5); Say("layoutAfterMob", Get<DisplayType>(frmMain.Instance.PaneContentManager, "_currentLayout")); Say("activeAfterMob", ActiveName()); },
+                // F7: the alarm log; Ctrl shortcuts.
+                () => { Up(Keys.F7); Say("alarmLogShown", OpenForm("AlarmLogForm") != null && OpenForm("AlarmLogForm").Visible); },
+                () => { Up(Keys.F7); Ctrl(Keys.F); },
+                () => { Say("masterStatusDialog", OpenForm("MasterStatusDialog") != null); CloseForm("MasterStatusDialog"); },
+                () => Ctrl(Keys.T),
+                () => Say("ctrlTBox", CloseMessageBox()),
+                () => Ctrl(Keys.G),
+                () => Say("ctrlGBox", CloseMessageBox()),
+                () => Ctrl(Keys.A),
+                () => Say("ctrlABox", CloseMessageBox()),
+                () => { Ctrl(Keys.C); Ctrl(Keys.Q); },
+                () => { Keep(AppRestarter.Instance, "RestartApplicationRequested", "HandleRestartApplication"); Ctrl(Keys.R); Say("restartRequests", _keyListener.Restarts); },
+                () => { frmMain.Instance.FormClosed += (s, e) => Say("mainWindowClosed", true); Ctrl(Keys.Z); },
+                () => _keysDone = true
+            });
+        }
+
+        #endregion
+
+        #region Steps
+
+        private static bool RunKeySteps(Func<List<Action>> steps)
+        {
+            if (_keySteps == null)
+            {
+                _keySteps = steps();
+                _keyListener = new KeyListener();
+                EventMediatorFacade.Subscribe(_keyListener);
+            }
+            if (_keyStep < _keySteps.Count)
+            {
+                Action step = _keySteps[_keyStep++];
+                frmMain.Instance.BeginInvoke(new MethodInvoker(() =>
+                {
+                    try
+                    {
+                        step();
+                    }
+                    catch (Exception exception)
+                    {
+                        Exception inner = exception.InnerException ?? exception;
+                        Say("stepError" + _keyStep, inner.GetType().Name + ": " + inner.Message.Replace('\n', ' '));
+                        Console.Error.WriteLine(inner);
+                    }
+                }));
+            }
+            return _keysDone;
+        }
+
+        private static void Wait()
+        {
+        }
+
+        /// <summary>
+        /// Puts the probe pane in the second pane slot, beside the chart, and makes it active.
+        /// </summary>
+        private static void InstallProbe()
+        {
+            PaneContentManager panes = frmMain.Instance.PaneContentManager;
+            _probe = new KeyProbePane { Bounds = new System.Drawing.Rectangle(300, 100, 300, 300), PanePosition = 1 };
+            frmMain.Instance.Controls.Add(_probe);
+            _probe.CurrentTheme = frmMain.Instance.CurrentTheme;
+            new ControllerBase(_probe, SharedUI.ApplicationMenu.PlainPane).SetUpApplicationMenu(panes.GetMenuController());
+            _probe.GetFocusManager().SetFocusableControls(true, _probe.Units, _probe.Button);
+            panes._panes[1] = _probe;
+            panes.SetActivePane(_probe);
+            SharedModuleManager.VoyageHandler.Position = "50.80N 1.10W";
+        }
+
+        /// <summary>
+        /// Takes a program handler off an event (as the test's stand-in for it) and counts instead.
+        /// </summary>
+        private static void Keep(object source, string eventName, string handlerName)
+        {
+            EventInfo info = source.GetType().GetEvent(eventName);
+            info.RemoveEventHandler(source, Delegate.CreateDelegate(info.EventHandlerType, _startup,
+                typeof(NavSuiteStartup).GetMethod(handlerName, Members)));
+            info.AddEventHandler(source, new EventHandler((s, e) => _keyListener.Restarts++));
+        }
+
+        #endregion
+
+        #region Input as Windows gives it
+
+        private static bool Send(Control target, int msg, IntPtr wParam)
+        {
+            Message message = Message.Create(target.Handle, msg, wParam, IntPtr.Zero);
+            return NavSuiteStartup.Instance.NavsuiteMessageFilter.PreFilterMessage(ref message);
+        }
+
+        private static bool Down(Keys key)
+        {
+            return Send(frmMain.Instance, WM_KEYDOWN, new IntPtr((int)key));
+        }
+
+        private static bool Up(Keys key)
+        {
+            return Send(frmMain.Instance, WM_KEYUP, new IntPtr((int)key));
+        }
+
+        private static void Key(Keys key)
+        {
+            Down(key);
+            Up(key);
+        }
+
+        /// <summary>
+        /// Ctrl and a letter: the filter passes the letter on, and the form gets its key event
+        /// with Ctrl held.
+        /// </summary>
+        private static void Ctrl(Keys key)
+        {
+            Down(Keys.ControlKey);
+            if (!Down(key))
+            {
+                typeof(Control).GetMethod("OnKeyDown", Members).Invoke(frmMain.Instance, new object[] { new KeyEventArgs(Keys.Control | key) });
+            }
+            if (!frmMain.Instance.IsDisposed)
+            {
+                Up(key);
+                Up(Keys.ControlKey);
+            }
+        }
+
+        private static void Wheel(int delta)
+        {
+            Send(frmMain.Instance, WM_MOUSEWHEEL, new IntPtr(delta << 16));
+        }
+
+        private static void Click(Control target)
+        {
+            bool down = Send(target, WM_LBUTTONDOWN, IntPtr.Zero);
+            bool up = Send(target, WM_LBUTTONUP, IntPtr.Zero);
+            Say("clickSwallowed", down + "/" + up);
+        }
+
+        private static void RightClick(Control target)
+        {
+            Send(target, WM_RBUTTONUP, IntPtr.Zero);
+        }
+
+        #endregion
+
+        #region What the user sees
+
+        private static string DialogTitle()
+        {
+            PaneDialog dialog = frmMain.Instance.PaneContentManager.ActivePane.TopDialog;
+            return dialog == null ? "none" : dialog.Text;
+        }
+
+        private static string ActiveName()
+        {
+            return frmMain.Instance.PaneContentManager.ActivePane.GetType().Name;
+        }
+
+        private static string FocusName()
+        {
+            Control focus = frmMain.Instance.PaneContentManager.ActivePane.GetFocusManager().GetFocus() as Control;
+            return focus == null ? "none" : focus.Name;
+        }
+
+        private static Form OpenForm(string name)
+        {
+            foreach (Form form in Application.OpenForms)
+            {
+                if (form.Name == name || form.GetType().Name == name)
+                {
+                    return form;
+                }
+            }
+            return null;
+        }
+
+        private static void CloseForm(string name)
+        {
+            Form form = OpenForm(name);
+            if (form != null)
+            {
+                form.Close();
+            }
+        }
+
+        /// <summary>
+        /// Reads and closes the open message box; "none" when there is none.
+        /// </summary>
+        private static string CloseMessageBox()
+        {
+            foreach (Form form in Application.OpenForms)
+            {
+                if (form.GetType().Name == "MessageBoxForm")
+                {
+                    string text = (string)form.GetType().GetField("msgbox_text", Members).GetValue(form);
+                    form.Close();
+                    return text.Split('\n')[0] + (text.Contains("\n") ? "|" + text.Split('\n')[1] : string.Empty);
+                }
+            }
+            return "none";
+        }
+
+        #endregion
+
+        /// <summary>
+        /// A pane with a canvas and an enum box, that counts what the main window asks of it.
+        /// </summary>
+        private class KeyProbePane : PaneBaseControl
+        {
+            private readonly Canvas _canvas = new Canvas();
+
+            public KeyProbePane()
+                : base(ApplicationType.Radar, string.Empty, string.Empty)
+            {
+                Units = new NavEnumBox("Metres", "Feet", "Fathoms", "5 m") { Name = "Units", Bounds = new System.Drawing.Rectangle(10, 10, 100, 20) };
+                Button = new MultiButton("Probe") { Name = "ProbeButton", Bounds = new System.Drawing.Rectangle(10, 40, 100, 20) };
+                Controls.Add(Units);
+                Controls.Add(Button);
+            }
+
+            public NavEnumBox Units { get; private set; }
+            public MultiButton Button { get; private set; }
+            public int Zooms, Pans, Boats, Marks, Mobs;
+
+            public override Canvas GetCanvas() { return _canvas; }
+            public override void ZoomEvent(Keys keyCode) { Zooms++; }
+            public override bool PanEvent(Keys keyCode) { Pans++; return true; }
+            public override void ShowBoat() { Boats++; }
+            public override void NotifyEventMark() { Marks++; }
+            public override void NotifyMOB() { Mobs++; }
+        }
+
+        private class KeyListener
+        {
+            public int Restarts;
+
+            [EventHandler(typeof(LocalPrepareMOBEventArgs))]
+            private void OnPrepareMob(LocalPrepareMOBEventArgs args)
+            {
+                Say("mobPosition", args.Values[0]);
+            }
+        }
+    }
+}
