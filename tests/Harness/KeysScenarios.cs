@@ -112,9 +112,86 @@ namespace Torrimex.Navsuite.Harness
             });
         }
 
+        /// <summary>
+        /// Lornevia with +WR and backlight debugging: timed keys, the backlight form, the quick
+        /// restart form and their place before the pane for tick and cross; power last.
+        /// </summary>
+        private static bool Scenario_keys_lornevia()
+        {
+            List<Action> steps = new List<Action>
+            {
+                () => Say("modeAtStart", SharedModuleManager.UIModeHandler.Mode),
+                // A short F9 toggles the menu mode; a long F9 the pane's.
+                () => { Key(Keys.F9); Say("modeAfterShortF9", SharedModuleManager.UIModeHandler.Mode); },
+                () => Down(Keys.F9)
+            };
+            steps.AddRange(Hold());
+            steps.AddRange(new List<Action>
+            {
+                () => { Up(Keys.F9); Say("modeAfterLongF9", SharedModuleManager.UIModeHandler.Mode); },
+                // Short F4 and F6: the chart's Go To and WRT panels.
+                () => { Key(Keys.F4); Say("panelAfterF4", MenuPanel()); },
+                () => { Key(Keys.F6); Say("panelAfterF6", MenuPanel()); Say("modeAfterF6", SharedModuleManager.UIModeHandler.Mode); },
+                // Long F2: the cross-hair cursor.
+                () => Down(Keys.F2)
+            });
+            steps.AddRange(Hold());
+            steps.AddRange(new List<Action>
+            {
+                () => { Up(Keys.F2); Say("cursorAfterLongF2", CursorManager.Instance.CursorType); },
+                // Short power: the backlight form; + and - change it, power again cycles, tick saves.
+                () => { Say("brightnessAtStart", BacklightForm.Brightness); Key(Keys.Multiply); },
+                () => { Say("backlightOpen", OpenForm("BacklightForm") != null); Key(Keys.Subtract); Key(Keys.Subtract); Key(Keys.Add); Say("brightnessAfterZoomKeys", BacklightForm.Brightness); },
+                () => { Key(Keys.Multiply); Say("brightnessAfterCycle", BacklightForm.Brightness); },
+                () => Key(Keys.Enter),
+                () => { Say("backlightOpenAfterTick", OpenForm("BacklightForm") != null); Say("brightnessAfterTick", BacklightForm.Brightness); },
+                // Again, and a long F3 over it: cross closes the quick restart first, then cancels
+                // the backlight.
+                () => Key(Keys.Multiply),
+                () => { Key(Keys.Subtract); Down(Keys.F3); }
+            });
+            steps.AddRange(Hold());
+            steps.AddRange(new List<Action>
+            {
+                () => { Up(Keys.F3); Say("quickRestartOpen", OpenForm("QuickRestartForm") != null); },
+                () => { Key(Keys.Escape); Say("quickRestartAfterCross", OpenForm("QuickRestartForm") != null); Say("backlightAfterFirstCross", OpenForm("BacklightForm") != null); },
+                () => Key(Keys.Escape),
+                () => { Say("backlightAfterSecondCross", OpenForm("BacklightForm") != null); Say("brightnessAfterCancel", BacklightForm.Brightness); },
+                // Quick restart: tick restarts.
+                () => { Keep(AppRestarter.Instance, "RestartApplicationRequested", "HandleRestartApplication"); Down(Keys.F3); }
+            });
+            steps.AddRange(Hold());
+            steps.AddRange(new List<Action>
+            {
+                () => { Up(Keys.F3); Key(Keys.Enter); Say("restartRequests", _keyListener.Restarts); },
+                // A long power press powers down: the main window closes.
+                () => { frmMain.Instance.FormClosed += (s, e) => { Say("mainWindowClosed", true); Say("exitCode", NavSuiteStartup.Instance.ExitCode); }; Down(Keys.Multiply); }
+            });
+            steps.AddRange(Hold());
+            steps.Add(() => _keysDone = true);
+            return RunKeySteps(() => steps);
+        }
+
         #endregion
 
         #region Steps
+
+        /// <summary>
+        /// A key held: 1.8 s of ticks.
+        /// </summary>
+        private static IEnumerable<Action> Hold()
+        {
+            for (int tick = 0; tick < 18; tick++)
+            {
+                yield return Wait;
+            }
+        }
+
+        private static string MenuPanel()
+        {
+            SoftKeyMenu menu = frmMain.Instance.PaneContentManager.ActivePane.ApplicationMenu;
+            return menu.CurrentPanel == null ? "none" : menu.CurrentPanel.Name;
+        }
 
         private static bool RunKeySteps(Func<List<Action>> steps)
         {
