@@ -70,12 +70,13 @@ namespace Torrimex.Navsuite.DeviceManagement
         }
 
         /// <summary>
-        /// Logs the keypads this display has claimed.
+        /// Asks each keypad this display has claimed to show that it belongs to it, and logs it.
         /// </summary>
         public void IdentifyKeypads(List<IOP30Device> keypads)
         {
             foreach (IOP30Device keypad in keypads)
             {
+                ((OP30Device)keypad).Identify();
                 TraceLogFilters.SimNetKeypads.WriteLine(TraceLevel.Info, "Keypad {0} is claimed by this display", keypad.Nmea2000UniqueId);
             }
         }

@@ -76,6 +76,19 @@ namespace Welmelio.OP30
             _settings[name] = value;
         }
 
+        /// <summary>
+        /// How many times the keypad was asked to show which display it belongs to.
+        /// </summary>
+        public int Identified { get; private set; }
+
+        /// <summary>
+        /// The keypad shows which display it belongs to (a real one flashes its lights).
+        /// </summary>
+        public void Identify()
+        {
+            Identified++;
+        }
+
         public void Press(int keyCode)
         {
             EventHandler<OP30KeyPressEventArgs> handler = KeyDown;

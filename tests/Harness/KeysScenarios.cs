@@ -70,6 +70,10 @@ namespace Torrimex.Navsuite.Harness
                 () => { Key(Keys.F); Say("enumBoxAfterF", _probe.Units.SelectedValue); _probe.GetFocusManager().SetFocus(_probe.Units); Key(Keys.NumPad5); Say("enumBoxAfter5", _probe.Units.SelectedValue); },
                 // F4 and F6 tell every pane; F6 saves the mark; MOB through the application event.
                 () => { Key(Keys.F4); Key(Keys.F6); Say("probeShowBoat", _probe.Boats); Say("probeEventMarks", _probe.Marks); },
+                // On the Standard product a long F4 only cancels the short press.
+                () => Down(Keys.F4),
+                Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait,
+                () => { Up(Keys.F4); Say("probeShowBoatAfterLongF4", _probe.Boats); },
                 () => Say("marksFile", File.ReadAllText(Path.Combine(DataDirectoryHelper.CurrentSchemaCurrentPath(DataType.Routes), "Marks.txt")).Replace("\n", " ").Replace("\r", "")),
                 () => { EventMediatorFacade.Publish(new ApplicationManagementEventArgs(AppManagementEvent.MOB)); },
                 () => { Say("probeMob", _probe.Mobs); Say("activeBeforeClick", ActiveName()); },
@@ -114,13 +118,14 @@ namespace Torrimex.Navsuite.Harness
 
         /// <summary>
         /// Lornevia with +WR and backlight debugging: timed keys, the backlight form, the quick
-        /// restart form and their place before the pane for tick and cross; power last.
+        /// restart form and their place before the pane for tick and cross; power last. (Ctrl+D
+        /// first, for a test with an invalid channel dump filter.)
         /// </summary>
         private static bool Scenario_keys_lornevia()
         {
             List<Action> steps = new List<Action>
             {
-                () => Say("modeAtStart", SharedModuleManager.UIModeHandler.Mode),
+                () => { Say("modeAtStart", SharedModuleManager.UIModeHandler.Mode); Ctrl(Keys.D); },
                 // A short F9 toggles the menu mode; a long F9 the pane's.
                 () => { Key(Keys.F9); Say("modeAfterShortF9", SharedModuleManager.UIModeHandler.Mode); },
                 () => Down(Keys.F9)
@@ -172,9 +177,125 @@ namespace Torrimex.Navsuite.Harness
             return RunKeySteps(() => steps);
         }
 
+        /// <summary>
+        /// Nav50: F8 shows the volume slider; accept keeps the value, cancel restores it.
+        /// </summary>
+        private static bool Scenario_keys_nav50()
+        {
+            return RunKeySteps(() => new List<Action>
+            {
+                () => { Say("volumeAtStart", SystemAudio.VolumePercent); Up(Keys.F8); },
+                () =>
+                {
+                    NavSlider slider = VolumeSlider();
+                    Say("sliderShown", slider != null);
+                    Say("sliderTitle", slider.Title);
+                    SliderKeys(slider, Keys.PageUp, Keys.PageUp, Keys.Right);
+                    Say("volumeWhileSliding", SystemAudio.VolumePercent);
+                    SliderKeys(slider, Keys.Enter);
+                    Say("volumeAfterAccept", SystemAudio.VolumePercent);
+                    Say("sliderAfterAccept", VolumeSlider() != null);
+                },
+                () => Up(Keys.F8),
+                () =>
+                {
+                    NavSlider slider = VolumeSlider();
+                    SliderKeys(slider, Keys.PageDown);
+                    Say("volumeWhileSlidingAgain", SystemAudio.VolumePercent);
+                    SliderKeys(slider, Keys.Escape);
+                    Say("volumeAfterCancel", SystemAudio.VolumePercent);
+                    Say("sliderAfterCancel", VolumeSlider() != null);
+                },
+                () => _keysDone = true
+            });
+        }
+
+        /// <summary>
+        /// Keypads appearing or changing while startup waits for one (through the OP30
+        /// stand-in's own calls): the claim rule, identification once none is dirty, and the
+        /// data source auto-selection progress form.
+        /// </summary>
+        private static bool Scenario_keys_keypads()
+        {
+            OP30Manager bus = SimnetKeypadManager.Instance.KeypadManager;
+            OP30Device others = new OP30Device(4242);
+            OP30Device unclaimed = new OP30Device(4343);
+            int claims = 0;
+            return RunKeySteps(() => new List<Action>
+            {
+                () =>
+                {
+                    frmMain.Instance.KeypadClaimedDuringStartupEvent -= Handler<frmMain.KeypadClaimedDuringStartupDelegate>("frmMain_KeypadClaimedOnStartup");
+                    frmMain.Instance.KeypadClaimedDuringStartupEvent += (sender, keypad) => Say("claimEvent" + ++claims, keypad.Nmea2000UniqueId);
+                    StartUpEvents.Instance.WaitingForKeypad = true;
+                    others.SetSetting("MasterId", 77u);
+                    bus.AddOP30(others);
+                },
+                () => { Say("othersMasterId", others.GetSetting("MasterId")); bus.AddOP30(unclaimed); },
+                () =>
+                {
+                    Say("unclaimedMasterId", unclaimed.GetSetting("MasterId"));
+                    Say("unclaimedGroupId", unclaimed.GetSetting("GroupId"));
+                    others.SetSetting("MasterId", 1001u);
+                    others.SetSetting("GroupId", 3u);
+                    bus.ChangeOP30(others);
+                },
+                () =>
+                {
+                    Say("oursGroupId", others.GetSetting("GroupId"));
+                    Say("claimsWhileWaiting", claims);
+                    StartUpEvents.Instance.WaitingForKeypad = false;
+                    unclaimed.SetSetting("MasterId", 0u);
+                    bus.ChangeOP30(unclaimed);
+                },
+                () =>
+                {
+                    Say("claimsAfterStartup", claims);
+                    Say("unclaimedMasterIdAfterStartup", unclaimed.GetSetting("MasterId"));
+                    // Identification waits while a claimed keypad is dirty.
+                    unclaimed.IsDirty = true;
+                    Set(_startup, "_claimedKeypads", new List<IOP30Device> { others, unclaimed });
+                    new System.Threading.Thread(() => Call("IdentifyKeypads")).Start();
+                },
+                Wait, Wait,
+                () => { Say("identifiedWhileDirty", unclaimed.Identified); unclaimed.IsDirty = false; },
+                Wait, Wait,
+                () => Say("identifiedOnceClean", others.Identified + "," + unclaimed.Identified),
+                // Data source auto-selection: the progress form shows, fills and hides.
+                () =>
+                {
+                    SimnetKeypadManager.Instance.DatasourcesAutoSelectionProgress += (sender, e) =>
+                    {
+                        ProgressBarForm form = Get<ProgressBarForm>(frmMain.Instance, "_dataSourceSelectionProgressForm");
+                        Say("progressForm", form.Visible + "," + form.lblTitle.Text + "," + form.progressBar.Visible + "," + form.progressBar.Value);
+                    };
+                    SimnetKeypadManager.Instance.SetGlobalResetDataSourceSelection();
+                    Say("progressFormAfterCompleted", Get<ProgressBarForm>(frmMain.Instance, "_dataSourceSelectionProgressForm").Visible);
+                },
+                () => _keysDone = true
+            });
+        }
+
         #endregion
 
         #region Steps
+
+        private static NavSlider VolumeSlider()
+        {
+            SoftKeyMenu side = frmMain.Instance.SideMenu;
+            return side.HasSubpanel ? Get<NavSlider>(side, "_subpanel") : null;
+        }
+
+        /// <summary>
+        /// Keys on the focused slider, as the form gives them to it.
+        /// </summary>
+        private static void SliderKeys(NavSlider slider, params Keys[] keys)
+        {
+            foreach (Keys key in keys)
+            {
+                typeof(NavSlider).GetMethod("OnKeyDown", Members).Invoke(slider, new object[] { new KeyEventArgs(key) });
+            }
+        }
 
         /// <summary>
         /// A key held: 1.8 s of ticks.
