@@ -3443,7 +3443,7 @@ namespace Torrimex.Navsuite
         {
             if ( AppSettingsHelper.PowerDown == "Yes" )
             {
-                ShutdownHelper.Shutdown();
+                Process.Start("shutdown.exe", "/s /f /t 00");
             }
             else
             {

@@ -126,7 +126,7 @@ namespace Torrimex.Navsuite.Tests
 
             Assert.Equal(exitCode, said["exitCode"]);
             Assert.Equal(closed, said.ContainsKey("closed"));
-            Assert.Equal(!closed, said["log"].Contains("Stand-in: operating system asked to Shutdown"));
+            Assert.Equal(!closed, said["log"].Contains("Stand-in: shutdown.exe /s /f /t 00 asked"));
         }
 
         [Fact]

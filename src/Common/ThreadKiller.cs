@@ -8,10 +8,15 @@ namespace Torrimex.Navsuite.Common
 
         /// <summary>
         /// Interrupts the thread, waits briefly for it to end, aborts it if it has not, and
-        /// clears the reference.
+        /// clears the reference. The calling thread itself is aborted at once.
         /// </summary>
         public static void Kill(ref Thread thread)
         {
+            if (thread == Thread.CurrentThread)
+            {
+                thread = null;
+                Thread.CurrentThread.Abort();
+            }
             if (thread != null)
             {
                 thread.Interrupt();
