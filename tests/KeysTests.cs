@@ -167,6 +167,21 @@ namespace Torrimex.Navsuite.Tests
         }
 
         [Fact]
+        public void ARightClickSwitchesToTheArrowCursorThenActsAsCross()
+        {
+            Dictionary<string, string> said = Run("keys");
+
+            Assert.Equal("ArrowRight", said["cursorAfterRightClick"]);
+            Assert.Equal("none", said["dialogAfterSecondRightClick"]);
+        }
+
+        [Fact]
+        public void LorneviaLongF2ShowsTheCrossHairCursor()
+        {
+            Assert.Equal("CrossHair", Run("keys_lornevia")["cursorAfterLongF2"]);
+        }
+
+        [Fact]
         public void TheCursorHidesAfterASecondAndShowsOnAMove()
         {
             Dictionary<string, string> said = Run("keys");

@@ -490,6 +490,10 @@ namespace Torrimex.Navsuite.UI
                         paneZoneSize = AppSettingsHelper.BumpZoneSize;
                     }
                     break;
+
+                default:
+                    CursorManager.Instance.CursorType = cursorType;
+                    break;
             }
 
             if (paneZoneSize != 0 && _activePane != null)
