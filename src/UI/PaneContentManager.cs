@@ -87,10 +87,9 @@ namespace Torrimex.Navsuite.UI
         private string[] _savedStateData;
         /// <summary>
         /// Null means not yet read; the StickyMenu getter loads it from LocalSetupProperties on
-        /// first use. It starts as true, so that load only happens after something sets it back to
-        /// null.
+        /// first use, so the setting saved at the last run is read back.
         /// </summary>
-        private bool? _stickyMenu = true;
+        private bool? _stickyMenu = null;
         private HybridDictionary _volatilePaneCache;
         private List<ApplicationType> _temporarilyDisabled = new List<ApplicationType>();
 

@@ -335,14 +335,15 @@ namespace Torrimex.Navsuite.Applications.Common
         }
 
         /// <summary>
-        /// The active pane has a border of the text colour.
+        /// The active pane has a border of the text colour, the others one of the theme's
+        /// inactive border colour.
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            if (_active)
+            if (_active || _theme != null)
             {
-                using (Pen pen = new Pen(ForeColor, 2))
+                using (Pen pen = new Pen(_active ? ForeColor : _theme.GetColor("PaneInactiveBorderColor"), 2))
                 {
                     e.Graphics.DrawRectangle(pen, 1, 1, Width - 2, Height - 2);
                 }
