@@ -345,6 +345,76 @@ namespace Torrimex.Navsuite.Harness
                     Click("btnQuit");
                 }));
         }
+
+        private static QuickAccessForm QuickAccess
+        {
+            get { return Get<QuickAccessForm>(frmMain.Instance, "_quickAccessForm"); }
+        }
+
+        /// <summary>
+        /// The quick-access form on show: its title, its page buttons and the selected one.
+        /// </summary>
+        private static string QuickAccessShown
+        {
+            get
+            {
+                QuickAccessForm form = QuickAccess;
+                IEnumerable<string> buttons = Get<System.Collections.ArrayList>(form, "_buttonsList").Cast<MultiButton>().Select(b => b.Name + "=" + b.Text);
+                return Get<Label>(form, "_lblTitle").Text + "|" + string.Join(",", buttons) + "|" + form.CurrentSelection;
+            }
+        }
+
+        /// <summary>
+        /// Quick keys F10/F11/F12: a sequence of keys, then Enter (or Esc, or the timeout), and
+        /// the page shown after it.
+        /// </summary>
+        private static bool Scenario_pages_quick()
+        {
+            List<Func<bool>> steps = new List<Func<bool>>();
+            string[][] sequences =
+            {
+                new[] { "F10", "Return" },
+                new[] { "F10", "F10", "Return" },
+                new[] { "F10", "F10", "Return" },
+                new[] { "F10", "F10", "Return" },
+                new[] { "F11", "Down", "Down", "Return" },
+                new[] { "F12", "Up", "Return" },
+                new[] { "F10", "F11", "Return" },
+                new[] { "F12", "Escape" },
+                new[] { "F12", "F12" }
+            };
+            for (int i = 0; i < sequences.Length; i++)
+            {
+                string[] sequence = sequences[i];
+                string name = "quick" + i;
+                steps.Add(Do(() =>
+                {
+                    foreach (string key in sequence)
+                    {
+                        if (key == "Return" || key == "Escape")
+                        {
+                            Say(name + "Form", QuickAccessShown);
+                        }
+                        Press((Keys)Enum.Parse(typeof(Keys), key));
+                    }
+                }));
+                steps.Add(Wait(sequence[sequence.Length - 1].StartsWith("F") ? 3500 : 300));
+                steps.Add(Do(() => Say(name, Get<string>(Panes, "_currentPageID") + "|" + (QuickAccess == null))));
+            }
+            return RunSteps(steps.ToArray());
+        }
+
+        /// <summary>
+        /// After a start with PreLoadApplicationList: the applications made, the panes each keeps.
+        /// </summary>
+        private static bool Scenario_pages_preload()
+        {
+            Dictionary<string, ApplicationBase> applications = Get<Dictionary<string, ApplicationBase>>(ApplicationManager.Instance, "myApplications");
+            Say("applications", string.Join(",", applications.Keys.OrderBy(k => k)));
+            Say("keptPanes", string.Join(",", applications.OrderBy(a => a.Key).Select(a => a.Key + "=" + string.Join("+",
+                ((List<PaneBaseControl>)typeof(ApplicationBase).GetField("_freePanes", Members).GetValue(a.Value)).Select(p => p.GetType().Name)))));
+            return true;
+        }
         #endregion
     }
 }
