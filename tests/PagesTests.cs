@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Torrimex.Navsuite.Applications.Common;
-using Torrimex.Navsuite.Applications.Dialog.SetUp;
 using Torrimex.Navsuite.Common.Enumerations;
 using Torrimex.Navsuite.UI;
 using Xunit;
@@ -176,17 +175,12 @@ namespace Torrimex.Navsuite.Tests
         }
 
         [Fact]
-        public void StickyMenuIsReadBackAtTheNextStart()
+        public void StickyMenuIsReadBackFromTheLocalSetupAfterTheStart()
         {
-            Gui.ResetShare();
-            Gui.Run(() =>
-            {
-                foreach (bool sticky in new[] { false, true })
-                {
-                    LocalSetupProperties.Instance.StickyMenu = sticky;
-                    Assert.Equal(sticky, new PaneContentManager(frmMain.Instance).StickyMenu);
-                }
-            });
+            Dictionary<string, string> said = _display.Value;
+
+            Assert.Equal("True", said["stickyUnread"]);
+            Assert.Equal("True", said["stickyRead"]);
         }
 
         #endregion

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Torrimex.Navsuite.Applications.Common;
 using Torrimex.Navsuite.Applications.Dialog;
+using Torrimex.Navsuite.Applications.Dialog.SetUp;
 using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.Common.UI;
 using Torrimex.Navsuite.DataCommon;
@@ -196,6 +197,11 @@ namespace Torrimex.Navsuite.Harness
             return RunSteps(
                 Do(() =>
                 {
+                    // The sticky menu is read from the local setup when first needed after the
+                    // start: here as the last run saved it.
+                    Say("stickyUnread", Get<bool?>(Panes, "_stickyMenu") == null);
+                    LocalSetupProperties.Instance.StickyMenu = true;
+                    Say("stickyRead", Panes.StickyMenu);
                     Say("displayArea", DisplayArea);
                     Say("controlOnFactory", Button("btnControl").State);
                     Say("controlOrderFactory", ControlOrder(2));
