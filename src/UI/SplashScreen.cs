@@ -196,7 +196,6 @@ PublicKey =
         {
             this.SuspendLayout();
 
-            AutoScaleBaseSize = new Size(5, 13);
             BackColor = Color.Black;
 
             StartPosition = FormStartPosition.Manual;

@@ -1586,7 +1586,6 @@ namespace Torrimex.Navsuite.UI
             // 
             // frmMain
             // 
-            AutoScaleBaseSize = new Size(5, 13);
             BackColor = Color.Black;
             ClientSize = new Size(800, 600);
             Cursor = Cursors.Default;

@@ -130,7 +130,7 @@ namespace Torrimex.Navsuite.Harness
             }
         }
 
-        private static string ActiveName
+        private static string ActivePaneName
         {
             get { return Panes.ActivePane.GetType().Name + "@" + Panes.ActivePane.PanePosition; }
         }
@@ -210,7 +210,7 @@ namespace Torrimex.Navsuite.Harness
                     Press(Keys.F2);
                     Say("display2", DialogName + "|" + Button("btnSaveCurrentPage").State);
                     Press(Keys.F2);
-                    Say("display3", DialogName + "|" + ActiveName);
+                    Say("display3", DialogName + "|" + ActivePaneName);
                 }),
                 Do(() =>
                 {
@@ -244,7 +244,7 @@ namespace Torrimex.Navsuite.Harness
                     Panes.HandlePageSelectorButton(new[] { "Page", "Select" });
                     Say("select1", DialogName);
                     Panes.HandlePageSelectorButton(new[] { "Page", "Select" });
-                    Say("select2", DialogName + "|" + ActiveName);
+                    Say("select2", DialogName + "|" + ActivePaneName);
                 }));
         }
 
@@ -264,11 +264,11 @@ namespace Torrimex.Navsuite.Harness
                     Press(Keys.F2);
                     Say("cancelOpen", DialogName + "|" + Get<object>(Panes, "_currentLayout"));
                     Click("btnCancel");
-                    Say("cancel", DialogName + "|" + Get<object>(Panes, "_currentLayout") + "|" + ActiveName);
+                    Say("cancel", DialogName + "|" + Get<object>(Panes, "_currentLayout") + "|" + ActivePaneName);
                     Press(Keys.F2);
                     Click("btnCurrentPane");
                     Click("btnSounder");
-                    Say("currentPane", PageShown + "|" + ActiveName);
+                    Say("currentPane", PageShown + "|" + ActivePaneName);
                 }),
                 Do(() =>
                 {
@@ -332,11 +332,11 @@ namespace Torrimex.Navsuite.Harness
                 Wait(500),
                 Do(() =>
                 {
-                    Say("setupOtherClosed", DialogName + "|" + ActiveName);
+                    Say("setupOtherClosed", DialogName + "|" + ActivePaneName);
                     Press(Keys.F2);
                     Click("btnSetup");
                     Click("btnCancel");
-                    Say("setupCancel", DialogName + "|" + ActiveName);
+                    Say("setupCancel", DialogName + "|" + ActivePaneName);
                     Press(Keys.F2);
                     Click("btnSetup");
                     Click("btnMinimise");

@@ -33,7 +33,7 @@ namespace Torrimex.Navsuite.Applications.Dialog.SetUp
 
         public bool StickyMenu
         {
-            get { return bool.Parse(Read("StickyMenu", bool.FalseString)); }
+            get { return bool.Parse(Read("StickyMenu", bool.TrueString)); }
             set { Write("StickyMenu", value.ToString()); }
         }
 
