@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Torrimex.Navsuite.Applications.Common;
+using Torrimex.Navsuite.Common;
 using Torrimex.Toolkit.LanguageTranslation;
 
 namespace Torrimex.Navsuite.ServerStatusTracking
@@ -9,7 +10,8 @@ namespace Torrimex.Navsuite.ServerStatusTracking
     /// <summary>
     /// The window telling the user the state of the master node. It is needed while no master
     /// is available (no status flags set); it is held back while InhibitMasterStatusDialog is
-    /// set (the splash screen is up). Closing it raises MasterStatusDialogClosed.
+    /// set (the splash screen is up). Closing it raises MasterStatusDialogClosed. The master
+    /// status changes on a timer thread, so showing and closing are done on the GUI thread.
     /// </summary>
     public class MasterStatusDialog : Form
     {
@@ -65,9 +67,15 @@ namespace Torrimex.Navsuite.ServerStatusTracking
             {
                 ShowMasterStatusDialog(args, paneContentManager);
             }
-            else if (_dialog != null)
+            else
             {
-                _dialog.Close();
+                SingletonApplicationContext.Invoke(new MethodInvoker(() =>
+                {
+                    if (_dialog != null)
+                    {
+                        _dialog.Close();
+                    }
+                }));
             }
         }
 
@@ -75,6 +83,11 @@ namespace Torrimex.Navsuite.ServerStatusTracking
         /// Shows the dialog with the status (or updates the one on show).
         /// </summary>
         public static void ShowMasterStatusDialog(MasterStatusChangedEventArgs args, IPaneContentManager paneContentManager)
+        {
+            SingletonApplicationContext.Invoke(new MethodInvoker(() => Show(args)));
+        }
+
+        private static void Show(MasterStatusChangedEventArgs args)
         {
             if (_dialog == null)
             {
