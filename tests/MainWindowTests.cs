@@ -16,7 +16,7 @@ namespace Torrimex.Navsuite.Tests
         /// Runs a harness scenario in a copy of the program's folder, with the settings changed,
         /// and returns the "name=value" lines it printed.
         /// </summary>
-        private static Dictionary<string, string> Start(string scenario, params string[] settings)
+        internal static Dictionary<string, string> Start(string scenario, params string[] settings)
         {
             string source = AppDomain.CurrentDomain.BaseDirectory;
             string folder = Path.Combine(Path.GetTempPath(), "navsuite-" + Guid.NewGuid());

@@ -238,9 +238,14 @@ namespace Torrimex.Navsuite.Harness
                 },
                 () =>
                 {
-                    _otherNodePublishing = false;
                     NetworkChanged(false);
                     return true;
+                },
+                () =>
+                {
+                    // This node's own status goes stale first, then the master's stops coming.
+                    _otherNodePublishing = NodeStatusRegister.Instance.Online;
+                    return !_otherNodePublishing;
                 },
                 () => MasterFlags == MasterStatusFlags.None && Wait(500),
                 () =>
