@@ -101,6 +101,11 @@ namespace Torrimex.Navsuite.Common
             {
                 return;
             }
+            if (args == null && method is EventHandler)
+            {
+                // As Windows Forms calls an event handler given no arguments.
+                args = new object[] { null, EventArgs.Empty };
+            }
             Control marshaller = _marshaller;
             if (marshaller == null || !marshaller.InvokeRequired)
             {
