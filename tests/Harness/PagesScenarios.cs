@@ -53,7 +53,7 @@ namespace Torrimex.Navsuite.Harness
         /// <summary>
         /// A step that lets the program run for a while (timers, closing forms) before the next.
         /// </summary>
-        private static Func<bool> Wait(int milliseconds)
+        private static Func<bool> PauseFor(int milliseconds)
         {
             return Do(() => _pagesWaitUntil = DateTime.Now.AddMilliseconds(milliseconds));
         }
@@ -61,11 +61,6 @@ namespace Torrimex.Navsuite.Harness
         #endregion
 
         #region What the user does
-
-        private static PaneContentManager Panes
-        {
-            get { return frmMain.Instance.PaneContentManager; }
-        }
 
         /// <summary>
         /// Keys pressed and released on the main window, through the program's message filter.
@@ -322,14 +317,14 @@ namespace Torrimex.Navsuite.Harness
                     // scenario's next tick reads it.
                     frmMain.Instance.BeginInvoke(new MethodInvoker(() => Click("btnLanguage")));
                 }),
-                Wait(500),
+                PauseFor(500),
                 Do(() =>
                 {
                     Form box = Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MessageBoxForm");
                     Say("setupOther", box.GetType().GetField("msgbox_text", Members).GetValue(box));
                     box.Close();
                 }),
-                Wait(500),
+                PauseFor(500),
                 Do(() =>
                 {
                     Say("setupOtherClosed", DialogName + "|" + ActivePaneName);
@@ -404,7 +399,7 @@ namespace Torrimex.Navsuite.Harness
                         Press((Keys)Enum.Parse(typeof(Keys), key));
                     }
                 }));
-                steps.Add(Wait(sequence[sequence.Length - 1].StartsWith("F") ? 3500 : 300));
+                steps.Add(PauseFor(sequence[sequence.Length - 1].StartsWith("F") ? 3500 : 300));
                 steps.Add(Do(() => Say(name, Get<string>(Panes, "_currentPageID") + "|" + (QuickAccess == null))));
             }
             return RunSteps(steps.ToArray());
