@@ -139,6 +139,16 @@ namespace Torrimex.Navsuite.Tests
             Assert.Equal(guiThread, probe.ThreadId);
         }
 
+        [Fact]
+        public void AnEventHandlerInvokedWithoutArgumentsGetsEmptyEventArgs()
+        {
+            EventArgs received = null;
+
+            Gui.Run(() => SingletonApplicationContext.Invoke(new EventHandler((sender, e) => received = e), true));
+
+            Assert.Same(EventArgs.Empty, received);
+        }
+
         #endregion
 
         #region Node configuration and master
