@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System.IO;
+using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.DataCommon;
 
 namespace Torrimex.Navsuite.SharedUI
@@ -17,9 +17,9 @@ namespace Torrimex.Navsuite.SharedUI
             get { return _instance; }
         }
 
-        private static string SettingsFile
+        private static SettingsFile Settings
         {
-            get { return Path.Combine(DataDirectoryHelper.GUIUserSettingsPath, "GUIUserSettings.txt"); }
+            get { return new SettingsFile(Path.Combine(DataDirectoryHelper.GUIUserSettingsPath, "GUIUserSettings.txt")); }
         }
 
         /// <summary>
@@ -27,41 +27,12 @@ namespace Torrimex.Navsuite.SharedUI
         /// </summary>
         public string GetSetting(string name)
         {
-            string value;
-            return Load().TryGetValue(name, out value) ? value : null;
+            return Settings.Get(name);
         }
 
         public void SaveSetting(string name, string value)
         {
-            lock (this)
-            {
-                Dictionary<string, string> settings = Load();
-                settings[name] = value;
-                List<string> lines = new List<string>();
-                foreach (KeyValuePair<string, string> setting in settings)
-                {
-                    lines.Add(setting.Key + "=" + setting.Value);
-                }
-                Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
-                File.WriteAllLines(SettingsFile, lines.ToArray());
-            }
-        }
-
-        private static Dictionary<string, string> Load()
-        {
-            Dictionary<string, string> settings = new Dictionary<string, string>();
-            if (File.Exists(SettingsFile))
-            {
-                foreach (string line in File.ReadAllLines(SettingsFile))
-                {
-                    int split = line.IndexOf('=');
-                    if (split > 0)
-                    {
-                        settings[line.Substring(0, split)] = line.Substring(split + 1);
-                    }
-                }
-            }
-            return settings;
+            Settings.Set(name, value);
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
 using Torrimex.Navsuite.Common;
 using Torrimex.Toolkit.LanguageTranslation;
@@ -21,63 +19,20 @@ namespace Torrimex.Navsuite.Applications.Dialog.SetUp
             get { return _instance; }
         }
 
-        private static string SettingsFile
+        private static SettingsFile Settings
         {
-            get { return Path.Combine(AppSettingsHelper.NSDataDirectory, Path.Combine("LocalSetup", Path.Combine("Current", "LocalSetup.txt"))); }
+            get { return new SettingsFile(Path.Combine(AppSettingsHelper.NSDataDirectory, Path.Combine("LocalSetup", Path.Combine("Current", "LocalSetup.txt")))); }
         }
 
         public string SystemLanguage
         {
-            get { return Read("SystemLanguage", LT.DefaultLanguage); }
+            get { return Settings.Get("SystemLanguage") ?? LT.DefaultLanguage; }
         }
 
         public bool StickyMenu
         {
-            get { return bool.Parse(Read("StickyMenu", bool.TrueString)); }
-            set { Write("StickyMenu", value.ToString()); }
+            get { return bool.Parse(Settings.Get("StickyMenu") ?? bool.TrueString); }
+            set { Settings.Set("StickyMenu", value.ToString()); }
         }
-
-        #region Private helpers
-
-        private static Dictionary<string, string> Load()
-        {
-            Dictionary<string, string> settings = new Dictionary<string, string>();
-            if (File.Exists(SettingsFile))
-            {
-                foreach (string line in File.ReadAllLines(SettingsFile))
-                {
-                    int split = line.IndexOf('=');
-                    if (split > 0)
-                    {
-                        settings[line.Substring(0, split)] = line.Substring(split + 1);
-                    }
-                }
-            }
-            return settings;
-        }
-
-        private string Read(string name, string defaultValue)
-        {
-            string value;
-            return Load().TryGetValue(name, out value) ? value : defaultValue;
-        }
-
-        private void Write(string name, string value)
-        {
-            lock (this)
-            {
-                Dictionary<string, string> settings = Load();
-                settings[name] = value;
-                List<string> lines = new List<string>();
-                foreach (KeyValuePair<string, string> setting in settings)
-                {
-                    lines.Add(setting.Key + "=" + setting.Value);
-                }
-                Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
-                File.WriteAllLines(SettingsFile, lines.ToArray());
-            }
-        }
-
-        #endregion
     }
 }
