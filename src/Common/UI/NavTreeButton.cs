@@ -5,8 +5,7 @@ using System.Windows.Forms;
 namespace Torrimex.Navsuite.Common.UI
 {
     /// <summary>
-    /// A flat button showing its title; a click, or Enter or Space while it has the focus,
-    /// raises ButtonClicked.
+    /// A flat button showing its title; a click raises ButtonClicked.
     /// </summary>
     public class NavTreeButton : Control
     {
@@ -34,20 +33,10 @@ namespace Torrimex.Navsuite.Common.UI
         protected override void OnClick(EventArgs e)
         {
             base.OnClick(e);
-            OnButtonClicked();
-        }
-
-        protected override bool IsInputKey(Keys keyData)
-        {
-            return keyData == Keys.Enter || keyData == Keys.Space || base.IsInputKey(keyData);
-        }
-
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            base.OnKeyDown(e);
-            if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Space)
+            EventHandler handler = ButtonClicked;
+            if (handler != null)
             {
-                OnButtonClicked();
+                handler(this, EventArgs.Empty);
             }
         }
 
@@ -67,15 +56,6 @@ namespace Torrimex.Navsuite.Common.UI
         {
             base.OnBackColorChanged(e);
             Invalidate();
-        }
-
-        private void OnButtonClicked()
-        {
-            EventHandler handler = ButtonClicked;
-            if (handler != null)
-            {
-                handler(this, EventArgs.Empty);
-            }
         }
     }
 }
