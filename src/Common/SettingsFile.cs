@@ -4,7 +4,7 @@ using System.IO;
 namespace Torrimex.Navsuite.Common
 {
     /// <summary>
-    /// A settings file of "name=value" lines.
+    /// A settings file of "name=value" lines (spaces around the name and the value are ignored).
     /// </summary>
     public class SettingsFile
     {
@@ -50,7 +50,7 @@ namespace Torrimex.Navsuite.Common
                     int split = line.IndexOf('=');
                     if (split > 0)
                     {
-                        settings[line.Substring(0, split)] = line.Substring(split + 1);
+                        settings[line.Substring(0, split).Trim()] = line.Substring(split + 1).Trim();
                     }
                 }
             }

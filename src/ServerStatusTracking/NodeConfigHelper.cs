@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.DataCommon;
 
@@ -49,7 +47,7 @@ namespace Torrimex.Navsuite.ServerStatusTracking
 
         public string MasterNode
         {
-            get { return Read()[MasterNodeKey]; }
+            get { return Settings.Get(MasterNodeKey); }
             set
             {
                 string previous = MasterNode;
@@ -58,7 +56,7 @@ namespace Torrimex.Navsuite.ServerStatusTracking
                     return;
                 }
                 Raise(MasterNodeChanging, value, previous);
-                Write(MasterNodeKey, value);
+                Settings.Set(MasterNodeKey, value);
                 Raise(MasterNodeSet, value, previous);
             }
         }
@@ -73,43 +71,28 @@ namespace Torrimex.Navsuite.ServerStatusTracking
 
         public bool SimulateMode
         {
-            get
-            {
-                string value;
-                return Read().TryGetValue(SimulateModeKey, out value) && bool.Parse(value);
-            }
+            get { return bool.Parse(Settings.Get(SimulateModeKey) ?? bool.FalseString); }
         }
 
         #endregion
 
         #region File
 
-        private static string FilePath
+        /// <summary>
+        /// The node config file, copied from the shipped default when missing.
+        /// </summary>
+        private SettingsFile Settings
         {
-            get { return Path.Combine(DataDirectoryHelper.NodeConfigPath, FileName); }
-        }
-
-        private Dictionary<string, string> Read()
-        {
-            lock (_lock)
+            get
             {
-                if (!File.Exists(FilePath))
+                lock (_lock)
                 {
-                    FileSystemHelper.CopyDirectory(DataDirectoryHelper.NodeConfigDefaultPath, DataDirectoryHelper.NodeConfigPath, new string[] { FileName });
+                    if (!File.Exists(Path.Combine(DataDirectoryHelper.NodeConfigPath, FileName)))
+                    {
+                        FileSystemHelper.CopyDirectory(DataDirectoryHelper.NodeConfigDefaultPath, DataDirectoryHelper.NodeConfigPath, new string[] { FileName });
+                    }
                 }
-                return File.ReadAllLines(FilePath)
-                    .Where(line => line.Contains("="))
-                    .ToDictionary(line => line.Substring(0, line.IndexOf('=')).Trim(), line => line.Substring(line.IndexOf('=') + 1).Trim());
-            }
-        }
-
-        private void Write(string key, string value)
-        {
-            lock (_lock)
-            {
-                Dictionary<string, string> settings = Read();
-                settings[key] = value;
-                File.WriteAllLines(FilePath, settings.Select(pair => pair.Key + "=" + pair.Value));
+                return new SettingsFile(Path.Combine(DataDirectoryHelper.NodeConfigPath, FileName));
             }
         }
 
