@@ -136,6 +136,59 @@ namespace Torrimex.Navsuite.Harness
             }
         }
 
+        #region Input as Windows gives it, through the program's message filter
+
+        private const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101;
+
+        /// <summary>
+        /// A message to the target, through the program's message filter; true when it was
+        /// swallowed there.
+        /// </summary>
+        private static bool Send(Control target, int msg, IntPtr wParam)
+        {
+            Message message = Message.Create(target.Handle, msg, wParam, IntPtr.Zero);
+            return NavSuiteStartup.Instance.NavsuiteMessageFilter.PreFilterMessage(ref message);
+        }
+
+        private static bool Down(Keys key)
+        {
+            return Send(frmMain.Instance, WM_KEYDOWN, new IntPtr((int)key));
+        }
+
+        private static bool Up(Keys key)
+        {
+            return Send(frmMain.Instance, WM_KEYUP, new IntPtr((int)key));
+        }
+
+        /// <summary>
+        /// A key pressed and released on the main window.
+        /// </summary>
+        private static void Key(Keys key)
+        {
+            Down(key);
+            Up(key);
+        }
+
+        /// <summary>
+        /// Ctrl and a letter: the filter passes the letter on, and the form gets its key event
+        /// with Ctrl held.
+        /// </summary>
+        private static void Ctrl(Keys key)
+        {
+            Down(Keys.ControlKey);
+            if (!Down(key))
+            {
+                typeof(Control).GetMethod("OnKeyDown", Members).Invoke(frmMain.Instance, new object[] { new KeyEventArgs(Keys.Control | key) });
+            }
+            if (!frmMain.Instance.IsDisposed)
+            {
+                Up(key);
+                Up(Keys.ControlKey);
+            }
+        }
+
+        #endregion
+
         private static void Report()
         {
             frmMain main = frmMain.Instance;

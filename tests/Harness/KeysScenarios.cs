@@ -28,7 +28,7 @@ namespace Torrimex.Navsuite.Harness
     /// </summary>
     internal static partial class Harness
     {
-        private const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_MOUSEMOVE = 0x200, WM_LBUTTONDOWN = 0x201,
+        private const int WM_MOUSEMOVE = 0x200, WM_LBUTTONDOWN = 0x201,
             WM_LBUTTONUP = 0x202, WM_RBUTTONUP = 0x205, WM_MOUSEWHEEL = 0x20A;
 
         private static List<Action> _keySteps;
@@ -376,46 +376,6 @@ namespace Torrimex.Navsuite.Harness
         #endregion
 
         #region Input as Windows gives it
-
-        private static bool Send(Control target, int msg, IntPtr wParam)
-        {
-            Message message = Message.Create(target.Handle, msg, wParam, IntPtr.Zero);
-            return NavSuiteStartup.Instance.NavsuiteMessageFilter.PreFilterMessage(ref message);
-        }
-
-        private static bool Down(Keys key)
-        {
-            return Send(frmMain.Instance, WM_KEYDOWN, new IntPtr((int)key));
-        }
-
-        private static bool Up(Keys key)
-        {
-            return Send(frmMain.Instance, WM_KEYUP, new IntPtr((int)key));
-        }
-
-        private static void Key(Keys key)
-        {
-            Down(key);
-            Up(key);
-        }
-
-        /// <summary>
-        /// Ctrl and a letter: the filter passes the letter on, and the form gets its key event
-        /// with Ctrl held.
-        /// </summary>
-        private static void Ctrl(Keys key)
-        {
-            Down(Keys.ControlKey);
-            if (!Down(key))
-            {
-                typeof(Control).GetMethod("OnKeyDown", Members).Invoke(frmMain.Instance, new object[] { new KeyEventArgs(Keys.Control | key) });
-            }
-            if (!frmMain.Instance.IsDisposed)
-            {
-                Up(key);
-                Up(Keys.ControlKey);
-            }
-        }
 
         private static void Wheel(int delta)
         {

@@ -72,7 +72,7 @@ namespace Torrimex.Navsuite.Harness
                 {
                     SayAlarmUi("busOff");
                     Say("uiModeAfter", SharedModuleManager.UIModeHandler.Mode + "|" + Panes.MenuVisible);
-                    PressMainKey(Keys.Return);
+                    Key(Keys.Return);
                     SayAlarmUi("tick");
                     FromDevice(SimNetMulticastEvents.RaiseBusOn);
                     return Wait(300);
@@ -91,10 +91,10 @@ namespace Torrimex.Navsuite.Harness
                 () =>
                 {
                     Say("chartPageModeAfter", SharedModuleManager.UIModeHandler.Mode + "|" + Panes.MenuVisible);
-                    PressMainKey(Keys.Escape);
+                    Key(Keys.Escape);
                     SayAlarmUi("cross");
                     FromDevice(SimNetMulticastEvents.RaiseBusOn);
-                    PressMainKey(Keys.F7);
+                    Key(Keys.F7);
                     Say("logFormAfterF7", LogFormVisible);
                     FromOtherNode(new AlarmAdminEventArgs());
                     return Wait(300);
@@ -493,18 +493,6 @@ namespace Torrimex.Navsuite.Harness
             while (thread.IsAlive)
             {
                 Application.DoEvents();
-            }
-        }
-
-        /// <summary>
-        /// A key pressed and released on the main window, through the program's message filter.
-        /// </summary>
-        private static void PressMainKey(Keys key)
-        {
-            foreach (int message in new[] { 0x0100, 0x0101 })
-            {
-                Message m = Message.Create(frmMain.Instance.Handle, message, new IntPtr((int)key), IntPtr.Zero);
-                _startup.NavsuiteMessageFilter.PreFilterMessage(ref m);
             }
         }
 

@@ -69,11 +69,7 @@ namespace Torrimex.Navsuite.Harness
         {
             foreach (Keys key in keys)
             {
-                foreach (int message in new[] { 0x0100, 0x0101 })
-                {
-                    Message m = Message.Create(frmMain.Instance.Handle, message, new IntPtr((int)key), IntPtr.Zero);
-                    _startup.NavsuiteMessageFilter.PreFilterMessage(ref m);
-                }
+                Key(key);
             }
         }
 

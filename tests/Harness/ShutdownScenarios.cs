@@ -31,7 +31,7 @@ namespace Torrimex.Navsuite.Harness
             BeginShutdownScenario();
             Directory.CreateDirectory(DataDirectoryHelper.WeatherDataPath);
             File.WriteAllText(Path.Combine(DataDirectoryHelper.WeatherDataPath, "grib.dat"), "weather");
-            PressCtrlZ();
+            Ctrl(Keys.Z);
             return true;
         }
 
@@ -152,21 +152,6 @@ namespace Torrimex.Navsuite.Harness
             Say("mainWindowControlsAfter", frmMain.Instance.Controls.Count);
             string weatherFile = Path.Combine(DataDirectoryHelper.WeatherDataPath, "grib.dat");
             Say("weatherFileAfter", File.Exists(weatherFile));
-        }
-
-        /// <summary>
-        /// Ctrl+Z as Windows delivers it: both keys through the program's message filter, which
-        /// passes the letter on while Ctrl is held, and the letter to the main window's key event.
-        /// </summary>
-        private static void PressCtrlZ()
-        {
-            Message ctrl = Message.Create(frmMain.Instance.Handle, 0x0100, new IntPtr((int)Keys.ControlKey), IntPtr.Zero);
-            Message z = Message.Create(frmMain.Instance.Handle, 0x0100, new IntPtr((int)Keys.Z), IntPtr.Zero);
-            _startup.NavsuiteMessageFilter.PreFilterMessage(ref ctrl);
-            if (!_startup.NavsuiteMessageFilter.PreFilterMessage(ref z))
-            {
-                typeof(Control).GetMethod("OnKeyDown", Members).Invoke(frmMain.Instance, new object[] { new KeyEventArgs(Keys.Control | Keys.Z) });
-            }
         }
 
         /// <summary>
