@@ -17,15 +17,15 @@ namespace Torrimex.Navsuite
 
         public bool PreFilterMessage(ref Message m)
         {
-            // Only WParam is tested first; WM_KEYDOWN is then checked so that one press moves the
-            // selection once.
-            if (m.WParam.ToInt32() == 40) // 40 = Down arrow key
+            // Only keyboard messages (WM_KEYFIRST to WM_KEYLAST) with WParam 40 are taken;
+            // WM_KEYDOWN is then checked so that one press moves the selection once.
+            if (m.WParam.ToInt32() == 40 && m.Msg >= 0x0100 && m.Msg <= 0x0109) // 40 = Down arrow key
             {
                 if (m.Msg == 0x0100) // WM_KEYDOWN = 0x0100
                 {
                     _form.OnKeyDown();
                 }
-                // The down-arrow is swallowed for key-up and other messages too, so the focused
+                // The down-arrow is swallowed for key-up and other key messages too, so the focused
                 // control never sees it and only this filter moves the selection.
                 return true;
             }

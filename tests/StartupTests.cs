@@ -107,6 +107,11 @@ namespace Torrimex.Navsuite.Tests
                     NavTreeButton retry = Gui.Get<NavTreeButton>(form, "btnRetryStartup");
                     Color highlight = retry.BackColor;
 
+                    // Under Mono a paint message after the key carries its code in WParam.
+                    Message paint = Message.Create(IntPtr.Zero, 0x000F, new IntPtr(40), IntPtr.Zero);
+                    Assert.False(filter.PreFilterMessage(ref paint));
+                    Assert.Same(retry, Gui.Get<NavTreeButton>(form, "_currentButton"));
+
                     Assert.True(filter.PreFilterMessage(ref down));
                     Assert.Same(Gui.Get<NavTreeButton>(form, "btnDeleteCurrentData"), Gui.Get<NavTreeButton>(form, "_currentButton"));
                     Assert.Equal(highlight, Gui.Get<NavTreeButton>(form, "btnDeleteCurrentData").BackColor);
