@@ -109,6 +109,7 @@ namespace Torrimex.Navsuite.Tests
             Assert.Equal("Volume", said["sliderTitle"]);
             Assert.Equal("53", said["volumeWhileSliding"]);
             Assert.Equal("53", said["volumeAfterAccept"]);
+            Assert.Equal("False", said["sliderAfterAccept"]);
             Assert.Equal("52", said["volumeWhileSlidingAgain"]);
             Assert.Equal("53", said["volumeAfterCancel"]);
             Assert.Equal("False", said["sliderAfterCancel"]);

@@ -178,7 +178,8 @@ namespace Torrimex.Navsuite.Harness
         }
 
         /// <summary>
-        /// Nav50: F8 shows the volume slider; accept keeps the value, cancel restores it.
+        /// Nav50: F8 shows the volume slider; tick accepts and keeps the value, cross cancels and
+        /// restores it.
         /// </summary>
         private static bool Scenario_keys_nav50()
         {
@@ -192,7 +193,7 @@ namespace Torrimex.Navsuite.Harness
                     Say("sliderTitle", slider.Title);
                     SliderKeys(slider, Keys.PageUp, Keys.PageUp, Keys.Right);
                     Say("volumeWhileSliding", SystemAudio.VolumePercent);
-                    SliderKeys(slider, Keys.Enter);
+                    Key(Keys.Enter);
                     Say("volumeAfterAccept", SystemAudio.VolumePercent);
                     Say("sliderAfterAccept", VolumeSlider() != null);
                 },
@@ -202,7 +203,7 @@ namespace Torrimex.Navsuite.Harness
                     NavSlider slider = VolumeSlider();
                     SliderKeys(slider, Keys.PageDown);
                     Say("volumeWhileSlidingAgain", SystemAudio.VolumePercent);
-                    SliderKeys(slider, Keys.Escape);
+                    Key(Keys.Escape);
                     Say("volumeAfterCancel", SystemAudio.VolumePercent);
                     Say("sliderAfterCancel", VolumeSlider() != null);
                 },

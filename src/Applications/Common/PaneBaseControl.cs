@@ -230,10 +230,15 @@ namespace Torrimex.Navsuite.Applications.Common
         }
 
         /// <summary>
-        /// Tick: closes the top dialog, or presses the focused button.
+        /// Tick: accepts the slider shown in the pane's menu, or closes the top dialog, or presses
+        /// the focused button.
         /// </summary>
         public virtual void HandleTickKey()
         {
+            if (ApplicationMenu.AcceptSubpanel())
+            {
+                return;
+            }
             if (TopDialog != null)
             {
                 TopDialog.Close();
@@ -247,11 +252,14 @@ namespace Torrimex.Navsuite.Applications.Common
         }
 
         /// <summary>
-        /// Cross: closes the top dialog.
+        /// Cross: cancels the slider shown in the pane's menu, or closes the top dialog.
         /// </summary>
         public virtual void HandleCrossKey()
         {
-            CloseDialog();
+            if (!ApplicationMenu.CancelSubpanel())
+            {
+                CloseDialog();
+            }
         }
 
         public void SetMute(bool mute)

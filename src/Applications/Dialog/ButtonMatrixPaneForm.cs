@@ -140,11 +140,11 @@ namespace Torrimex.Navsuite.Applications.Dialog
         }
 
         /// <summary>
-        /// Cross presses the menu's return button when no dialog is open.
+        /// Cross presses the menu's return button when no dialog or slider is open.
         /// </summary>
         public override void HandleCrossKey()
         {
-            if (HasOpenDialogs)
+            if (HasOpenDialogs || ApplicationMenu.HasSubpanel)
             {
                 base.HandleCrossKey();
                 return;

@@ -70,14 +70,30 @@ namespace Torrimex.Navsuite.Common.UI
                     Slide(_largeStep);
                     break;
                 case Keys.Enter:
-                    Raise(ValueChangedCloseSlider);
+                    Accept();
                     break;
                 case Keys.Escape:
-                    if (CancelClicked != null)
-                    {
-                        CancelClicked(this, EventArgs.Empty);
-                    }
+                    Cancel();
                     break;
+            }
+        }
+
+        /// <summary>
+        /// Accepts the value (Enter, or tick): raises ValueChangedCloseSlider.
+        /// </summary>
+        public void Accept()
+        {
+            Raise(ValueChangedCloseSlider);
+        }
+
+        /// <summary>
+        /// Cancels (Escape, or cross): raises CancelClicked.
+        /// </summary>
+        public void Cancel()
+        {
+            if (CancelClicked != null)
+            {
+                CancelClicked(this, EventArgs.Empty);
             }
         }
 

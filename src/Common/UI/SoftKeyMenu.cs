@@ -108,6 +108,32 @@ namespace Torrimex.Navsuite.Common.UI
             subpanel.Focus();
         }
 
+        /// <summary>
+        /// Tick on the menu: the shown sub-panel accepts its value. False when none is shown.
+        /// </summary>
+        public bool AcceptSubpanel()
+        {
+            if (_subpanel == null)
+            {
+                return false;
+            }
+            _subpanel.Accept();
+            return true;
+        }
+
+        /// <summary>
+        /// Cross on the menu: the shown sub-panel cancels. False when none is shown.
+        /// </summary>
+        public bool CancelSubpanel()
+        {
+            if (_subpanel == null)
+            {
+                return false;
+            }
+            _subpanel.Cancel();
+            return true;
+        }
+
         public void RemoveSubpanel()
         {
             if (_subpanel != null)
