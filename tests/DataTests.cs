@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using Torrimex.Navsuite.Core;
 using Torrimex.Navsuite.DatabaseServer;
@@ -15,6 +16,11 @@ namespace Torrimex.Navsuite.Tests
         private static string VersionFolder(int version)
         {
             return Path.Combine(DataDirectoryHelper.CurrentPath(DataType.Routes), version.ToString());
+        }
+
+        private static List<Dictionary<string, string>> Records(string file)
+        {
+            return DataFile.Read(Path.Combine(DataDirectoryHelper.CurrentSchemaCurrentPath(DataType.Routes), file));
         }
 
         private static void WriteRoutesVersion1(string marks)
@@ -50,11 +56,10 @@ namespace Torrimex.Navsuite.Tests
                 new DirectoryInfo(VersionFolder(1)), 1, 2);
 
             Assert.True(DataRecovery.EnsureFilesAreValid(DataType.Routes, 2));
-            UserObjectManager marks = new UserObjectManager(NavSpace.Proxy);
-            Assert.Equal("Reef", marks.Marks[0]["Name"]);
-            Assert.Equal("Event", marks.Marks[0]["Symbol"]);
-            NavSpace.RouteLib.Load(new Torrimex.Navsuite.RoutesTracks.DefaultRouteFactory(NavSpace.Proxy));
-            Assert.Equal("59.9 10.7;60.0 10.8", NavSpace.RouteLib.Routes[0]["Waypoints"]);
+            Dictionary<string, string> mark = Records("Marks.txt")[0];
+            Assert.Equal("Reef", mark["Name"]);
+            Assert.Equal("Event", mark["Symbol"]);
+            Assert.Equal("59.9 10.7;60.0 10.8", Records("Routes.txt")[0]["Waypoints"]);
             Assert.Contains("Migrated Marks.txt of Routes from schema 1 to 2: 1 records, fields added: Symbol",
                 File.ReadAllText(DataDirectoryHelper.DataMigrationLogPath));
         }
@@ -83,8 +88,7 @@ namespace Torrimex.Navsuite.Tests
 
             new UserObjectManager(NavSpace.Proxy).AddEventMark("59.9 10.7");
 
-            UserObjectManager loaded = new UserObjectManager(NavSpace.Proxy);
-            Assert.Equal("59.9 10.7", Assert.Single(loaded.Marks)["Position"]);
+            Assert.Equal("59.9 10.7", Assert.Single(Records("Marks.txt"))["Position"]);
             Assert.True(DataRecovery.EnsureFilesAreValid(DataType.Routes, 2));
         }
     }

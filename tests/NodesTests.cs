@@ -210,11 +210,12 @@ namespace Torrimex.Navsuite.Tests
             {
                 MasterStatusDialog.InhibitMasterStatusDialog = splashUp;
                 MasterStatusDialog.ShowMasterStatusDialogIfNecessary(new MasterStatusChangedEventArgs(flags), null);
-                wasShown = MasterStatusDialog.Current != null;
+                System.Windows.Forms.Form dialog = System.Windows.Forms.Application.OpenForms["MasterStatusDialog"];
+                wasShown = dialog != null;
                 MasterStatusDialog.InhibitMasterStatusDialog = false;
                 if (wasShown)
                 {
-                    MasterStatusDialog.Current.Close();
+                    dialog.Close();
                 }
             });
 

@@ -124,13 +124,11 @@ namespace Torrimex.Navsuite.Tests
         }
 
         [Fact]
-        public void SetupDialogQuitsMinimisesCancelsOrShowsTheEntry()
+        public void SetupDialogQuitsMinimisesOrCancels()
         {
             Dictionary<string, string> said = _selector.Value;
 
-            Assert.Equal("SetupPaneForm|Quit,Minimise,Language,About", said["setup"]);
-            Assert.Equal("Language", said["setupOther"]);
-            Assert.Equal("none|PlainPane@0", said["setupOtherClosed"]);
+            Assert.Equal("SetupPaneForm|Quit,Minimise", said["setup"]);
             Assert.Equal("none|PlainPane@0", said["setupCancel"]);
             Assert.Equal("Minimized", said["minimise"]);
             Assert.Equal("pressed", said["quit"]);

@@ -199,14 +199,14 @@ namespace Torrimex.Navsuite.Tests
                 try
                 {
                     MasterStatusDialog.ShowMasterStatusDialogIfNecessary(noMaster, null);
-                    Assert.Equal(shown, MasterStatusDialog.Current != null);
+                    Assert.Equal(shown, Application.OpenForms["MasterStatusDialog"] != null);
                 }
                 finally
                 {
                     MasterStatusDialog.InhibitMasterStatusDialog = false;
-                    if (MasterStatusDialog.Current != null)
+                    if (Application.OpenForms["MasterStatusDialog"] != null)
                     {
-                        MasterStatusDialog.Current.Close();
+                        Application.OpenForms["MasterStatusDialog"].Close();
                     }
                 }
             });

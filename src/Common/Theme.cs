@@ -29,12 +29,11 @@ namespace Torrimex.Navsuite.Common
         /// Builds a theme from the shared entries and then the theme's own element; image files
         /// are relative to the folder of the data file.
         /// </summary>
-        internal Theme(XmlElement shared, XmlElement theme, string folder, bool borderless)
+        internal Theme(XmlElement shared, XmlElement theme, string folder)
         {
             _folder = folder;
             Name = theme.GetAttribute("name");
             TopMenuVisible = bool.Parse(theme.GetAttribute("topMenuVisible"));
-            Borderless = borderless;
             Read(shared);
             Read(theme);
         }
@@ -42,11 +41,6 @@ namespace Torrimex.Navsuite.Common
         public string Name { get; private set; }
 
         public bool TopMenuVisible { get; private set; }
-
-        /// <summary>
-        /// Whether the theme was asked for a form without a border.
-        /// </summary>
-        public bool Borderless { get; private set; }
 
         #region Lookups
 

@@ -73,7 +73,7 @@ namespace Torrimex.Navsuite.Common
                 {
                     throw new ArgumentException("No theme named " + name, "name");
                 }
-                theme = new Theme((XmlElement)_document.SelectSingleNode("/Themes/Shared"), element, _folder, borderless);
+                theme = new Theme((XmlElement)_document.SelectSingleNode("/Themes/Shared"), element, _folder);
                 _themes[key] = theme;
             }
             return theme;

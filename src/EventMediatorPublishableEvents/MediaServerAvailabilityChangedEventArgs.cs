@@ -7,8 +7,5 @@ namespace Torrimex.Navsuite.EventMediatorPublishableEvents
     /// </summary>
     public class MediaServerAvailabilityChangedEventArgs : PublishableEventArgs
     {
-        public MediaServerAvailabilityChangedEventArgs()
-        {
-        }
     }
 }

@@ -7,8 +7,5 @@ namespace Torrimex.Navsuite.EventMediatorPublishableEvents
     /// </summary>
     public class RereadChartKeyRequestedEventArgs : PublishableEventArgs
     {
-        public RereadChartKeyRequestedEventArgs()
-        {
-        }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Torrimex.Navsuite.DataCommon;
 
 namespace Torrimex.Navsuite.RoutesTracks
@@ -10,21 +9,17 @@ namespace Torrimex.Navsuite.RoutesTracks
     {
         internal const string RoutesFile = "Routes.txt";
 
-        private List<Dictionary<string, string>> _routes = new List<Dictionary<string, string>>();
-
         /// <summary>
         /// False while the route data is being replaced, so nothing is written over it.
         /// </summary>
         public bool FlushEnabled { get; set; } = true;
 
-        public IList<Dictionary<string, string>> Routes
-        {
-            get { return _routes; }
-        }
-
+        /// <summary>
+        /// Reads the routes; a file that is not records of "field=value" lines fails the load.
+        /// </summary>
         public void Load(DefaultRouteFactory factory)
         {
-            _routes = factory.Database.ReadRecords(DataType.Routes, RoutesFile);
+            factory.Database.ReadRecords(DataType.Routes, RoutesFile);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Torrimex.Navsuite.DataCommon;
 
 namespace Torrimex.Navsuite.RoutesTracks
@@ -10,21 +9,17 @@ namespace Torrimex.Navsuite.RoutesTracks
     {
         internal const string TracksFile = "Tracks.txt";
 
-        private List<Dictionary<string, string>> _tracks = new List<Dictionary<string, string>>();
-
         /// <summary>
         /// True while the data is being replaced, so no track command runs over it.
         /// </summary>
         public static bool DisableTrackCommands { get; set; }
 
-        public IList<Dictionary<string, string>> Tracks
-        {
-            get { return _tracks; }
-        }
-
+        /// <summary>
+        /// Reads the tracks; a file that is not records of "field=value" lines fails the load.
+        /// </summary>
         public void Load(DefaultTrackFactory factory)
         {
-            _tracks = factory.Database.ReadRecords(DataType.Tracks, TracksFile);
+            factory.Database.ReadRecords(DataType.Tracks, TracksFile);
         }
     }
 }

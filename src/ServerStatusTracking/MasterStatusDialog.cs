@@ -41,19 +41,6 @@ namespace Torrimex.Navsuite.ServerStatusTracking
         public static event EventHandler MasterStatusDialogClosed;
 
         /// <summary>
-        /// The dialog on show, or null.
-        /// </summary>
-        public static MasterStatusDialog Current
-        {
-            get { return _dialog; }
-        }
-
-        public string StatusText
-        {
-            get { return _text.Text; }
-        }
-
-        /// <summary>
         /// Shows the dialog when no master is available, and closes it once one is; does
         /// nothing while held back or before any status is known.
         /// </summary>

@@ -100,7 +100,7 @@ namespace Torrimex.Navsuite.ServerStatusTracking
         {
             lock (_entries)
             {
-                _entries[machineName] = new NodeStatusRegisterEntry(timeStamp, machineName, masterNode, readyToActAsMaster);
+                _entries[machineName] = new NodeStatusRegisterEntry(timeStamp, readyToActAsMaster);
             }
         }
 

@@ -8,19 +8,13 @@ namespace Torrimex.Navsuite.ServerStatusTracking
     /// </summary>
     public class NodeStatusRegisterEntry
     {
-        public NodeStatusRegisterEntry(DateTime timeStamp, string machineName, string masterNode, bool readyToActAsMaster)
+        public NodeStatusRegisterEntry(DateTime timeStamp, bool readyToActAsMaster)
         {
             TimeStamp = timeStamp;
-            MachineName = machineName;
-            MasterNode = masterNode;
             ReadyToActAsMaster = readyToActAsMaster;
         }
 
         public DateTime TimeStamp { get; private set; }
-
-        public string MachineName { get; private set; }
-
-        public string MasterNode { get; private set; }
 
         public bool ReadyToActAsMaster { get; private set; }
 

@@ -8,14 +8,5 @@ namespace Torrimex.Navsuite.SimNetInterface
     public static class SimnetMulticastEvents
     {
         public static event Action<byte> AddressChanged;
-
-        public static void RaiseAddressChanged(byte simnetAddress)
-        {
-            Action<byte> handler = AddressChanged;
-            if (handler != null)
-            {
-                handler(simnetAddress);
-            }
-        }
     }
 }

@@ -30,11 +30,6 @@ namespace Torrimex.Navsuite.UserObjects
         /// </summary>
         public bool FlushEnabled { get; set; } = true;
 
-        public IList<Dictionary<string, string>> Marks
-        {
-            get { return _marks; }
-        }
-
         /// <summary>
         /// Adds an event mark at the position, with the time, and writes the marks file.
         /// </summary>

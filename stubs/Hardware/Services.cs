@@ -12,9 +12,9 @@ namespace Torrimex.Navsuite.HardwareServiceInterface
     {
         public enum MonitorConnected { No, Yes }
 
-        public MonitorConnected Connected { get; set; }
+        public MonitorConnected Connected { get; }
 
-        public MonitorConnected ConnectedDigitalOnly { get; set; }
+        public MonitorConnected ConnectedDigitalOnly { get; }
     }
 
     public static class HardwareServiceHelper
@@ -22,9 +22,9 @@ namespace Torrimex.Navsuite.HardwareServiceInterface
         /// <summary>
         /// No hardware service runs here.
         /// </summary>
-        public static bool HardwareServiceRunning { get; set; }
+        public static bool HardwareServiceRunning { get; }
 
-        public static CipProxy CipController { get; set; }
+        public static CipProxy CipController { get; }
 
         public static void StartVnibServices()
         {
@@ -45,7 +45,6 @@ namespace Torrimex.Navsuite.CMapHelper
         public static bool ServiceRunning
         {
             get { return _serviceRunning; }
-            set { _serviceRunning = value; }
         }
 
         public static void Restart()

@@ -217,7 +217,7 @@ namespace Torrimex.Navsuite.Harness
                 {
                     Say("masterUnavailable", string.Join("|", NodeConfigHelper.Instance.IsMaster, ModelServer.ModelServer.Running,
                         ModelServerFacade.ProxyValid, NodeStatusRegister.Instance.ReadyToActAsMaster, SharedModuleManager.ChartHandler.MasterAvailable));
-                    Say("masterStatusDialog", MasterStatusDialog.Current == null ? "none" : MasterStatusDialog.Current.StatusText);
+                    Say("masterStatusDialog", MasterStatusShown);
                     Say("redrawnOnUnavailable", _nodes.Redraws > 0);
                     WatchRedraws();
                     _otherNodePublishing = true;
@@ -230,7 +230,7 @@ namespace Torrimex.Navsuite.Harness
                         DateTime.Now - DataCache.Instance.LastRefresh < TimeSpan.FromSeconds(5), ClientChannelHandler.Instance.Initialized,
                         SharedModuleManager.ChartHandler.MasterAvailable, SharedModuleManager.ChartHandler.MasterIsLocal,
                         _nodes.Redraws > 0));
-                    Say("masterStatusDialogAfter", MasterStatusDialog.Current == null ? "none" : MasterStatusDialog.Current.StatusText);
+                    Say("masterStatusDialogAfter", MasterStatusShown);
                     Say("alarmUiOnline", AlarmUi != null);
                     Say("chartHandlerInitializedOnClient", Redrawn(() => FromOtherNode(new MasterChartHandlerInitializedEventArgs(true))));
                     PublishShutdownNodes();
@@ -351,6 +351,18 @@ namespace Torrimex.Navsuite.Harness
         private static bool LogFormVisible
         {
             get { return Get<Form>(AlarmUi, "_logForm").Visible; }
+        }
+
+        /// <summary>
+        /// The master status dialog's text, or "none" when it is not on show.
+        /// </summary>
+        private static string MasterStatusShown
+        {
+            get
+            {
+                Form dialog = OpenForm("MasterStatusDialog");
+                return dialog == null ? "none" : dialog.Controls[0].Text;
+            }
         }
 
         private static MasterStatusFlags MasterFlags

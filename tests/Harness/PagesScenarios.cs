@@ -309,23 +309,6 @@ namespace Torrimex.Navsuite.Harness
                     Press(Keys.F2);
                     Click("btnSetup");
                     Say("setup", DialogName + "|" + string.Join(",", ((ButtonMatrixPaneForm)Panes.ActivePane).MatrixButtons.Select(b => b.Text)));
-                    // The entry shows a message box: pressed from the message loop, so the
-                    // scenario's next tick reads it.
-                    frmMain.Instance.BeginInvoke(new MethodInvoker(() => Click("btnLanguage")));
-                }),
-                PauseFor(500),
-                Do(() =>
-                {
-                    Form box = Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MessageBoxForm");
-                    Say("setupOther", box.GetType().GetField("msgbox_text", Members).GetValue(box));
-                    box.Close();
-                }),
-                PauseFor(500),
-                Do(() =>
-                {
-                    Say("setupOtherClosed", DialogName + "|" + ActivePaneName);
-                    Press(Keys.F2);
-                    Click("btnSetup");
                     Click("btnCancel");
                     Say("setupCancel", DialogName + "|" + ActivePaneName);
                     Press(Keys.F2);

@@ -5,8 +5,5 @@ namespace Torrimex.Navsuite.Applications.Common
     /// </summary>
     public interface IDialogManager
     {
-        bool HasOpenDialogs { get; }
-        void CloseDialog();
-        void CloseAllDialogs();
     }
 }

@@ -1,8 +1,8 @@
 namespace Torrimex.Navsuite.Applications.Dialog
 {
     /// <summary>
-    /// The setup dialog (SetupDialog page): Quit, Minimise and the other setup entries, raising
-    /// "Setup|Entry"; its menu's Cancel raises "Setup|Cancel".
+    /// The setup dialog (SetupDialog page): Quit and Minimise, raising "Setup|Entry"; its menu's
+    /// Cancel raises "Setup|Cancel".
     /// </summary>
     public class SetupPaneForm : ButtonMatrixPaneForm
     {

@@ -5,6 +5,5 @@ namespace Torrimex.Navsuite.Common.UI
     /// </summary>
     public interface IFocusable
     {
-        void HandleFocusRequest(FocusRequest request);
     }
 }

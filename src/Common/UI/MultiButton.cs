@@ -171,11 +171,6 @@ namespace Torrimex.Navsuite.Common.UI
             }
         }
 
-        public void HandleFocusRequest(FocusRequest request)
-        {
-            Focus();
-        }
-
         #endregion
 
         #region Control overrides

@@ -17,14 +17,6 @@ namespace Torrimex.Toolkit.NetworkTools
             get { return _instance; }
         }
 
-        public void Add(Socket socket)
-        {
-            lock (_sockets)
-            {
-                _sockets.Add(socket);
-            }
-        }
-
         public void CloseAll()
         {
             lock (_sockets)
