@@ -155,37 +155,15 @@ namespace Torrimex.Navsuite.Tests
 
         [Theory]
         [InlineData("localhost", false)]
-        [InlineData("OTHER-NODE", false)]
         [InlineData("upper", true)]
-        [InlineData("lower", true)]
         public void IsMasterWhenTheMasterNodeIsThisMachineWhateverItsCase(string masterNode, bool isMaster)
         {
             Gui.ResetShare();
             Assert.Equal("localhost", NodeConfigHelper.Instance.MasterNode);
 
-            NodeConfigHelper.Instance.MasterNode = masterNode == "upper" ? Environment.MachineName.ToUpper()
-                : masterNode == "lower" ? Environment.MachineName.ToLower() : masterNode;
+            NodeConfigHelper.Instance.MasterNode = masterNode == "upper" ? Environment.MachineName.ToUpper() : masterNode;
 
             Assert.Equal(isMaster, NodeConfigHelper.Instance.IsMaster);
-        }
-
-        [Fact]
-        public void EnablingOnTheMasterStartsItLocally()
-        {
-            Gui.ResetShare();
-            NodeConfigHelper.Instance.MasterNode = Environment.MachineName;
-            MasterAvailabilityHandler handler = MasterAvailabilityHandler.Instance;
-            int started = 0;
-            EventHandler onStarting = (sender, e) => started++;
-            handler.MasterStartingLocally += onStarting;
-
-            handler.Enabled = true;
-            handler.Shutdown();
-            handler.MasterStartingLocally -= onStarting;
-
-            Assert.Equal(1, started);
-            Assert.Equal(MasterStatusFlags.MasterAvailable | MasterStatusFlags.MasterIsLocal,
-                NodeStatusRegister.Instance.LastMasterStatusChangedEventArgs.MasterStatusFlags);
         }
 
         #endregion

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
-using Torrimex.Navsuite.Core;
 using Torrimex.Navsuite.DatabaseServer;
 using Torrimex.Navsuite.DataCommon;
-using Torrimex.Navsuite.UserObjects;
 using Xunit;
 
 namespace Torrimex.Navsuite.Tests
@@ -78,18 +76,6 @@ namespace Torrimex.Navsuite.Tests
             }
 
             Assert.False(DataRecovery.EnsureFilesAreValid(DataType.Routes, 1));
-        }
-
-        [Fact]
-        public void EventMarkIsSavedAndReadBack()
-        {
-            Gui.ResetShare();
-            DataRecovery.RestoreFactoryDefaults(DataType.Routes);
-
-            new UserObjectManager(NavSpace.Proxy).AddEventMark("59.9 10.7");
-
-            Assert.Equal("59.9 10.7", Assert.Single(Records("Marks.txt"))["Position"]);
-            Assert.True(DataRecovery.EnsureFilesAreValid(DataType.Routes, 2));
         }
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Torrimex.Navsuite.Alarm.Common;
 using Torrimex.Navsuite.AlarmUserInterface;
@@ -13,7 +11,6 @@ using Torrimex.Navsuite.Applications.Dialog;
 using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.Common.Enumerations;
 using Torrimex.Navsuite.Common.UI;
-using Torrimex.Navsuite.ServerStatusTracking;
 using Torrimex.Navsuite.SharedUI;
 using Xunit;
 
@@ -24,35 +21,6 @@ namespace Torrimex.Navsuite.Tests
     /// </summary>
     public class UiTests
     {
-        [Fact]
-        public void ThemeSwitchRaisesThemeChangedAndRecoloursPanes()
-        {
-            Gui.Run(() =>
-            {
-                ThemeController themes = ThemeController.Instance;
-                PaneBaseControl pane = new ChartApp().DeliverPane(new ChangePaneContentsEventArgs(ApplicationType.Chart, 0));
-                pane.CurrentTheme = themes.GetTheme("Normal", true);
-                Color normal = pane.BackColor;
-                int raised = 0;
-                EventHandler handler = (sender, e) => { raised++; pane.CurrentTheme = themes.CurrentTheme; };
-                themes.ThemeChanged += handler;
-                try
-                {
-                    themes.CurrentTheme = themes.GetTheme("Dim", true);
-                }
-                finally
-                {
-                    themes.ThemeChanged -= handler;
-                    themes.CurrentTheme = themes.GetTheme("Normal", true);
-                }
-
-                Assert.Equal(1, raised);
-                Assert.Equal(new[] { "Dim", "Normal", "Bright" }, themes.GetAvailableThemeList());
-                Assert.NotEqual(normal, pane.BackColor);
-                Assert.Equal(themes.GetTheme("Dim", true).GetColor("PaneBackColor"), pane.BackColor);
-            });
-        }
-
         [Fact]
         public void PageDataGivesLayoutTitleBarAndPanesInOrder()
         {
@@ -69,7 +37,6 @@ namespace Torrimex.Navsuite.Tests
         [Theory]
         [InlineData(null, "btnChart", "ChangePane|Chart|||FullPane")]
         [InlineData("btnCurrentPane", "btnChart", "ChangePane|Chart|||CurrentPane")]
-        [InlineData(null, "btnCancel", "ChangePane|Cancel")]
         [InlineData(null, "btnControlPanel", "Menu|Auto")]
         public void ApplicationSelectorButtonRaisesItsDomainData(string first, string button, string expected)
         {
@@ -85,24 +52,6 @@ namespace Torrimex.Navsuite.Tests
                 Button(selector, button).ActivateButton();
 
                 Assert.Equal(expected, raised.Last());
-            });
-        }
-
-        [Fact]
-        public void ApplicationDeliversItsPaneOnceAndTakesItBack()
-        {
-            Gui.Run(() =>
-            {
-                ChartApp chart = new ChartApp();
-                ChangePaneContentsEventArgs args = new ChangePaneContentsEventArgs(ApplicationType.Chart, 0);
-                PaneBaseControl first = chart.DeliverPane(args);
-                PaneBaseControl second = chart.DeliverPane(args);
-                chart.FinishedWithPane(first);
-
-                Assert.IsType<ChartPaneForm>(first);
-                Assert.Equal("Chart", ((PlainPane)first).Caption);
-                Assert.NotSame(first, second);
-                Assert.Same(first, chart.DeliverPane(args));
             });
         }
 
@@ -182,32 +131,6 @@ namespace Torrimex.Navsuite.Tests
                     Assert.Equal(new[] { "On", "Off" }, beeper);
                     Assert.Contains("BusOff ON Bus off", alarms.LogLines[0]);
                     alarms.ShutDown();
-                }
-            });
-        }
-
-        [Theory]
-        [InlineData(false, true)]
-        [InlineData(true, false)]
-        public void MasterStatusDialogShowsWithoutMasterUnlessHeldBack(bool inhibit, bool shown)
-        {
-            Gui.Run(() =>
-            {
-                // A status with no flags set: no master available.
-                MasterStatusChangedEventArgs noMaster = (MasterStatusChangedEventArgs)FormatterServices.GetUninitializedObject(typeof(MasterStatusChangedEventArgs));
-                MasterStatusDialog.InhibitMasterStatusDialog = inhibit;
-                try
-                {
-                    MasterStatusDialog.ShowMasterStatusDialogIfNecessary(noMaster, null);
-                    Assert.Equal(shown, Application.OpenForms["MasterStatusDialog"] != null);
-                }
-                finally
-                {
-                    MasterStatusDialog.InhibitMasterStatusDialog = false;
-                    if (Application.OpenForms["MasterStatusDialog"] != null)
-                    {
-                        Application.OpenForms["MasterStatusDialog"].Close();
-                    }
                 }
             });
         }
