@@ -131,7 +131,6 @@ namespace Torrimex.Navsuite.Tests
             Assert.Equal("SetupPaneForm|Quit,Minimise", said["setup"]);
             Assert.Equal("none|PlainPane@0", said["setupCancel"]);
             Assert.Equal("Minimized", said["minimise"]);
-            Assert.Equal("pressed", said["quit"]);
             Assert.Equal("False", said["mainWindowVisible"]);
         }
 
@@ -178,7 +177,7 @@ namespace Torrimex.Navsuite.Tests
             Dictionary<string, string> said = _display.Value;
 
             Assert.Equal("True", said["stickyUnread"]);
-            Assert.Equal("True", said["stickyRead"]);
+            Assert.Equal("False", said["stickyRead"]);
         }
 
         #endregion

@@ -189,9 +189,9 @@ namespace Torrimex.Navsuite.Harness
                 Do(() =>
                 {
                     // The sticky menu is read from the local setup when first needed after the
-                    // start: here as the last run saved it.
+                    // start: here as the last run saved it, off (a new unit starts with it on).
                     Say("stickyUnread", Get<bool?>(Panes, "_stickyMenu") == null);
-                    LocalSetupProperties.Instance.StickyMenu = true;
+                    LocalSetupProperties.Instance.StickyMenu = false;
                     Say("stickyRead", Panes.StickyMenu);
                     Say("displayArea", DisplayArea);
                     Say("controlOnFactory", Button("btnControl").State);
@@ -321,7 +321,6 @@ namespace Torrimex.Navsuite.Harness
                     frmMain.Instance.WindowState = FormWindowState.Normal;
                     Press(Keys.F2);
                     Click("btnSetup");
-                    Say("quit", "pressed");
                     Click("btnQuit");
                 }));
         }
