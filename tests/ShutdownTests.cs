@@ -57,6 +57,16 @@ namespace Torrimex.Navsuite.Tests
         }
 
         [Fact]
+        public void AfterTheDisplayDialogIsLeftByEscTheMainWindowHasTheFocusAndCtrlZShutsDown()
+        {
+            Dictionary<string, string> said = MainWindowTests.Start("shutdown_display_esc");
+
+            Assert.Equal("True", said["mainWindowHasFocus"]);
+            Assert.Equal("True", said["closed"]);
+            AssertInOrder(said["log"], "Cross Key", "Starting shutdown", "Calling Application.Exit()");
+        }
+
+        [Fact]
         public void PowerButtonClosesTheMainWindowWithTheConfiguredExitCode()
         {
             Dictionary<string, string> said = MainWindowTests.Start("shutdown_powerdown", "PowerDown", "7");

@@ -2382,6 +2382,7 @@ namespace Torrimex.Navsuite.UI
             // params wraps the single dialog pane in a one-element array, so index 0 refers to it.
             RemoveOldPane(0, this._dialogPane);
             _dialogPane = null;
+            _mainForm.Focus();
         }
 
 

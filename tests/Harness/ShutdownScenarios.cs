@@ -36,6 +36,19 @@ namespace Torrimex.Navsuite.Harness
         }
 
         /// <summary>
+        /// The user opens the Display dialog, leaves it with Esc, then presses Ctrl+Z.
+        /// </summary>
+        private static bool Scenario_shutdown_display_esc()
+        {
+            BeginShutdownScenario();
+            Key(Keys.F2);
+            Key(Keys.Escape);
+            Say("mainWindowHasFocus", frmMain.Instance.ContainsFocus);
+            Ctrl(Keys.Z);
+            return true;
+        }
+
+        /// <summary>
         /// The user presses the power button (this node does not power down all).
         /// </summary>
         private static bool Scenario_shutdown_powerdown()
