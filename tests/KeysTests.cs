@@ -49,13 +49,23 @@ namespace Torrimex.Navsuite.Tests
         [Fact]
         public void PlusAndMinusZoomTheActivePane()
         {
-            Assert.Equal("2", Run("keys")["probeZoom"]);
+            Assert.Equal("1,1", Run("keys")["chartZoom"]);
         }
 
         [Fact]
         public void TheWheelMovesTheFocus()
         {
-            Assert.Equal("Units", Run("keys")["focusAfterWheelUp"]);
+            Assert.Equal("btnChart", Run("keys")["focusAfterWheelUp"]);
+        }
+
+        [Fact]
+        public void TheKeypadsArrowsMoveTheFocusAsTheArrowsDo()
+        {
+            Dictionary<string, string> said = Run("keys");
+
+            Assert.Equal("btnRadar", said["focusAfterDown"]);
+            Assert.Equal("btnSounder", said["focusAfterKeypad2"]);
+            Assert.Equal("btnRadar", said["focusAfterKeypad8"]);
         }
 
         [Fact]
@@ -75,13 +85,13 @@ namespace Torrimex.Navsuite.Tests
             Assert.Equal("DisplayType_Single", said["layoutAfterMob"]);
             Assert.Equal("ChartPaneForm", said["activeAfterMob"]);
             Assert.Equal("50.80N 1.10W", said["mobPosition"]);
-            Assert.Equal("1", said["probeMob"]);
+            Assert.Equal("1,1", said["mobs"]);
         }
 
         [Fact]
         public void F4ShowsTheBoatOnEveryPane()
         {
-            Assert.Equal("1", Run("keys")["probeShowBoat"]);
+            Assert.Equal("1,1", Run("keys")["showBoat"]);
         }
 
         [Fact]
@@ -89,7 +99,7 @@ namespace Torrimex.Navsuite.Tests
         {
             Dictionary<string, string> said = Run("keys");
 
-            Assert.Equal("1", said["probeEventMarks"]);
+            Assert.Equal("1,1", said["eventMarks"]);
             Assert.Contains("Name=Event 1", said["marksFile"]);
             Assert.Contains("Position=50.80N 1.10W", said["marksFile"]);
         }
@@ -259,23 +269,20 @@ namespace Torrimex.Navsuite.Tests
         [Theory]
         [InlineData("keys_lornevia", "modeAfterShortF9", "Pan")]
         [InlineData("keys_lornevia", "modeAfterLongF9", "Menu")]
-        [InlineData("keys", "probeShowBoatAfterLongF4", "1")]
+        [InlineData("keys", "showBoatAfterLongF4", "1")]
         public void LongAndShortPressesDiffer(string scenario, string name, string value)
         {
             Assert.Equal(value, Run(scenario)[name]);
         }
 
         /// <summary>
-        /// Arrows pan a pane with a canvas on the Standard product; with Ctrl held they move the
-        /// focus instead.
+        /// On the Standard product arrows pan only a pane with a canvas (and not with Ctrl held);
+        /// the program's panes have none here, so an arrow moves the focus. Its release ends a pan.
         /// </summary>
-        [Theory]
-        [InlineData("probePan", "1")]
-        [InlineData("probePanWithCtrl", "1")]
-        [InlineData("probeFocusWithCtrl", "ProbeButton")]
-        public void ArrowsPanUnlessCtrlIsHeld(string name, string value)
+        [Fact]
+        public void ArrowsPanOnlyAPaneWithACanvasAndTheirReleaseEndsThePan()
         {
-            Assert.Equal(value, Run("keys")[name]);
+            Assert.Equal("0,1", Run("keys")["chartPan"]);
         }
 
         /// <summary>

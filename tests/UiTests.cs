@@ -181,6 +181,11 @@ namespace Torrimex.Navsuite.Tests
                     Assert.False(alarms.Panel.HasAlarms);
                     Assert.Equal(new[] { "On", "Off" }, beeper);
                     Assert.Contains("BusOff ON Bus off", alarms.LogLines[0]);
+                    // An alarm's values come filled into its message (Alarms.txt's {0}) and show once.
+                    alarms.DoAlarmStateChange("SystemTime", AttributeSetting.Enabled, AttributeSetting.Enabled, default(AttributeSetting), 0,
+                        default(AlarmLevel), default(Audible), State.On, "System time of vm differs from the master's", new[] { "vm" }, string.Empty, default(AttributeSetting));
+                    Assert.Equal("System time of vm differs from the master's", alarms.Panel.AlarmText);
+                    Assert.EndsWith("SystemTime ON System time of vm differs from the master's", alarms.LogLines[0]);
                     alarms.ShutDown();
                 }
             });

@@ -158,7 +158,8 @@ namespace Torrimex.Navsuite.AlarmUserInterface
         public void DoAlarmStateChange(string alarmID, AttributeSetting majorVisualNotification, AttributeSetting minorVisualNotification, AttributeSetting clearsAfterTimeout, int timeOut, AlarmLevel alarmLevel, Audible audible, State state, string message, string[] alarmValues, string alarmUnits, AttributeSetting userSettable)
         {
             bool on = state == State.On;
-            string text = message + (alarmValues != null && alarmValues.Length > 0 ? " " + string.Join(" ", alarmValues) + " " + alarmUnits : string.Empty);
+            // The values are already in the message (AlarmManager fills them in); their units follow it.
+            string text = message + (alarmValues != null && alarmValues.Length > 0 ? " " + alarmUnits : string.Empty);
             _log.Items.Insert(0, DateTime.Now.ToString("HH:mm:ss") + " " + alarmID + (on ? " ON " : " OFF ") + text.Trim());
 
             if (!on)

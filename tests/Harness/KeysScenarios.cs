@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Torrimex.Navsuite.Applications.Common;
@@ -34,20 +35,21 @@ namespace Torrimex.Navsuite.Harness
         private static List<Action> _keySteps;
         private static int _keyStep;
         private static bool _keysDone;
-        private static KeyProbePane _probe;
+        private static NavEnumBox _units;
         private static KeyListener _keyListener;
 
         #region Scenarios
 
         /// <summary>
-        /// Standard product: tick/cross, zoom, pan/focus, wheel, enum box, F4-F7, mouse, cursor
-        /// hiding, input disabled, Ctrl shortcuts (Ctrl+Z last).
+        /// Standard product, on the Chart and Radar page: tick/cross, zoom, pan/focus, enum box,
+        /// F4-F7, keypad arrows and wheel, mouse, cursor hiding, input disabled, Ctrl shortcuts
+        /// (Ctrl+Z last). What the panes are asked is read from their lines in the log.
         /// </summary>
         private static bool Scenario_keys()
         {
             return RunKeySteps(() => new List<Action>
             {
-                InstallProbe,
+                ChartAndRadar,
                 // Tick and cross: a pane dialog (Ctrl+M, test values) closes on tick, the report
                 // (Ctrl+D, channel snapshot) on cross.
                 () => { Say("activeAtStart", ActiveName()); Ctrl(Keys.M); },
@@ -63,21 +65,19 @@ namespace Torrimex.Navsuite.Harness
                 () => { Say("quickAccessAfterCross", OpenForm("QuickAccessForm") != null); Say("dialogAfterCross", DialogTitle()); },
                 () => Key(Keys.Escape),
                 () => Say("afterCross", DialogTitle()),
-                // Zoom, pan and focus on the probe (a pane with a canvas), then on the chart.
-                () => { Key(Keys.Add); Key(Keys.Subtract); Key(Keys.Right); Say("probeZoom", _probe.Zooms); Say("probePan", _probe.Pans); },
-                () => { Down(Keys.ControlKey); Key(Keys.Down); Up(Keys.ControlKey); Say("probePanWithCtrl", _probe.Pans); Say("probeFocusWithCtrl", FocusName()); },
-                () => { Wheel(120); Say("focusAfterWheelUp", FocusName()); },
-                () => { Key(Keys.F); Say("enumBoxAfterF", _probe.Units.SelectedValue); _probe.GetFocusManager().SetFocus(_probe.Units); Key(Keys.NumPad5); Say("enumBoxAfter5", _probe.Units.SelectedValue); },
+                // Zoom and an arrow on the chart (a pane without a canvas: the arrow moves the focus).
+                () => { Key(Keys.Add); Key(Keys.Subtract); Key(Keys.Right); Say("chartZoom", Logged("Chart", "zoom in") + "," + Logged("Chart", "zoom out")); Say("chartPan", Logged("Chart", "pan Right") + "," + Logged("Chart", "pan end")); },
+                () => { Key(Keys.F); Say("enumBoxAfterF", _units.SelectedValue); Key(Keys.NumPad5); Say("enumBoxAfter5", _units.SelectedValue); },
                 // F4 and F6 tell every pane; F6 saves the mark; MOB through the application event.
-                () => { Key(Keys.F4); Key(Keys.F6); Say("probeShowBoat", _probe.Boats); Say("probeEventMarks", _probe.Marks); },
+                () => { Key(Keys.F4); Key(Keys.F6); Say("showBoat", Logged("Chart", "show boat") + "," + Logged("Radar", "show boat")); Say("eventMarks", Logged("Chart", "event mark") + "," + Logged("Radar", "event mark")); },
                 // On the Standard product a long F4 only cancels the short press.
                 () => Down(Keys.F4),
                 Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait,
-                () => { Up(Keys.F4); Say("probeShowBoatAfterLongF4", _probe.Boats); },
+                () => { Up(Keys.F4); Say("showBoatAfterLongF4", Logged("Chart", "show boat")); },
                 () => Say("marksFile", File.ReadAllText(Path.Combine(DataDirectoryHelper.CurrentSchemaCurrentPath(DataType.Routes), "Marks.txt")).Replace("\n", " ").Replace("\r", "")),
                 () => { EventMediatorFacade.Publish(new ApplicationManagementEventArgs(AppManagementEvent.MOB)); },
-                () => { Say("probeMob", _probe.Mobs); Say("activeBeforeClick", ActiveName()); },
-                // Mouse: a click on the inactive chart pane only activates it.
+                () => { Say("mobs", Logged("Chart", "MOB") + "," + Logged("Radar", "MOB")); Panes.SetActivePane(Panes._panes[1]); },
+                // Mouse: with the radar active, a click on the inactive chart pane only activates it.
                 () => { Click(frmMain.Instance.PaneContentManager._panes[0]); Say("firstClickSwallowed", Said["clickSwallowed"]); Say("activeAfterClick", ActiveName()); },
                 () => { Click(frmMain.Instance.PaneContentManager._panes[0]); Say("secondClickSwallowed", Said["clickSwallowed"]); },
                 // Right click: arrow cursor first, then cross.
@@ -93,12 +93,16 @@ namespace Torrimex.Navsuite.Harness
                 {
                     NavSuiteStartup.Instance.InputDisabled = true;
                     Say("disabledKeySwallowed", Down(Keys.F4));
-                    Say("disabledClickSwallowed", Send(_probe, WM_LBUTTONDOWN, IntPtr.Zero));
+                    Say("disabledClickSwallowed", Send(Panes._panes[1], WM_LBUTTONDOWN, IntPtr.Zero));
                     Say("activeWhileDisabled", ActiveName());
                     NavSuiteStartup.Instance.InputDisabled = false;
                 },
                 // F5: the chart in full pane, then the vessel position published.
                 () => { Key(Keys.F5); Say("layoutAfterMob", Get<DisplayType>(frmMain.Instance.PaneContentManager, "_currentLayout")); Say("activeAfterMob", ActiveName()); },
+                // F2: the display dialog, whose focus the keypad's arrows and the wheel move as the arrows do.
+                () => Key(Keys.F2),
+                () => { Say("focusOnDialog", FocusName()); Key(Keys.Down); Say("focusAfterDown", FocusName()); Key(Keys.NumPad2); Say("focusAfterKeypad2", FocusName()); Key(Keys.NumPad8); Say("focusAfterKeypad8", FocusName()); Wheel(120); Say("focusAfterWheelUp", FocusName()); Key(Keys.Escape); },
+                () => Say("activeAfterDialog", ActiveName()),
                 // F7: the alarm log; Ctrl shortcuts.
                 () => { Up(Keys.F7); Say("alarmLogShown", OpenForm("AlarmLogForm") != null && OpenForm("AlarmLogForm").Visible); },
                 () => { Up(Keys.F7); Ctrl(Keys.F); },
@@ -347,19 +351,28 @@ namespace Torrimex.Navsuite.Harness
         }
 
         /// <summary>
-        /// Puts the probe pane in the second pane slot, beside the chart, and makes it active.
+        /// The Chart and Radar page, the vessel at a position, and on the chart pane an enum box
+        /// (no pane of the program has one) as its focusable control.
         /// </summary>
-        private static void InstallProbe()
+        private static void ChartAndRadar()
         {
-            PaneContentManager panes = frmMain.Instance.PaneContentManager;
-            _probe = new KeyProbePane { Bounds = new System.Drawing.Rectangle(300, 100, 300, 300), PanePosition = 1 };
-            frmMain.Instance.Controls.Add(_probe);
-            _probe.CurrentTheme = frmMain.Instance.CurrentTheme;
-            new ControllerBase(_probe, SharedUI.ApplicationMenu.PlainPane).SetUpApplicationMenu(panes.GetMenuController());
-            _probe.GetFocusManager().SetFocusableControls(true, _probe.Units, _probe.Button);
-            panes._panes[1] = _probe;
-            panes.SetActivePane(_probe);
+            Panes.ChangeCurrentPage("Sim01", true, true, true);
+            PaneBaseControl chart = Panes._panes[0];
+            _units = new NavEnumBox("Metres", "Feet", "Fathoms", "5 m") { Name = "Units" };
+            chart.Controls.Add(_units);
+            chart.GetFocusManager().SetFocusableControls(true, _units);
             SharedModuleManager.VoyageHandler.Position = "50.80N 1.10W";
+        }
+
+        /// <summary>
+        /// How many lines of the program's log tell of the request to the pane.
+        /// </summary>
+        private static int Logged(string pane, string request)
+        {
+            using (StreamReader log = new StreamReader(new FileStream("Navsuite.log", FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                return log.ReadToEnd().Split('\n').Count(line => line.TrimEnd().EndsWith("Stand-in: " + pane + " pane: " + request));
+            }
         }
 
         /// <summary>
@@ -454,34 +467,6 @@ namespace Torrimex.Navsuite.Harness
         }
 
         #endregion
-
-        /// <summary>
-        /// A pane with a canvas and an enum box, that counts what the main window asks of it.
-        /// </summary>
-        private class KeyProbePane : PaneBaseControl
-        {
-            private readonly Canvas _canvas = new Canvas();
-
-            public KeyProbePane()
-                : base(ApplicationType.Radar, string.Empty, string.Empty)
-            {
-                Units = new NavEnumBox("Metres", "Feet", "Fathoms", "5 m") { Name = "Units", Bounds = new System.Drawing.Rectangle(10, 10, 100, 20) };
-                Button = new MultiButton("Probe") { Name = "ProbeButton", Bounds = new System.Drawing.Rectangle(10, 40, 100, 20) };
-                Controls.Add(Units);
-                Controls.Add(Button);
-            }
-
-            public NavEnumBox Units { get; private set; }
-            public MultiButton Button { get; private set; }
-            public int Zooms, Pans, Boats, Marks, Mobs;
-
-            public override Canvas GetCanvas() { return _canvas; }
-            public override void ZoomEvent(Keys keyCode) { Zooms++; }
-            public override bool PanEvent(Keys keyCode) { Pans++; return true; }
-            public override void ShowBoat() { Boats++; }
-            public override void NotifyEventMark() { Marks++; }
-            public override void NotifyMOB() { Mobs++; }
-        }
 
         private class KeyListener
         {

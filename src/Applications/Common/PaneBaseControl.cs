@@ -143,15 +143,16 @@ namespace Torrimex.Navsuite.Applications.Common
         }
 
         /// <summary>
-        /// Up and Down move the focus through the pane's focusable controls.
+        /// Up and Down (and Left and Right, and the keypad's arrows 8, 2, 4 and 6) move the focus
+        /// through the pane's focusable controls.
         /// </summary>
         public void FocusTransfer(Keys keyCode)
         {
-            if (keyCode == Keys.Up || keyCode == Keys.Left)
+            if (keyCode == Keys.Up || keyCode == Keys.Left || keyCode == Keys.NumPad8 || keyCode == Keys.NumPad4)
             {
                 _focusManager.GoFocus(FocusRequest.MoveUp);
             }
-            else if (keyCode == Keys.Down || keyCode == Keys.Right)
+            else if (keyCode == Keys.Down || keyCode == Keys.Right || keyCode == Keys.NumPad2 || keyCode == Keys.NumPad6)
             {
                 _focusManager.GoFocus(FocusRequest.MoveDown);
             }
