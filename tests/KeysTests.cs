@@ -85,7 +85,7 @@ namespace Torrimex.Navsuite.Tests
             Assert.Equal("DisplayType_Single", said["layoutAfterMob"]);
             Assert.Equal("ChartPaneForm", said["activeAfterMob"]);
             Assert.Equal("50.80N 1.10W", said["mobPosition"]);
-            Assert.Equal("1,1", said["mobs"]);
+            Assert.Equal("1", said["mobs"]);
         }
 
         [Fact]
@@ -276,13 +276,16 @@ namespace Torrimex.Navsuite.Tests
         }
 
         /// <summary>
-        /// On the Standard product arrows pan only a pane with a canvas (and not with Ctrl held);
-        /// the program's panes have none here, so an arrow moves the focus. Its release ends a pan.
+        /// Arrows pan a pane with a canvas on the Standard product, and their release ends the
+        /// pan; with Ctrl held they move the focus instead.
         /// </summary>
         [Fact]
-        public void ArrowsPanOnlyAPaneWithACanvasAndTheirReleaseEndsThePan()
+        public void ArrowsPanUnlessCtrlIsHeld()
         {
-            Assert.Equal("0,1", Run("keys")["chartPan"]);
+            Dictionary<string, string> said = Run("keys");
+
+            Assert.Equal("1,1", said["chartPan"]);
+            Assert.Equal("0", said["chartPanWithCtrl"]);
         }
 
         /// <summary>

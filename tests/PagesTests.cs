@@ -17,7 +17,8 @@ namespace Torrimex.Navsuite.Tests
     {
         private static readonly Lazy<Dictionary<string, string>> _display = new Lazy<Dictionary<string, string>>(() => MainWindowTests.Start("pages_display"));
         private static readonly Lazy<Dictionary<string, string>> _selector = new Lazy<Dictionary<string, string>>(() => MainWindowTests.Start("pages_selector"));
-        private static readonly Lazy<Dictionary<string, string>> _quick = new Lazy<Dictionary<string, string>>(() => MainWindowTests.Start("pages_quick"));
+        // Arrows pan the chart on the Standard product; on Lornevia Up and Down reach quick access.
+        private static readonly Lazy<Dictionary<string, string>> _quick = new Lazy<Dictionary<string, string>>(() => MainWindowTests.Start("pages_quick", "Product", "Lornevia"));
 
         /// <summary>
         /// The display area "WxH@X,Y" a scenario printed.

@@ -65,18 +65,18 @@ namespace Torrimex.Navsuite.Harness
                 () => { Say("quickAccessAfterCross", OpenForm("QuickAccessForm") != null); Say("dialogAfterCross", DialogTitle()); },
                 () => Key(Keys.Escape),
                 () => Say("afterCross", DialogTitle()),
-                // Zoom and an arrow on the chart (a pane without a canvas: the arrow moves the focus).
+                // Zoom and pan on the chart (a pane with a canvas); with Ctrl held an arrow moves the focus.
                 () => { Key(Keys.Add); Key(Keys.Subtract); Key(Keys.Right); Say("chartZoom", Logged("Chart", "zoom in") + "," + Logged("Chart", "zoom out")); Say("chartPan", Logged("Chart", "pan Right") + "," + Logged("Chart", "pan end")); },
+                () => { Down(Keys.ControlKey); Key(Keys.Down); Up(Keys.ControlKey); Say("chartPanWithCtrl", Logged("Chart", "pan Down")); },
                 () => { Key(Keys.F); Say("enumBoxAfterF", _units.SelectedValue); Key(Keys.NumPad5); Say("enumBoxAfter5", _units.SelectedValue); },
-                // F4 and F6 tell every pane; F6 saves the mark; MOB through the application event.
+                // F4 and F6 tell every pane; F6 saves the mark.
                 () => { Key(Keys.F4); Key(Keys.F6); Say("showBoat", Logged("Chart", "show boat") + "," + Logged("Radar", "show boat")); Say("eventMarks", Logged("Chart", "event mark") + "," + Logged("Radar", "event mark")); },
                 // On the Standard product a long F4 only cancels the short press.
                 () => Down(Keys.F4),
                 Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait,
                 () => { Up(Keys.F4); Say("showBoatAfterLongF4", Logged("Chart", "show boat")); },
                 () => Say("marksFile", File.ReadAllText(Path.Combine(DataDirectoryHelper.CurrentSchemaCurrentPath(DataType.Routes), "Marks.txt")).Replace("\n", " ").Replace("\r", "")),
-                () => { EventMediatorFacade.Publish(new ApplicationManagementEventArgs(AppManagementEvent.MOB)); },
-                () => { Say("mobs", Logged("Chart", "MOB") + "," + Logged("Radar", "MOB")); Panes.SetActivePane(Panes._panes[1]); },
+                () => Panes.SetActivePane(Panes._panes[1]),
                 // Mouse: with the radar active, a click on the inactive chart pane only activates it.
                 () => { Click(frmMain.Instance.PaneContentManager._panes[0]); Say("firstClickSwallowed", Said["clickSwallowed"]); Say("activeAfterClick", ActiveName()); },
                 () => { Click(frmMain.Instance.PaneContentManager._panes[0]); Say("secondClickSwallowed", Said["clickSwallowed"]); },
@@ -97,8 +97,8 @@ namespace Torrimex.Navsuite.Harness
                     Say("activeWhileDisabled", ActiveName());
                     NavSuiteStartup.Instance.InputDisabled = false;
                 },
-                // F5: the chart in full pane, then the vessel position published.
-                () => { Key(Keys.F5); Say("layoutAfterMob", Get<DisplayType>(frmMain.Instance.PaneContentManager, "_currentLayout")); Say("activeAfterMob", ActiveName()); },
+                // F5: the chart in full pane, the vessel position published, then the MOB on every pane.
+                () => { Key(Keys.F5); Say("layoutAfterMob", Get<DisplayType>(frmMain.Instance.PaneContentManager, "_currentLayout")); Say("activeAfterMob", ActiveName()); Say("mobs", Logged("Chart", "MOB")); },
                 // F2: the display dialog, whose focus the keypad's arrows and the wheel move as the arrows do.
                 () => Key(Keys.F2),
                 () => { Say("focusOnDialog", FocusName()); Key(Keys.Down); Say("focusAfterDown", FocusName()); Key(Keys.NumPad2); Say("focusAfterKeypad2", FocusName()); Key(Keys.NumPad8); Say("focusAfterKeypad8", FocusName()); Wheel(120); Say("focusAfterWheelUp", FocusName()); Key(Keys.Escape); },

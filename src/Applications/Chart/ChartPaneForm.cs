@@ -1,6 +1,7 @@
 using Torrimex.Navsuite.Applications.AbstractChart;
 using Torrimex.Navsuite.Applications.Common;
 using Torrimex.Navsuite.Common.Enumerations;
+using Torrimex.Navsuite.UICanvas;
 
 namespace Torrimex.Navsuite.Applications.Chart
 {
@@ -14,6 +15,16 @@ namespace Torrimex.Navsuite.Applications.Chart
             : base(applicationType, subType, view, "Chart", SharedUI.ApplicationMenu.ChartPane)
         {
             Controller = new ChartController(this);
+        }
+
+        private readonly Canvas _canvas = new Canvas();
+
+        /// <summary>
+        /// The chart's drawing surface: the chart pans, so the arrows pan it on the Standard product.
+        /// </summary>
+        public override Canvas GetCanvas()
+        {
+            return _canvas;
         }
 
         /// <summary>
