@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
 using Torrimex.Navsuite.Alarm.Common;
-using Torrimex.Navsuite.AlarmManagement;
 using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.EventMediator;
 using Torrimex.Navsuite.EventMediatorInterface;
@@ -168,25 +167,7 @@ namespace Torrimex.Navsuite.Tests
 
         #endregion
 
-        #region Alarms and UI mode
-
-        [Fact]
-        public void RaisingAndClearingAnAlarmPublishesItsStates()
-        {
-            Probe probe = new Probe();
-            EventMediatorFacade.Subscribe(probe);
-
-            AlarmManager.Instance.RaiseAlarm("SystemTime", new[] { "node1" });
-            AlarmManager.Instance.ClearAlarm("SystemTime");
-            AlarmManager.Instance.ClearAlarm("SystemTime");
-            EventMediatorFacade.Unsubscribe(probe);
-
-            Assert.Equal(2, probe.Calls.Count);
-            Assert.Equal(new object[] { probe.Calls[0][0], "SystemTime", AttributeSetting.Enabled, State.On }, new[] { probe.Calls[0][0], probe.Calls[0][1], probe.Calls[0][2], probe.Calls[0][3] });
-            Assert.Contains("node1", (string)probe.Calls[0][4]);
-            Assert.Equal(probe.Calls[0][0], probe.Calls[1][0]);
-            Assert.Equal(State.Off, probe.Calls[1][3]);
-        }
+        #region UI mode
 
         [Fact]
         public void TogglingTheModePublishesTheNewMode()

@@ -166,6 +166,13 @@ namespace Torrimex.Navsuite.Tests
         }
 
         [Fact]
+        public void TheSystemTimeAlarmNamesThisMachineOnceOnThePanelAndInTheLog()
+        {
+            string text = "System time of " + Environment.MachineName + " differs from the master's";
+            Assert.Equal(text + "|SystemTime ON " + text, _master.Value["systemTimeAlarm"]);
+        }
+
+        [Fact]
         public void TheAlarmUiRunsOnlyWhileThisNodeIsOnline()
         {
             Dictionary<string, string> said = _client.Value;

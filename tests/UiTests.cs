@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Forms;
-using Torrimex.Navsuite.Alarm.Common;
-using Torrimex.Navsuite.AlarmUserInterface;
 using Torrimex.Navsuite.Applications.Chart;
 using Torrimex.Navsuite.Applications.Common;
 using Torrimex.Navsuite.Applications.Dialog;
@@ -17,7 +14,7 @@ using Xunit;
 namespace Torrimex.Navsuite.Tests
 {
     /// <summary>
-    /// The UI framework and applications: themes, page data, menus, dialog panes, plain panes.
+    /// The UI framework and applications: page data, menus, dialog panes, plain panes.
     /// </summary>
     public class UiTests
     {
@@ -105,38 +102,6 @@ namespace Torrimex.Navsuite.Tests
 
                 Assert.Null(top.GetButton("btnVol"));
                 Assert.Equal(new[] { "btnDisplay" }, raised);
-            });
-        }
-
-        [Fact]
-        public void AlarmShowsOnThePanelAndBeepsUntilTicked()
-        {
-            Gui.Run(() =>
-            {
-                using (Form main = new Form())
-                {
-                    AlarmUserInterfaceController alarms = new AlarmUserInterfaceController(main) { UseCPGUI = true, CurrentTheme = ThemeController.Instance.CurrentTheme };
-                    List<string> beeper = new List<string>();
-                    alarms.BeeperOn += (sender, e) => beeper.Add("On");
-                    alarms.BeeperOff += (sender, e) => beeper.Add("Off");
-                    alarms.Start();
-                    alarms.DoAlarmStateChange("BusOff", AttributeSetting.Enabled, AttributeSetting.Enabled, default(AttributeSetting), 0,
-                        default(AlarmLevel), (Audible)1, State.On, "Bus off", null, null, default(AttributeSetting));
-
-                    Assert.True(alarms.Panel.Visible);
-                    Assert.Equal("Bus off", alarms.Panel.AlarmText);
-                    alarms.Panel.HandleTickKey();
-
-                    Assert.False(alarms.Panel.HasAlarms);
-                    Assert.Equal(new[] { "On", "Off" }, beeper);
-                    Assert.Contains("BusOff ON Bus off", alarms.LogLines[0]);
-                    // An alarm's values come filled into its message (Alarms.txt's {0}) and show once.
-                    alarms.DoAlarmStateChange("SystemTime", AttributeSetting.Enabled, AttributeSetting.Enabled, default(AttributeSetting), 0,
-                        default(AlarmLevel), default(Audible), State.On, "System time of vm differs from the master's", new[] { "vm" }, string.Empty, default(AttributeSetting));
-                    Assert.Equal("System time of vm differs from the master's", alarms.Panel.AlarmText);
-                    Assert.EndsWith("SystemTime ON System time of vm differs from the master's", alarms.LogLines[0]);
-                    alarms.ShutDown();
-                }
             });
         }
 

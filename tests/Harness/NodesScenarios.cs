@@ -107,6 +107,7 @@ namespace Torrimex.Navsuite.Harness
                 },
                 () =>
                 {
+                    Say("systemTimeAlarm", AlarmUi.Panel.AlarmText + "|" + AlarmUi.LogLines[0].Substring(9));
                     int before = _nodes.OwnStatuses.Count;
                     EventMediatorFacade.Publish(new NodeStatusRequestEventArgs());
                     Say("statusOnRequest", _nodes.OwnStatuses.Count - before);
