@@ -294,18 +294,19 @@ namespace Torrimex.Navsuite.Tests
         /// local group) and announced; one claimed by another display is left; after startup none
         /// is claimed.
         /// </summary>
-        [Theory]
-        [InlineData("othersMasterId", "77")]
-        [InlineData("unclaimedMasterId", "1001")]
-        [InlineData("unclaimedGroupId", "0")]
-        [InlineData("claimEvent1", "4343")]
-        [InlineData("oursGroupId", "0")]
-        [InlineData("claimEvent2", "4242")]
-        [InlineData("claimsAfterStartup", "2")]
-        [InlineData("unclaimedMasterIdAfterStartup", "0")]
-        public void KeypadsAreClaimedByTheRule(string name, string value)
+        [Fact]
+        public void KeypadsAreClaimedByTheRule()
         {
-            Assert.Equal(value, Run("keys_keypads")[name]);
+            Dictionary<string, string> said = Run("keys_keypads");
+
+            Assert.Equal("77", said["othersMasterId"]);
+            Assert.Equal("1001", said["unclaimedMasterId"]);
+            Assert.Equal("0", said["unclaimedGroupId"]);
+            Assert.Equal("4343", said["claimEvent1"]);
+            Assert.Equal("0", said["oursGroupId"]);
+            Assert.Equal("4242", said["claimEvent2"]);
+            Assert.Equal("2", said["claimsAfterStartup"]);
+            Assert.Equal("0", said["unclaimedMasterIdAfterStartup"]);
         }
 
         #endregion

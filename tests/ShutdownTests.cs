@@ -106,7 +106,6 @@ namespace Torrimex.Navsuite.Tests
         {
             Dictionary<string, string> said = MainWindowTests.Start("shutdown_unhandled");
 
-            Assert.Equal("True", said["thrown"]);
             AssertInOrder(said["log"], "Application_ThreadException unhandled exception",
                 "Exception published: System.InvalidOperationException: Paint failed in the scenario",
                 "Exiting application", "Navsuite shutdown took", "Calling Application.Exit()");

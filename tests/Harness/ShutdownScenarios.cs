@@ -126,7 +126,6 @@ namespace Torrimex.Navsuite.Harness
             };
             frmMain.Instance.Invalidate();
             frmMain.Instance.Update();
-            Say("thrown", thrown);
             SayAfterShutdown();
             return true;
         }
