@@ -52,11 +52,8 @@ namespace Torrimex.Navsuite.AlarmManagement
             get { return _instance; }
         }
 
-        public bool Started { get; private set; }
-
         public void Start()
         {
-            Started = true;
         }
 
         /// <summary>
@@ -64,7 +61,6 @@ namespace Torrimex.Navsuite.AlarmManagement
         /// </summary>
         public void Shutdown()
         {
-            Started = false;
             lock (_raised)
             {
                 _raised.Clear();

@@ -47,13 +47,10 @@ namespace Torrimex.Navsuite.Applications.Common
         }
 
         /// <summary>
-        /// The top menu's control button (Nav50).
+        /// Given the top menu's control button (Nav50); no pane here uses it.
         /// </summary>
-        public static MultiButton ControlButton { get; private set; }
-
         public static void SetControlButton(MultiButton controlButton)
         {
-            ControlButton = controlButton;
         }
 
         #endregion
@@ -73,8 +70,6 @@ namespace Torrimex.Navsuite.Applications.Common
         public bool ControlClicked { get; set; }
         public bool DVDAutoPlay { get; set; }
         public bool Muted { get; private set; }
-        public bool IsActive { get { return _active; } }
-        public UIMode Mode { get; private set; }
 
         /// <summary>
         /// Setting the theme colours the pane and its menu.
@@ -275,7 +270,6 @@ namespace Torrimex.Navsuite.Applications.Common
 
         public void AppUIModeChanged(UIMode mode)
         {
-            Mode = mode;
         }
 
         /// <summary>
@@ -288,7 +282,6 @@ namespace Torrimex.Navsuite.Applications.Common
 
         public void SetMenuModeIndicator(UIMode mode)
         {
-            Mode = mode;
             Invalidate();
         }
 

@@ -40,11 +40,6 @@ namespace Torrimex.Navsuite.Common.UI
 
         public string Title { get; set; }
 
-        public float Value
-        {
-            get { return _value; }
-        }
-
         protected override bool IsInputKey(Keys keyData)
         {
             return true;
