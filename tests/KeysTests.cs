@@ -225,10 +225,11 @@ namespace Torrimex.Navsuite.Tests
         }
 
         [Fact]
-        public void DataSourceAutoSelectionShowsFillsAndHidesTheProgressForm()
+        public void DataSourceAutoSelectionShowsFillsAndHidesTheProgressFormLater()
         {
             Dictionary<string, string> said = Run("keys_keypads");
 
+            Assert.Equal("False", said["progressFormInCall"]);
             Assert.Equal("True,Auto Data Source Selection,True,100", said["progressForm"]);
             Assert.Equal("False", said["progressFormAfterCompleted"]);
         }
@@ -236,6 +237,17 @@ namespace Torrimex.Navsuite.Tests
         #endregion
 
         #region Rules
+
+        /// <summary>
+        /// A selection selects the data sources on the bus: none on it leaves NoDataSources true.
+        /// </summary>
+        [Theory]
+        [InlineData("noDataSources0", "True")]
+        [InlineData("noDataSources1", "False")]
+        public void NoDataSourcesFollowsWhatIsOnTheBus(string name, string value)
+        {
+            Assert.Equal(value, Run("keys_keypads")[name]);
+        }
 
         /// <summary>
         /// Tick and cross go to the first open of: quick restart, backlight, quick access, pane.

@@ -121,6 +121,30 @@ namespace Torrimex.Navsuite.Tests
         }
 
         [Fact]
+        public void PlaSelectsTheDataSourceOnTheBusThenShowsTheMainWindow()
+        {
+            Dictionary<string, string> said = Start("pla_sources", "Product", "PLA", "ShowDataSourceSelectionNeeded", "true", "SimNetDataSources", "2001");
+
+            Assert.Equal("Do Data Source Selection Now", said["selectButton"]);
+            Assert.Equal("True,Auto Data Source Selection", said["progressForm"]);
+            Assert.Equal("False", said["progressFormAfterCompleted"]);
+            Assert.Equal("False", said["noDataSources"]);
+            AssertMainWindowWithFactoryPage(said);
+        }
+
+        [Fact]
+        public void PlaWithoutDataSourcesShowsTheScreenReadableAndSelectsAgainAtTheBusPace()
+        {
+            Dictionary<string, string> said = Start("pla_sources", "Product", "PLA", "ShowDataSourceSelectionNeeded", "true");
+
+            Assert.Equal("Data Sources Needed.", said["sourcesNeeded"]);
+            Assert.InRange(int.Parse(said["sourcesNeededLines"]), 1, 6);
+            Assert.Equal("2", said["selections"]);
+            Assert.Equal("True", said["noDataSources"]);
+            AssertMainWindowWithFactoryPage(said);
+        }
+
+        [Fact]
         public void AfterADatabaseUpdateTheMasterEndsItOnce()
         {
             Dictionary<string, string> said = Start("alt_2");

@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Windows.Forms;
 using Torrimex.Navsuite.TraceLoggingFilters;
 using Welmelio.OP30;
 using Welmelio.Pegasus;
+using Welmelio.SimNet;
 
 namespace Torrimex.Navsuite.DeviceManagement
 {
@@ -18,7 +20,15 @@ namespace Torrimex.Navsuite.DeviceManagement
         private static readonly SimnetKeypadManager _instance = new SimnetKeypadManager();
         private readonly OP30Manager _keypadManager = new OP30Manager();
         private readonly List<uint> _dataSources = new List<uint>();
+        private readonly Timer _selectionTimer = new Timer { Interval = SimNetDataSources.StepTime };
+        private List<uint> _dataSourcesFound;
+        private int _selectionStep;
         #endregion
+
+        private SimnetKeypadManager()
+        {
+            _selectionTimer.Tick += SelectionTimer_Tick;
+        }
 
         public static SimnetKeypadManager Instance
         {
@@ -82,19 +92,49 @@ namespace Torrimex.Navsuite.DeviceManagement
         }
 
         /// <summary>
-        /// Runs the automatic data source selection again: the selection is cleared and made
-        /// anew from the data sources on the bus, with its start, progress and end raised.
+        /// Runs the automatic data source selection again: the selection is cleared, and the bus
+        /// makes it anew from the data sources on it, one step a tick of the GUI thread's message
+        /// loop: its start, its progress (to 100) as each data source is selected, then its end.
+        /// Returns at once; call it on the GUI thread.
         /// </summary>
         public void SetGlobalResetDataSourceSelection()
         {
-            Raise(DataSourcesAutoSourceSelectionStarted);
             _dataSources.Clear();
-            ProgressChangedEventHandler progress = DatasourcesAutoSelectionProgress;
-            if (progress != null)
+            _dataSourcesFound = new List<uint>(SimNetDataSources.OnBus);
+            _selectionStep = 0;
+            _selectionTimer.Start();
+        }
+
+        /// <summary>
+        /// One step of the selection: the start, then one data source selected a step (a scan
+        /// of one step when there is none), then the end.
+        /// </summary>
+        private void SelectionTimer_Tick(object sender, EventArgs e)
+        {
+            int step = _selectionStep++;
+            int steps = Math.Max(_dataSourcesFound.Count, 1);
+            if (step == 0)
             {
-                progress(this, new ProgressChangedEventArgs(100, null));
+                Raise(DataSourcesAutoSourceSelectionStarted);
             }
-            Raise(DatasourcesAutoSourceSelectionCompleted);
+            else if (step <= steps)
+            {
+                if (step <= _dataSourcesFound.Count)
+                {
+                    _dataSources.Add(_dataSourcesFound[step - 1]);
+                }
+                ProgressChangedEventHandler progress = DatasourcesAutoSelectionProgress;
+                if (progress != null)
+                {
+                    progress(this, new ProgressChangedEventArgs(step * 100 / steps, null));
+                }
+            }
+            else
+            {
+                // Stopped first: a handler may start the selection again.
+                _selectionTimer.Stop();
+                Raise(DatasourcesAutoSourceSelectionCompleted);
+            }
         }
 
         private void Raise(EventHandler handler)

@@ -489,7 +489,6 @@ PublicKey =
 
             _rtbDataSourcesNeeded.Size = new Size(780, 518);
             _rtbDataSourcesNeeded.TabIndex = 0;
-            _rtbDataSourcesNeeded.Text = LT.Get("_dataSourceSelectionNeededMessage");
             _rtbDataSourcesNeeded.BackColor = _currentTheme.GetColor("RightMenuTextAreaBackColor");
             _rtbDataSourcesNeeded.ForeColor = _currentTheme.GetColor("RightMenuTextAreaForeColor");
 
@@ -533,6 +532,7 @@ PublicKey =
 
             pnlTextContainer.ResumeLayout(false);
             this.ResumeLayout();
+            _rtbDataSourcesNeeded.Text = LT.Get("_dataSourceSelectionNeededMessage");
 
             // keep the focus on the Do Data Source Selection button
             btnAcceptConditionsOfUsage.Focus();

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Torrimex.Navsuite.Applications.Dialog.SetUp;
 using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.Common.Enumerations;
+using Torrimex.Navsuite.Common.UI;
 using Torrimex.Navsuite.DataCommon;
 using Torrimex.Navsuite.DatabaseServer;
 using Torrimex.Navsuite.DeviceManagement;
@@ -109,6 +110,26 @@ namespace Torrimex.Navsuite.Harness
                         Said["keypad"] = keypad;
                     }
                     break;
+                case "pla_sources":
+                    RichTextBox needed = Get<RichTextBox>(_splash, "_rtbDataSourcesNeeded");
+                    if (needed != null && !Said.ContainsKey("sourcesNeeded"))
+                    {
+                        Say("sourcesNeeded", needed.Text.Substring(0, 20));
+                        Say("sourcesNeededLines", needed.GetLineFromCharIndex(needed.TextLength) + 1);
+                        Say("selectButton", Get<Button>(_splash, "btnAcceptConditionsOfUsage").Text);
+                        Func<ProgressBarForm> progress = () => Get<ProgressBarForm>(frmMain.Instance, "_dataSourceSelectionProgressForm");
+                        SimnetKeypadManager.Instance.DatasourcesAutoSelectionProgress += (sender, e) => Say("progressForm", progress().Visible + "," + progress().lblTitle.Text);
+                        SimnetKeypadManager.Instance.DatasourcesAutoSourceSelectionCompleted += (sender, e) =>
+                        {
+                            Say("selections", (Said.ContainsKey("selections") ? (int)Said["selections"] : 0) + 1);
+                            Say("progressFormAfterCompleted", progress().Visible);
+                        };
+                        // The first press counts for the terms (off here), the second acts.
+                        PressKey(Keys.Enter);
+                        PressKey(Keys.Enter);
+                    }
+                    // With none on the bus the selection runs again: it is watched twice.
+                    return MainWindowUp && Said.ContainsKey("selections") && (int)Said["selections"] >= (SimnetKeypadManager.Instance.NoDataSources ? 2 : 1);
             }
             return scenario != "try" && MainWindowUp;
         }
@@ -202,6 +223,7 @@ namespace Torrimex.Navsuite.Harness
             Say("masterNode", NodeConfigHelper.Instance.MasterNode);
             Say("readyToActAsMaster", NodeStatusRegister.Instance.ReadyToActAsMaster);
             Say("databaseUpdated", _startup.DatabaseUpdated);
+            Say("noDataSources", SimnetKeypadManager.Instance.NoDataSources);
             Say("endChartDatabaseUpdates", _published.FindAll(e => e == AppManagementEvent.EndChartDatabaseUpdate).Count);
             OP30Device keypad = Said.ContainsKey("keypad") ? (OP30Device)Said["keypad"] : null;
             if (keypad != null)

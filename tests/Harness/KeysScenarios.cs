@@ -17,6 +17,7 @@ using Torrimex.Navsuite.SharedLocalModules;
 using Torrimex.Navsuite.UI;
 using Torrimex.Navsuite.UICanvas;
 using Welmelio.OP30;
+using Welmelio.SimNet;
 
 namespace Torrimex.Navsuite.Harness
 {
@@ -261,7 +262,8 @@ namespace Torrimex.Navsuite.Harness
                 () => { Say("identifiedWhileDirty", unclaimed.Identified); unclaimed.IsDirty = false; },
                 Wait, Wait,
                 () => Say("identifiedOnceClean", others.Identified + "," + unclaimed.Identified),
-                // Data source auto-selection: the progress form shows, fills and hides.
+                // Data source auto-selection, later at the bus's pace: the progress form shows,
+                // fills and hides; with none on the bus, then with one.
                 () =>
                 {
                     SimnetKeypadManager.Instance.DatasourcesAutoSelectionProgress += (sender, e) =>
@@ -269,10 +271,20 @@ namespace Torrimex.Navsuite.Harness
                         ProgressBarForm form = Get<ProgressBarForm>(frmMain.Instance, "_dataSourceSelectionProgressForm");
                         Say("progressForm", form.Visible + "," + form.lblTitle.Text + "," + form.progressBar.Visible + "," + form.progressBar.Value);
                     };
+                    SimnetKeypadManager.Instance.DatasourcesAutoSourceSelectionCompleted += (sender, e) =>
+                    {
+                        Say("progressFormAfterCompleted", Get<ProgressBarForm>(frmMain.Instance, "_dataSourceSelectionProgressForm").Visible);
+                        Say("noDataSources" + SimNetDataSources.OnBus.Count, SimnetKeypadManager.Instance.NoDataSources);
+                        _keysDone = SimNetDataSources.OnBus.Count > 0;
+                        if (!_keysDone)
+                        {
+                            SimNetDataSources.OnBus.Add(2001);
+                            SimnetKeypadManager.Instance.SetGlobalResetDataSourceSelection();
+                        }
+                    };
                     SimnetKeypadManager.Instance.SetGlobalResetDataSourceSelection();
-                    Say("progressFormAfterCompleted", Get<ProgressBarForm>(frmMain.Instance, "_dataSourceSelectionProgressForm").Visible);
-                },
-                () => _keysDone = true
+                    Say("progressFormInCall", Get<ProgressBarForm>(frmMain.Instance, "_dataSourceSelectionProgressForm") != null);
+                }
             });
         }
 

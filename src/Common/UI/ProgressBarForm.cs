@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -20,6 +21,16 @@ namespace Torrimex.Navsuite.Common.UI
             ShowInTaskbar = false;
             Controls.Add(lblTitle);
             Controls.Add(progressBar);
+        }
+
+        /// <summary>
+        /// Openbox puts a new window that is not given the focus beneath the focused one (under
+        /// Mono the main window), so the form brings itself to the front when first shown.
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            BringToFront();
         }
     }
 }
