@@ -112,7 +112,7 @@ namespace Torrimex.Navsuite.Harness
                     break;
                 case "pla_sources":
                     RichTextBox needed = Get<RichTextBox>(_splash, "_rtbDataSourcesNeeded");
-                    if (needed != null && !Said.ContainsKey("sourcesNeeded"))
+                    if (needed != null && needed.TextLength > 0 && !Said.ContainsKey("sourcesNeeded"))
                     {
                         Say("sourcesNeeded", needed.Text.Substring(0, 20));
                         Say("sourcesNeededLines", needed.GetLineFromCharIndex(needed.TextLength) + 1);
