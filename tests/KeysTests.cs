@@ -252,12 +252,13 @@ namespace Torrimex.Navsuite.Tests
         /// <summary>
         /// A selection selects the data sources on the bus: none on it leaves NoDataSources true.
         /// </summary>
-        [Theory]
-        [InlineData("noDataSources0", "True")]
-        [InlineData("noDataSources1", "False")]
-        public void NoDataSourcesFollowsWhatIsOnTheBus(string name, string value)
+        [Fact]
+        public void NoDataSourcesFollowsWhatIsOnTheBus()
         {
-            Assert.Equal(value, Run("keys_keypads")[name]);
+            Dictionary<string, string> said = Run("keys_keypads");
+
+            Assert.Equal("True", said["noDataSources0"]);
+            Assert.Equal("False", said["noDataSources1"]);
         }
 
         /// <summary>

@@ -12,11 +12,8 @@ namespace Torrimex.Navsuite.Common
             get { return _instance; }
         }
 
-        public bool IsShutDown { get; private set; }
-
         public void Shutdown()
         {
-            IsShutDown = true;
         }
     }
 }

@@ -3,8 +3,9 @@ using Torrimex.Navsuite.ServerStatusTracking;
 namespace Torrimex.Navsuite.RadarServer
 {
     /// <summary>
-    /// This node's radar server: initialised at startup, told about the master like the shared
-    /// module handlers, disposed at shutdown.
+    /// This node's radar server (there is no radar here): it is initialised at startup, told
+    /// about the master like the shared module handlers and disposed at shutdown, and keeps
+    /// nothing of it.
     /// </summary>
     public class NRadarServer : IMasterAvailabilityHandler
     {
@@ -15,37 +16,24 @@ namespace Torrimex.Navsuite.RadarServer
             get { return _instance; }
         }
 
-        public bool Initialized { get; private set; }
-
-        public bool MasterAvailable { get; private set; }
-
-        public bool MasterIsLocal { get; private set; }
-
         public void Init()
         {
-            Initialized = true;
         }
 
         public void Dispose()
         {
-            Initialized = false;
         }
 
         public void HandleMasterStartingLocally()
         {
-            MasterIsLocal = true;
-            MasterAvailable = true;
         }
 
         public void HandleMasterAvailable()
         {
-            MasterAvailable = true;
         }
 
         public void HandleMasterUnavailable()
         {
-            MasterAvailable = false;
-            MasterIsLocal = false;
         }
     }
 }

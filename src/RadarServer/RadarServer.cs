@@ -4,22 +4,18 @@ using Torrimex.Navsuite.Logging;
 namespace Torrimex.Navsuite.RadarServer
 {
     /// <summary>
-    /// The radar server that the master node hosts. Commands run in-process, so hosting it is a
-    /// running state.
+    /// The radar server that the master node hosts. Commands run in-process, so hosting it only
+    /// logs its start and stop.
     /// </summary>
     public static class RadarServer
     {
-        public static bool Running { get; private set; }
-
         public static void Start()
         {
-            Running = true;
             TraceLogFilter.Default.WriteLine(TraceLevel.Verbose, "RadarServer started");
         }
 
         public static void Stop()
         {
-            Running = false;
             TraceLogFilter.Default.WriteLine(TraceLevel.Verbose, "RadarServer stopped");
         }
     }

@@ -12,11 +12,8 @@ namespace Torrimex.Navsuite.RadarServer
             get { return _instance; }
         }
 
-        public bool IsShutDown { get; private set; }
-
         public void Shutdown()
         {
-            IsShutDown = true;
         }
     }
 }

@@ -4,14 +4,12 @@ using Torrimex.Navsuite.ServerStatusTracking;
 namespace Torrimex.Navsuite.SharedLocalModules
 {
     /// <summary>
-    /// Lifecycle state shared by the handlers of the SharedModuleManager:
-    /// initialised, suspended, shut down, and what the master is doing.
+    /// Lifecycle state shared by the handlers of the SharedModuleManager: suspended, and what the
+    /// master is doing.
     /// </summary>
     public class SharedModuleHandler : IMasterAvailabilityHandler
     {
         #region Properties
-
-        public bool Initialized { get; private set; }
 
         public bool Suspended { get; private set; }
 
@@ -25,13 +23,11 @@ namespace Torrimex.Navsuite.SharedLocalModules
 
         public virtual void Initialize()
         {
-            Initialized = true;
             Suspended = false;
         }
 
         public virtual void ShutDown()
         {
-            Initialized = false;
         }
 
         public void Shutdown()
