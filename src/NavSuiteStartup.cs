@@ -511,8 +511,8 @@ namespace Torrimex.Navsuite
         }
 
         /// <summary>
-        /// Clears the read-only attribute on each top-level file before the recursive delete, then
-        /// recreates the empty directory. Nested subdirectories keep their attributes.
+        /// Clears the read-only attribute on each file, subdirectories included, before the
+        /// recursive delete, then recreates the empty directory.
         /// </summary>
         private void EraseWeatherDataFiles()
         {
@@ -521,7 +521,7 @@ namespace Torrimex.Navsuite
 
             if ( weatherDataDirInfo.Exists )
             {
-                FileInfo[] files = weatherDataDirInfo.GetFiles();
+                FileInfo[] files = weatherDataDirInfo.GetFiles("*", SearchOption.AllDirectories);
                 foreach ( FileInfo file in files )
                 {
                     File.SetAttributes(file.FullName, FileAttributes.Normal);
@@ -844,18 +844,21 @@ namespace Torrimex.Navsuite
             }
             catch ( Exception exception )
             {
+                ExceptionManager.Publish(exception);
+            }
+            finally
+            {
                 if ( screenInfoKey != null )
                     screenInfoKey.Close();
 
                 if ( calKey != null )
                     calKey.Close();
-
-                ExceptionManager.Publish(exception);
             }
 
+            RegistryKey mouseKey = null;
             try
             {
-                RegistryKey mouseKey  = Registry.ClassesRoot.CreateSubKey(    
+                mouseKey = Registry.ClassesRoot.CreateSubKey(    
                                        @"CLSID\{5381FAA4-AD39-11d2-9BAB-0080ADB76CD2}\InprocServer32");
 
                 // The directory comes from the default value of the InprocServer32 key. If that
@@ -889,6 +892,11 @@ namespace Torrimex.Navsuite
             catch ( Exception exception )
             {
                 ExceptionManager.Publish(exception);
+            }
+            finally
+            {
+                if ( mouseKey != null )
+                    mouseKey.Close();
             }
         }
         
@@ -1082,9 +1090,11 @@ namespace Torrimex.Navsuite
                     }
 
                     double checkFrequency = 30000; // should be right for a 2^31 timer...
-                    // If parsing fails, TryParse sets checkFrequency to 0. The interval test then
-                    // never raises the timer interval from 10 s.
-                    double.TryParse(ConfigurationManager.AppSettings["SystemTimeCheckFrequency"], out checkFrequency);
+                    // A missing or unparsable setting keeps the 30,000 ms default.
+                    if( !double.TryParse(ConfigurationManager.AppSettings["SystemTimeCheckFrequency"], out checkFrequency) )
+                    {
+                        checkFrequency = 30000;
+                    }
                     // The first check runs every 10 s. After the first good check, the interval is
                     // raised to checkFrequency, for example 30,000 ms.
                     _SyncTimer = new System.Timers.Timer(10000);
@@ -1643,6 +1653,7 @@ namespace Torrimex.Navsuite
 
                 Process p = Process.Start(startInfo);
                 p.WaitForExit();
+                p.Dispose();
             }
 
             if ( !nsUpgrade )
@@ -1654,6 +1665,7 @@ namespace Torrimex.Navsuite
 
                 Process p = Process.Start(startInfo);
                 p.WaitForExit();
+                p.Dispose();
             }
         }
         

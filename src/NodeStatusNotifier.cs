@@ -102,6 +102,8 @@ namespace Torrimex.Navsuite
         {
             SingletonRegistry.SetInstantiationState(System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType, InstantiationState.CompletedAndShutdownCalled);
 
+            _NetworkAvailabilityHandler.NetworkAvailable -= new NetworkAvailabilityHandler.AvailabilityChangedHandler(HandleNetworkAvailable);
+            _NetworkAvailabilityHandler.NetworkUnavailable -= new NetworkAvailabilityHandler.AvailabilityChangedHandler(HandleNetworkUnavailable);
             Stop();
         }
 
@@ -112,12 +114,19 @@ namespace Torrimex.Navsuite
         {
             ThreadMonitor.LogThreadID(Thread.CurrentThread);
             // Publishing repeats every NodeStatusNotificationPeriod. Interrupt and abort end the
-            // loop; any other error is logged and the loop goes on.
+            // loop; any other error is logged and the loop goes on after the same wait.
             while (true)
             {
                 try
                 {
-                    PublishNodeStatus();
+                    try
+                    {
+                        PublishNodeStatus();
+                    }
+                    catch (Exception exc) when (!(exc is ThreadInterruptedException || exc is ThreadAbortException))
+                    {
+                        ExceptionManager.Publish(exc);
+                    }
                     Thread.Sleep(AppSettingsHelper.NodeStatusNotificationPeriod);
                 }
                 catch (ThreadInterruptedException)

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 
+using Torrimex.Toolkit.ExceptionManagement;
 using Torrimex.Toolkit.LanguageTranslation;
 
 namespace Torrimex.Navsuite
@@ -17,15 +18,16 @@ namespace Torrimex.Navsuite
 
         public bool PreFilterMessage(ref Message m)
         {
-            // Only keyboard messages (WM_KEYFIRST to WM_KEYLAST) with WParam 40 are taken;
-            // WM_KEYDOWN is then checked so that one press moves the selection once.
-            if (m.WParam.ToInt32() == 40 && m.Msg >= 0x0100 && m.Msg <= 0x0109) // 40 = Down arrow key
+            // Only key-down and key-up messages with WParam 40 are taken (a character message with
+            // 40 is a typed '('); WM_KEYDOWN is then checked so that one press moves the selection
+            // once.
+            if (m.WParam.ToInt32() == 40 && (m.Msg == 0x0100 || m.Msg == 0x0101)) // 40 = Down arrow key
             {
                 if (m.Msg == 0x0100) // WM_KEYDOWN = 0x0100
                 {
                     _form.OnKeyDown();
                 }
-                // The down-arrow is swallowed for key-up and other key messages too, so the focused
+                // The down-arrow is swallowed for key-up too, so the focused
                 // control never sees it and only this filter moves the selection.
                 return true;
             }
@@ -40,6 +42,7 @@ namespace Torrimex.Navsuite
     {
         private Common.UI.NavTreeButton _currentButton;
         private Timer _timer;
+        private RecoveryFormMessageFilter _messageFilter;
         private int _counter = Common.AppSettingsHelper.AutoRetryStartup;
         private string _restartText = LT.Get("Retry Startup");
 
@@ -54,7 +57,8 @@ namespace Torrimex.Navsuite
             ToggleColors();
             SetRetryButtonText();
 
-            Application.AddMessageFilter(new RecoveryFormMessageFilter(this));
+            _messageFilter = new RecoveryFormMessageFilter(this);
+            Application.AddMessageFilter(_messageFilter);
 
             _timer = new Timer();
             _timer.Interval = 1000;
@@ -160,9 +164,10 @@ namespace Torrimex.Navsuite
                 SetRetryButtonText();
 
                 string dataSharePath = GetDataSharePath();
-                if (!string.IsNullOrEmpty(dataSharePath) && Directory.Exists(dataSharePath))
+                if (!string.IsNullOrEmpty(dataSharePath) && Directory.Exists(dataSharePath) && !DeleteRecursive(dataSharePath))
                 {
-                    DeleteRecursive(dataSharePath);
+                    // Something is left, so both delete buttons stay for another try.
+                    return;
                 }
 
                 // With everything deleted the "current" option has nothing left, so both delete
@@ -175,8 +180,9 @@ namespace Torrimex.Navsuite
                 _currentButton = btnRetryStartup;
                 ToggleColors();
             }
-            catch (Exception)
+            catch (Exception exc)
             {
+                ExceptionManager.Publish(exc);
             }
         }
 
@@ -193,11 +199,17 @@ namespace Torrimex.Navsuite
                     // Every folder named "Current" at any depth below the share is deleted; the
                     // rest of the share is kept.
                     string[] currentPaths = Directory.GetDirectories(dataSharePath, "Current", SearchOption.AllDirectories);
+                    bool deleted = true;
                     foreach (string path in currentPaths)
                     {
-                        DeleteRecursive(path);
+                        deleted &= DeleteRecursive(path);
                     }
 
+                    // Something is left, so the button stays for another try.
+                    if (!deleted)
+                    {
+                        return;
+                    }
                 }
 
                 btnDeleteCurrentData.Enabled = false;
@@ -208,8 +220,9 @@ namespace Torrimex.Navsuite
                 _currentButton = btnDeleteAllData;
                 ToggleColors();
             }
-            catch (Exception)
+            catch (Exception exc)
             {
+                ExceptionManager.Publish(exc);
             }
         }
 
@@ -297,6 +310,12 @@ namespace Torrimex.Navsuite
 
         protected override void Dispose(bool disposing)
         {
+            // However the form goes, the countdown and the Down-arrow filter go with it.
+            if (disposing)
+            {
+                DeleteTimer();
+                Application.RemoveMessageFilter(_messageFilter);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

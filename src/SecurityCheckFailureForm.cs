@@ -111,6 +111,12 @@ namespace Torrimex.Navsuite
 
         private void HandleEnterPressed()
         {
+            // Like the Retry button, disabled while a search runs, Enter then does nothing.
+            if (!btnRetry.Enabled)
+            {
+                return;
+            }
+
             // Shows the pressed image briefly; DoEvents repaints it before the 100 ms sleep blocks
             // the UI thread.
             this.btnRetry.BackgroundImage = IL.GetBitmap(_imagePathBase + RetryButtonDownImage);
@@ -119,8 +125,6 @@ namespace Torrimex.Navsuite
             btnRetry.BackgroundImage = IL.GetBitmap(_imagePathBase + RetryButtonUpImage);
             Application.DoEvents();
 
-            // Enter starts a search even while Retry is disabled, because the key bypasses the
-            // button.
             StartFullSecurityChecking();
         }
 

@@ -56,6 +56,7 @@ namespace Torrimex.Navsuite.Tests
         public void TheWheelMovesTheFocus()
         {
             Assert.Equal("btnChart", Run("keys")["focusAfterWheelUp"]);
+            Assert.Equal("btnRadar", Run("keys")["focusAfterWheelDown"]);
         }
 
         [Fact]
@@ -278,12 +279,14 @@ namespace Torrimex.Navsuite.Tests
 
         /// <summary>
         /// A press held 1.5 s is long: on Lornevia it runs the long action instead of the short
-        /// one; elsewhere it only cancels the short one.
+        /// one; elsewhere it only cancels the short one (and the hold timer stops, so it cannot
+        /// cancel a later short press).
         /// </summary>
         [Theory]
         [InlineData("keys_lornevia", "modeAfterShortF9", "Pan")]
         [InlineData("keys_lornevia", "modeAfterLongF9", "Menu")]
         [InlineData("keys", "showBoatAfterLongF4", "1")]
+        [InlineData("keys", "holdTimerAfterLongF4", "False")]
         public void LongAndShortPressesDiffer(string scenario, string name, string value)
         {
             Assert.Equal(value, Run(scenario)[name]);

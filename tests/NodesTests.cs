@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Threading;
+using Torrimex.Navsuite.DataCommon;
 using Torrimex.Navsuite.EventMediator;
 using Torrimex.Navsuite.EventMediatorInterface;
 using Torrimex.Navsuite.EventMediatorPublishableEvents;
@@ -206,6 +209,39 @@ namespace Torrimex.Navsuite.Tests
             Assert.Equal(published, counter.Count);
         }
 
+        /// <summary>
+        /// A publish that fails (here a node config the status cannot be read from) is logged,
+        /// and tried again only after the period (5 s), not at once.
+        /// </summary>
+        [Fact]
+        public void AFailedNodeStatusIsTriedAgainOnlyAfterThePeriod()
+        {
+            NodeStatusNotifier.Instance.Stop();
+            string config = Path.Combine(DataDirectoryHelper.NodeConfigPath, "NodeConfig.txt");
+            Gui.ResetShare();
+            Directory.CreateDirectory(DataDirectoryHelper.NodeConfigPath);
+            File.WriteAllText(config, "MasterNode=" + Environment.MachineName + "\nSimulateMode=unknown\n");
+            NodeStatusRegister register = NodeStatusRegister.Instance;
+            MasterStatusChangedEventArgs last = register.LastMasterStatusChangedEventArgs;
+            register.LastMasterStatusChangedEventArgs = new MasterStatusChangedEventArgs(MasterStatusFlags.MasterAvailable);
+            FailureCounter failures = new FailureCounter();
+            Trace.Listeners.Add(failures);
+            try
+            {
+                NodeStatusNotifier.Instance.Start();
+                Thread.Sleep(1000);
+                NodeStatusNotifier.Instance.Stop();
+            }
+            finally
+            {
+                Trace.Listeners.Remove(failures);
+                register.LastMasterStatusChangedEventArgs = last;
+                Gui.ResetShare();
+            }
+
+            Assert.Equal(1, failures.Count);
+        }
+
         [Theory]
         [InlineData(true, MasterStatusFlags.None, false)]
         [InlineData(false, MasterStatusFlags.None, true)]
@@ -230,6 +266,23 @@ namespace Torrimex.Navsuite.Tests
         }
 
         #endregion
+
+        private class FailureCounter : TraceListener
+        {
+            public int Count;
+
+            public override void Write(string message)
+            {
+            }
+
+            public override void WriteLine(string message)
+            {
+                if (message.Contains("Exception published: System.FormatException"))
+                {
+                    Count++;
+                }
+            }
+        }
 
         private class StatusCounter
         {

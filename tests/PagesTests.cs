@@ -44,6 +44,9 @@ namespace Torrimex.Navsuite.Tests
             Assert.Equal("AppSelectorPaneForm|btnFullPane,btnCurrentPane,btnInstrumentsBar,btnPalette,btnControlPanel,btnHideMenu,btnSetup,btnCancel", said["display1"]);
             Assert.Equal("PageSelectorPaneForm|Disabled", said["display2"]);
             Assert.Equal("none|ChartPaneForm@0", said["display3"]);
+            // It covers a page's bar (here shown as a dialog) too.
+            Rectangle a = Area(said);
+            Assert.Equal(Rect(a.X, a.Y, a.Width, a.Height), said["selectorOverBar"]);
         }
 
         [Fact]

@@ -107,9 +107,12 @@ namespace Torrimex.Navsuite.Tests
                     NavTreeButton retry = Gui.Get<NavTreeButton>(form, "btnRetryStartup");
                     Color highlight = retry.BackColor;
 
-                    // Under Mono a paint message after the key carries its code in WParam.
+                    // Under Mono a paint message after the key carries its code in WParam; a
+                    // character message with 40 is a typed '('.
                     Message paint = Message.Create(IntPtr.Zero, 0x000F, new IntPtr(40), IntPtr.Zero);
                     Assert.False(filter.PreFilterMessage(ref paint));
+                    Message parenthesis = Message.Create(IntPtr.Zero, 0x0102, new IntPtr(40), IntPtr.Zero);
+                    Assert.False(filter.PreFilterMessage(ref parenthesis));
                     Assert.Same(retry, Gui.Get<NavTreeButton>(form, "_currentButton"));
 
                     Assert.True(filter.PreFilterMessage(ref down));
@@ -145,6 +148,22 @@ namespace Torrimex.Navsuite.Tests
         }
 
         [Fact]
+        public void RecoveryScreenClosedAnyWayStopsItsCountdownAndTakesItsFilterAway()
+        {
+            Gui.Run(() =>
+            {
+                RecoveryForm form = new RecoveryForm();
+                form.Show();
+
+                form.Close();
+
+                Assert.Null(Gui.Get<Timer>(form, "_timer"));
+                Assert.DoesNotContain(Gui.Get<System.Collections.ArrayList>(typeof(Application), "message_filters").ToArray(),
+                    filter => filter is RecoveryFormMessageFilter && Gui.Get<RecoveryForm>(filter, "_form") == form);
+            });
+        }
+
+        [Fact]
         public void DeleteRecursiveGoesOnPastAFileItCannotDeleteAndReportsIt()
         {
             string share = Gui.ResetShare();
@@ -161,8 +180,15 @@ namespace Torrimex.Navsuite.Tests
                 {
                     using (RecoveryForm form = new RecoveryForm())
                     {
+                        form.Show();
                         Gui.Call(form, "DeleteTimer");
                         Assert.False((bool)Gui.Call(form, "DeleteRecursive", folder));
+
+                        // What is left can be tried again: the delete buttons stay.
+                        Gui.Call(form, "btnDeleteCurrentData_Click", null, EventArgs.Empty);
+                        Gui.Call(form, "btnDeleteAllData_Click", null, EventArgs.Empty);
+                        Assert.True(Gui.Get<NavTreeButton>(form, "btnDeleteCurrentData").Visible);
+                        Assert.True(Gui.Get<NavTreeButton>(form, "btnDeleteAllData").Visible);
                     }
                 });
 
@@ -183,6 +209,7 @@ namespace Torrimex.Navsuite.Tests
             string instructions = null;
             int searches = 0;
             bool retryDisabledDuringSearch = false;
+            bool secondSearch = true;
             Timer watcher = null;
 
             Gui.Run(() =>
@@ -200,6 +227,11 @@ namespace Torrimex.Navsuite.Tests
                             instructions = Gui.Get<RichTextBox>(form, "txtInstructions").Text;
                             Gui.Call(form, "btnRetry_Click", null, EventArgs.Empty);
                             retryDisabledDuringSearch = !retry.Enabled;
+                            // Enter during the search starts no second one.
+                            object search = Gui.Get<object>(form, "_SecurityCheckThread");
+                            Message enter = Message.Create(form.Handle, 0x0100, new IntPtr((int)Keys.Enter), IntPtr.Zero);
+                            form.PreProcessMessage(ref enter);
+                            secondSearch = Gui.Get<object>(form, "_SecurityCheckThread") != search;
                         }
                         else
                         {
@@ -215,6 +247,7 @@ namespace Torrimex.Navsuite.Tests
 
             Assert.Equal(2, searches);
             Assert.True(retryDisabledDuringSearch);
+            Assert.False(secondSearch);
             Assert.Contains(SecurityAssemblyChecker.MachineHddSerialNumber, instructions);
             Assert.Equal(NavsuiteExitCodes.PowerDown, startup.ExitCode);
         }

@@ -9,7 +9,10 @@ using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.Common.Enumerations;
 using Torrimex.Navsuite.Common.UI;
 using Torrimex.Navsuite.SharedUI;
+using Torrimex.Navsuite.UI;
 using Xunit;
+using Keys = System.Windows.Forms.Keys;
+using Message = System.Windows.Forms.Message;
 
 namespace Torrimex.Navsuite.Tests
 {
@@ -102,6 +105,33 @@ namespace Torrimex.Navsuite.Tests
 
                 Assert.Null(top.GetButton("btnVol"));
                 Assert.Equal(new[] { "btnDisplay" }, raised);
+            });
+        }
+
+        /// <summary>
+        /// The accept button pressed twice accepts once, and Enter on the data sources screen
+        /// that follows raises the data source selection.
+        /// </summary>
+        [Fact]
+        public void SplashAcceptsOnceThenEnterSelectsTheDataSources()
+        {
+            Gui.Run(() =>
+            {
+                using (SplashScreen splash = new SplashScreen(null, ThemeController.Instance.CurrentTheme))
+                {
+                    int accepted = 0, selected = 0;
+                    splash.ConditionsOfUseAccepted += (sender, e) => { accepted++; splash.ShowDataSourcesNeeded(); };
+                    splash.DoDataSourceSelection += (sender, e) => selected++;
+
+                    Gui.Call(splash, "OnConditionsOfUseAccepted");
+                    Gui.Call(splash, "OnConditionsOfUseAccepted");
+                    Message enter = Message.Create(splash.Handle, 0x0100, new IntPtr((int)Keys.Enter), IntPtr.Zero);
+                    splash.PreProcessMessage(ref enter);
+
+                    Assert.Equal(1, accepted);
+                    Assert.Equal(1, selected);
+                    splash.HideSplash();
+                }
             });
         }
 

@@ -207,9 +207,12 @@ namespace Torrimex.Navsuite.UI
             }
             else
             {
-                // For products other than Lornevia, a hold only cancels the short press. The key-up
-                // then finds no matching key, and nothing runs.
-                _pressedKey = Keys.None; // Reset shotkey processing on key up
+                // For products other than Lornevia, a hold only cancels the short press. The timer
+                // stops, and as above the state waits for the key-up, so auto-repeated key-downs
+                // do not arm the press again; the key-up then finds no matching key, and nothing
+                // runs.
+                _keyTimer.Stop();
+                _pressedKey = WaitingForKeyUp; // Suppress ShortKeyPress() processing on key up
             }
 
         }
@@ -236,14 +239,18 @@ namespace Torrimex.Navsuite.UI
             {
                 CursorManager iCursor = CursorManager.Instance;
 
-                // While input is disabled, key and mouse button or wheel messages are swallowed
-                // and everything else passes. Nothing else in the filter runs.
+                // While input is disabled, key (system keys too) and mouse button or wheel messages
+                // are swallowed and everything else passes. Nothing else in the filter runs.
                 if (NavSuiteStartup.Instance.InputDisabled)
                 {
                     switch (m.Msg)
                     {
                         case 0x100: // DownPressed
                         case 0x101: // UpPressed
+                        case 0x104: // SysKeyDown
+                        case 0x105: // SysKeyUp
+                        case 0x204: // RightButtonDown
+                        case 0x205: // RightButtonUp
                         case 0x201: // MouseDown
                         case 0x202: // MouseUp
                         case 0x20A: // Mousewheel
@@ -475,9 +482,11 @@ namespace Torrimex.Navsuite.UI
                         break;
                     case 0x20A: //Mousewheel
                         {
-                            // The wheel delta is the signed high word of wParam. A positive value
-                            // means the wheel rolled away from the user, which maps to Up.
-                            int n = (m.WParam.ToInt32() >> 16);
+                            // The wheel delta is the signed high word of wParam's low 32 bits (in a
+                            // 64-bit process wParam is unsigned, so ToInt32 would overflow). A
+                            // positive value means the wheel rolled away from the user, which maps
+                            // to Up.
+                            int n = ((int)m.WParam.ToInt64() >> 16);
                             _mainForm.HandleFocus((n > 0) ? Keys.Up : Keys.Down);
                         }
                         break;

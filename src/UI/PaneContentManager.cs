@@ -2310,7 +2310,7 @@ namespace Torrimex.Navsuite.UI
             eArgs.AppUnavailableReason = reason;
 
             // A cached volatile pane is reused only when the app is available. The cache entry is
-            // dropped either way, because the pane is now in use or replaced.
+            // dropped either way, because the pane is now in use or replaced (and then disposed).
             if (_volatilePaneCache != null && _volatilePaneCache.Contains(volatileControlKey))
             {
                 PaneBaseControl pControl = (PaneBaseControl)_volatilePaneCache[volatileControlKey];
@@ -2321,6 +2321,7 @@ namespace Torrimex.Navsuite.UI
                 else
                 {
                     Pane = GetPaneForType(eArgs);
+                    pControl.Dispose();
                 }
                 _volatilePaneCache.Remove(volatileControlKey);
             }

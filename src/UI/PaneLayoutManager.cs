@@ -332,10 +332,11 @@ namespace Torrimex.Navsuite.UI
             else if (thePane is ButtonMatrixPaneForm)
             {
                 newSize = GetAPaneSize(PaneSize.Single);
-                if (_showInstrumentsBar)
+                if (_showInstrumentsBar && !_instrumentsBarDialog)
                 {
                    // Undoes the 0.85 strip reduction so the button matrix covers the full height;
-                   // 850 * (1 / 0.85) gives 1000.
+                   // 850 * (1 / 0.85) gives 1000. With the strip as a dialog the single size is
+                   // already the full height.
                    newSize.Height = (int)(newSize.Height * (1 / 0.85));
                 }
                 newLocation = GetAPaneLocation(PanePosition.Single);

@@ -96,8 +96,7 @@ PublicKey =
         // *968 - DataSourceSelection - users pressed the Confirm Data Selection button
         public bool AcceptedDoDataSourceSelection()
         {
-            // Shares the counter with Accepted, so a second press of the accept button also makes
-            // this return true even if the data source screen was never shown.
+            // Shares the counter with Accepted; only a data source selection press brings it to 2.
             return _AcceptConditionsOfUsageClickedCount > 1;
         }
 
@@ -164,8 +163,9 @@ PublicKey =
         protected void OnConditionsOfUseAccepted()
         {
             // The shared counter makes this fire only on the first press; repeated clicks or Enter
-            // presses after acceptance increment the count but raise no second event.
-            if (Interlocked.Increment(ref _AcceptConditionsOfUsageClickedCount) == 1)
+            // presses after acceptance leave the count at 1 and raise no second event, so the
+            // data source press still brings it to 2.
+            if (Interlocked.CompareExchange(ref _AcceptConditionsOfUsageClickedCount, 1, 0) == 0)
             {
                 if (ConditionsOfUseAccepted != null)
                     ConditionsOfUseAccepted(this, EventArgs.Empty);
@@ -591,9 +591,8 @@ PublicKey =
             }
             else if (keyData == Keys.Return)
             {
-                // Enter always routes to OnConditionsOfUseAccepted, even when the button on screen
-                // is the data source selection button; on that screen the count moves past 1 and
-                // ConditionsOfUseAccepted is not raised again.
+                // Enter presses the button on screen: the data source selection button while its
+                // screen is shown, else the accept button.
                 if (btnAcceptConditionsOfUsage != null)
                 {
                     ShowButtonDown(btnAcceptConditionsOfUsage);
@@ -607,7 +606,14 @@ PublicKey =
                         btnAcceptConditionsOfUsage.ForeColor = _currentTheme.GetColor("BtnTextColorDefaultInactive");
 
                         ShowButtonUp(btnAcceptConditionsOfUsage);
-                        OnConditionsOfUseAccepted();
+                        if (_rtbDataSourcesNeeded != null)
+                        {
+                            OnDoDataSourceSelection();
+                        }
+                        else
+                        {
+                            OnConditionsOfUseAccepted();
+                        }
                     }
                 }
             }

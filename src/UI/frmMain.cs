@@ -1228,8 +1228,12 @@ namespace Torrimex.Navsuite.UI
         /// </summary>
         internal void HandleQuickRestart()
         {
-            // Each call creates a new restart form and overwrites the field without closing any
-            // form already shown.
+            // Each call creates a new restart form; one already shown is closed first, so cross
+            // always has the only one to close.
+            if (_quickRestartForm != null)
+            {
+                _quickRestartForm.Close();
+            }
             _quickRestartForm = new QuickRestartForm();
             _quickRestartForm.StartPosition = FormStartPosition.CenterScreen;
             _quickRestartForm.Show();

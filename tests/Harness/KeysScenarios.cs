@@ -75,7 +75,7 @@ namespace Torrimex.Navsuite.Harness
                 // On the Standard product a long F4 only cancels the short press.
                 () => Down(Keys.F4),
                 Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait, Wait,
-                () => { Up(Keys.F4); Say("showBoatAfterLongF4", Logged("Chart", "show boat")); },
+                () => { Up(Keys.F4); Say("showBoatAfterLongF4", Logged("Chart", "show boat")); Say("holdTimerAfterLongF4", Get<Timer>(NavSuiteStartup.Instance.NavsuiteMessageFilter, "_keyTimer").Enabled); },
                 () => Say("marksFile", File.ReadAllText(Path.Combine(DataDirectoryHelper.CurrentSchemaCurrentPath(DataType.Routes), "Marks.txt")).Replace("\n", " ").Replace("\r", "")),
                 () => Panes.SetActivePane(Panes._panes[1]),
                 // Mouse: with the radar active, a click on the inactive chart pane only activates it.
@@ -102,7 +102,7 @@ namespace Torrimex.Navsuite.Harness
                 () => { Key(Keys.F5); Say("layoutAfterMob", Get<DisplayType>(frmMain.Instance.PaneContentManager, "_currentLayout")); Say("activeAfterMob", ActiveName()); Say("mobs", Logged("Chart", "MOB")); },
                 // F2: the display dialog, whose focus the keypad's arrows and the wheel move as the arrows do.
                 () => Key(Keys.F2),
-                () => { Say("focusOnDialog", FocusName()); Key(Keys.Down); Say("focusAfterDown", FocusName()); Key(Keys.NumPad2); Say("focusAfterKeypad2", FocusName()); Key(Keys.NumPad8); Say("focusAfterKeypad8", FocusName()); Wheel(120); Say("focusAfterWheelUp", FocusName()); Key(Keys.Escape); },
+                () => { Say("focusOnDialog", FocusName()); Key(Keys.Down); Say("focusAfterDown", FocusName()); Key(Keys.NumPad2); Say("focusAfterKeypad2", FocusName()); Key(Keys.NumPad8); Say("focusAfterKeypad8", FocusName()); Wheel(120); Say("focusAfterWheelUp", FocusName()); Wheel(-120); Say("focusAfterWheelDown", FocusName()); Key(Keys.Escape); },
                 () => Say("activeAfterDialog", ActiveName()),
                 // F7: the alarm log; Ctrl shortcuts.
                 () => { Up(Keys.F7); Say("alarmLogShown", OpenForm("AlarmLogForm") != null && OpenForm("AlarmLogForm").Visible); },
@@ -403,9 +403,13 @@ namespace Torrimex.Navsuite.Harness
 
         #region Input as Windows gives it
 
+        /// <summary>
+        /// The wheel as a 64-bit Windows process gets it: the delta in the high word of an
+        /// unsigned wParam.
+        /// </summary>
         private static void Wheel(int delta)
         {
-            Send(frmMain.Instance, WM_MOUSEWHEEL, new IntPtr(delta << 16));
+            Send(frmMain.Instance, WM_MOUSEWHEEL, new IntPtr((long)(uint)(delta << 16)));
         }
 
         private static void Click(Control target)

@@ -211,8 +211,13 @@ namespace Torrimex.Navsuite.Harness
                         Say("page" + page, PageShown);
                         Say("control" + page, Button("btnControl").State + "|" + ControlOrder(Panes._panes.Count(p => p != null) + 1));
                     }
-                    // Back to the Factory page, keeping the bar, with an application.
+                    // The application selector covers NS01's bar, here shown as a dialog. Back to
+                    // the Factory page, keeping the bar, with an application.
+                    Panes.InstrumentsBarDialog = true;
                     Press(Keys.F2);
+                    PaneBaseControl selector = Get<PaneBaseControl>(Panes, "_dialogPane");
+                    Say("selectorOverBar", selector.Width + "x" + selector.Height + "@" + selector.Left + "," + selector.Top);
+                    Panes.InstrumentsBarDialog = false;
                     Click("btnRadar");
                     Say("controlFactoryBar", ControlOrder(2));
                 }),
