@@ -27,8 +27,8 @@ namespace Torrimex.Navsuite
                 {
                     _form.OnKeyDown();
                 }
-                // The down-arrow is swallowed for key-up too, so the focused
-                // control never sees it and only this filter moves the selection.
+                // The down-arrow is swallowed for key-up too, so the focused control never sees it
+                // and only this filter moves the selection.
                 return true;
             }
 
