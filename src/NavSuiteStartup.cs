@@ -69,8 +69,8 @@ namespace Torrimex.Navsuite
         private const int DIRTY_THRESHOLD           = 500;
         private const string LAST_KEYPAD_CLAIMED    = "LastKeypadClaimed";
         private const byte SIMNET_GROUP_LOCAL       = 0;
-        private const int WAIT_FOR_kEYPAD_LIMIT     = 120;     //Wait 120 timer ticks for a keypad to be detected
-        private const int WAIT_FOR_SEBSEQUENT_kEYPAD_LIMIT = 20;    //Wait 20 timer ticks for further keypad detection
+        private const int WAIT_FOR_KEYPAD_LIMIT     = 120;     //Wait 120 timer ticks for a keypad to be detected
+        private const int WAIT_FOR_SUBSEQUENT_KEYPAD_LIMIT = 20;    //Wait 20 timer ticks for further keypad detection
         private const int WAIT_FOR_KEYPAD_TIMER_INTERVAL = 500;
         
         private static NavSuiteStartup  _Instance;
@@ -91,8 +91,8 @@ namespace Torrimex.Navsuite
         private bool                    _keypadRequiredIsShown = false;
         private bool                    _TACAccepted = false;
         private uint                    _keypadIDFromLastKeyDown;
-        private int                     _waitForKeypadLimit;
-        private int                     _WaitForSubsequentKeypadLimit;
+        private int                     _waitForKeypadCount;
+        private int                     _WaitForSubsequentKeypadCount;
         private int                     _dirtyCount;
         private List<IOP30Device>       _claimedKeypads;
         private OP30Manager             _keypadManager;
@@ -390,8 +390,8 @@ namespace Torrimex.Navsuite
                 // current 5 with valid data at 3 migrates from 3 to 5.
                 foreach ( DataType dataType in DataMigratationHelper.MigratableDataTypes )
                 {
-                    int writtemFileVersion = DatabaseVersion.GetDataSchemaVersion(dataType);
-                    int readFileVersion    = writtemFileVersion;
+                    int writtenFileVersion = DatabaseVersion.GetDataSchemaVersion(dataType);
+                    int readFileVersion    = writtenFileVersion;
                     
                     // Find the most recent schema version for which all data is valid...
                     for ( ; readFileVersion >= 1;  readFileVersion-- )
@@ -404,7 +404,7 @@ namespace Torrimex.Navsuite
                         }
                     }
 
-                    if ( readFileVersion != writtemFileVersion )
+                    if ( readFileVersion != writtenFileVersion )
                     {
                         if ( readFileVersion == 0 )
                         {
@@ -430,7 +430,7 @@ namespace Torrimex.Navsuite
                             DirectoryInfo dataCurrentDir   = new DirectoryInfo(currentFolder);
                                             
                             string msg = String.Format("Most recent schema for {0} with valid data is {1}, current schema is {2}",
-                                dataType, readFileVersion, writtemFileVersion);
+                                dataType, readFileVersion, writtenFileVersion);
                             
                             TraceLogFilter.WriteLine(TraceLevel.Verbose, msg);
                             DataMigrationLogHelper.LogMessage(msg);
@@ -1523,16 +1523,16 @@ namespace Torrimex.Navsuite
         /// <summary>
         /// Waits for keypads to show up on the network and then provides the user input device.
         /// </summary>
-        /// <param name="obj">unused</param>
+        /// <param name="sender">unused</param>
         /// <param name="args">unused</param>
-        private void WaitForKeypads(object obj, EventArgs args)
+        private void WaitForKeypads(object sender, EventArgs args)
         {
             IOP30Device[] op30s = _keypadManager.GetOP30s();
 
             //If keypads are available  (for sebsequent keypad look up....)
             if ( op30s.Length > 0 )
             {
-                if ( (++_WaitForSubsequentKeypadLimit) > WAIT_FOR_SEBSEQUENT_kEYPAD_LIMIT )
+                if ( (++_WaitForSubsequentKeypadCount) > WAIT_FOR_SUBSEQUENT_KEYPAD_LIMIT )
                 {
                     _timerWaitForKeypads.Stop();
                     ProvideUserInputDevice();
@@ -1543,7 +1543,7 @@ namespace Torrimex.Navsuite
             {
                 TraceLogFilter.WriteLine(TraceLevel.Verbose, "Waiting for any keypad to show up");
                 // The counter is compared after incrementing, so the limit is reached on tick 121.
-                if ( (++_waitForKeypadLimit) > WAIT_FOR_kEYPAD_LIMIT ) //No keypad came online
+                if ( (++_waitForKeypadCount) > WAIT_FOR_KEYPAD_LIMIT ) //No keypad came online
                 {
                     TraceLogFilter.WriteLine(TraceLevel.Verbose, "*****No keypads came online, giving up now.");
                     _timerWaitForKeypads.Stop();
@@ -1583,7 +1583,7 @@ namespace Torrimex.Navsuite
                 if ( !AppSettingsHelper.IgnorePegasus )
                 {
                     // Read it from Simnet first.
-                    PegasusInterface.Instance.Nmea2000Address = (uint)SimNetDllImport.ubGetSimNetAddress();
+                    PegasusInterface.Instance.Nmea2000Address = SimNetDllImport.ubGetSimNetAddress();
                 }
             }
             catch ( Exception e )
@@ -2359,7 +2359,7 @@ namespace Torrimex.Navsuite
         }
 
         [EventHandler(typeof(RereadChartKeyRequestedEventArgs), true)]
-        private void HandleRereadChartKeyRequestedEventArgss(RereadChartKeyRequestedEventArgs args)
+        private void HandleRereadChartKeyRequestedEventArgs(RereadChartKeyRequestedEventArgs args)
         {
             if ( NodeConfigHelper.Instance.IsMaster )
             {
@@ -2443,7 +2443,7 @@ namespace Torrimex.Navsuite
                 NavSpace.UserObjectManager = new UserObjectManager(NavSpace.Proxy);
 
                 // These handlers are added on every entry into this block and are never removed in
-                // the code shown. A stop-and-start cycle as master therefore adds them again.
+                // this class. A stop-and-start cycle as master therefore adds them again.
                 DatabaseServer.DataRecovery.RestoringBackup += HandleRestoringBackup;
                 DatabaseServer.DataRecovery.RestoreBackupFailed += HandleRestoreBackupFailed;
                 
@@ -2604,12 +2604,12 @@ namespace Torrimex.Navsuite
             int        processId       = currentProcess.Id;
             bool       killedAll       = true;
 
-            Process[] processes0 = Process.GetProcessesByName(filteredProcName);
-            Process[] processes1 = Process.GetProcessesByName(filteredProcName + ".vshost");
+            Process[] processes = Process.GetProcessesByName(filteredProcName);
+            Process[] vshostProcesses = Process.GetProcessesByName(filteredProcName + ".vshost");
             
             try
             {
-                foreach ( Process process in processes0 )
+                foreach ( Process process in processes )
                 {
                     if ( process.Id != processId )
                     {
@@ -2620,7 +2620,7 @@ namespace Torrimex.Navsuite
                     }
                 }
 
-                foreach ( Process process in processes1 )
+                foreach ( Process process in vshostProcesses )
                 {
                     if ( process.Id != processId )
                     {
@@ -2769,7 +2769,7 @@ namespace Torrimex.Navsuite
 
                     TraceLogFilter.WriteLine(TraceLevel.Verbose, "Starting shutdown timeout timer");
                     // A single shot after shutdownTimeout ms. The -1 period disables repeating.
-                    _ShutdownTimeoutTimer.Change(shutdownTimeout, -1);
+                    _ShutdownTimeoutTimer.Change(shutdownTimeout, Timeout.Infinite);
                 }
 
                 Application.RemoveMessageFilter(_NavsuiteMessageFilter);
