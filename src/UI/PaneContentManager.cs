@@ -912,15 +912,12 @@ namespace Torrimex.Navsuite.UI
 
         public SoftKeyMenu GetBottomMenu(ArrayList delegates)
         {
-            SoftKeyMenu menu = _menuController.GetMenu(ApplicationMenu.StartPane, delegates);
-
-            return menu;
+            return _menuController.GetMenu(ApplicationMenu.StartPane, delegates);
         }
 
         public SoftKeyMenu GetTopMenu(ArrayList delegates)
         {
-            SoftKeyMenu menu = _menuController.GetMenu(ApplicationMenu.Alarms, delegates);
-            return menu;
+            return _menuController.GetMenu(ApplicationMenu.Alarms, delegates);
         }
 
         private void PaneContentManager_ButtonStateChanged(object sender, MultiChangedEventArgs e)
@@ -2298,9 +2295,9 @@ namespace Torrimex.Navsuite.UI
                 String volatileControlKeyHdd = ApplicationType.HardDiscVideoScreen.ToString();
                 if (_volatilePaneCache != null && _volatilePaneCache.Contains(volatileControlKeyHdd))
                 {
-                    PaneBaseControl pc1 = (PaneBaseControl)_volatilePaneCache[volatileControlKeyHdd];
+                    PaneBaseControl cachedHddPane = (PaneBaseControl)_volatilePaneCache[volatileControlKeyHdd];
                     _volatilePaneCache.Remove(volatileControlKeyHdd);
-                    pc1.Dispose();
+                    cachedHddPane.Dispose();
                 }
             }
             ChangePaneContentsEventArgs eArgs = new ChangePaneContentsEventArgs(e.Application, e.ApplicationSubType, e.View, PaneNumber);

@@ -480,10 +480,10 @@ namespace Torrimex.Navsuite.UI
                                 // The filter comes from settings; a malformed pattern throws
                                 // ArgumentException, which is caught below and logged instead of
                                 // shown.
-                                Regex prIndexOutOfRangeFilter = new Regex(AppSettingsHelper.ChannelDumpFilter,
+                                Regex prChannelDumpFilter = new Regex(AppSettingsHelper.ChannelDumpFilter,
                                                                           RegexOptions.IgnoreCase);
                                 string strMessage =
-                                    ChannelManager.ChannelManager.Instance.GetSnapshot(prIndexOutOfRangeFilter);
+                                    ChannelManager.ChannelManager.Instance.GetSnapshot(prChannelDumpFilter);
                                 TraceLogFilter.Default.WriteLine(strMessage);
                                 _paneContentManager.ActivePane.ShowReport(strMessage, "Channels Snapshot");
                             }
@@ -677,10 +677,9 @@ namespace Torrimex.Navsuite.UI
 
                 case NativeMethods.WM_POWERBROADCAST:
                     IntPtr wParam = m.WParam;
-                    int result = wParam.ToInt32();
                     // Only the low 16 bits of wParam are used as the power event code.
-                    var val = (WM_POWERBROADCAST_EVENTS) (ushort) result;
-                    switch (val)
+                    var powerEvent = (WM_POWERBROADCAST_EVENTS) (ushort) wParam.ToInt32();
+                    switch (powerEvent)
                     {
                         case WM_POWERBROADCAST_EVENTS.PBT_APMSUSPEND:
                         case WM_POWERBROADCAST_EVENTS.PBT_APMSTANDBY:
@@ -845,7 +844,7 @@ namespace Torrimex.Navsuite.UI
         {
             // The slider value is truncated to a whole percent before it is stored, so 42.7
             // becomes 42.
-            _audioVolume.Value = (float) (int) e.NewValue;
+            _audioVolume.Value = (int) e.NewValue;
             SystemAudio.VolumePercent = _audioVolume.Value;
         }
 
@@ -1094,18 +1093,18 @@ namespace Torrimex.Navsuite.UI
 
         private static bool HandleAlarmControlForm(bool cross)
         {
-            AlarmControlPanelForm alarmControlPanelFrom =
+            AlarmControlPanelForm alarmControlPanelForm =
                 (Application.OpenForms["AlarmControlPanelForm"] as AlarmControlPanelForm);
             // Only a visible alarm control panel takes the key; otherwise the caller passes it to
             // the pane.
-            if (alarmControlPanelFrom != null && alarmControlPanelFrom.Visible)
+            if (alarmControlPanelForm != null && alarmControlPanelForm.Visible)
             {
                 try
                 {
                     if (cross)
-                        alarmControlPanelFrom.HandleCrossKey();
+                        alarmControlPanelForm.HandleCrossKey();
                     else
-                        alarmControlPanelFrom.HandleTickKey();
+                        alarmControlPanelForm.HandleTickKey();
                 }
                 catch (Exception exc)
                 {
@@ -1114,9 +1113,9 @@ namespace Torrimex.Navsuite.UI
                 finally
                 {
                     // The panel is hidden once no alarms remain, even when its key handler threw.
-                    if (!alarmControlPanelFrom.HasAlarms)
+                    if (!alarmControlPanelForm.HasAlarms)
                     {
-                        alarmControlPanelFrom.Hide();
+                        alarmControlPanelForm.Hide();
                     }
                 }
 

@@ -57,9 +57,8 @@ namespace Torrimex.Navsuite.Applications.Dialog
 
             // No range check: the caller must pass 0 to 3, or _titles and the icon lookup go out
             // of range.
-            KeySequence temp = (KeySequence)quickKeySequence;
             _menuType = (KeySequence)quickKeySequence;
-            _firstMenuType = temp;
+            _firstMenuType = _menuType;
             //
             // create some buttons /////////////////////////////////////////////
             //
@@ -112,21 +111,21 @@ namespace Torrimex.Navsuite.Applications.Dialog
         {
             _lblTitle.Text = _titles[(int)menuType];
 
-            int num = 0;
+            int firstPage = 0;
             switch (menuType)
             {
                 case KeySequence.Chart:
                     // First page number of the group: Chart uses Sim02 to Sim04, Radar Sim05 to
                     // Sim07, Echo Sim08 to Sim10.
-                    num = 2;
+                    firstPage = 2;
                     break;
 
                 case KeySequence.Radar:
-                    num = 5;
+                    firstPage = 5;
                     break;
 
                 case KeySequence.Echo:
-                    num = 8;
+                    firstPage = 8;
                     break;
 
                 // For None the keys start at Sim00, and the None row of icons must also exist.
@@ -145,9 +144,9 @@ namespace Torrimex.Navsuite.Applications.Dialog
                 MultiButton btn = _buttonsList[i] as MultiButton;
 
                 StringBuilder sb = new StringBuilder("Sim");
-                // Two digit key, e.g. num 5 and i 2 give "Sim07"; a key missing from pageTitles
+                // Two digit key, e.g. firstPage 5 and i 2 give "Sim07"; a key missing from pageTitles
                 // throws here.
-                sb.Append(((short)(num + i)).ToString().PadLeft(2, '0'));
+                sb.Append((firstPage + i).ToString().PadLeft(2, '0'));
                 string nameAndSplit = sb.ToString();
 
                 btn.Name = nameAndSplit;
