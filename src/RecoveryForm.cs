@@ -21,7 +21,7 @@ namespace Torrimex.Navsuite
             // Only key-down and key-up messages with WParam 40 are taken (a character message with
             // 40 is a typed '('); WM_KEYDOWN is then checked so that one press moves the selection
             // once.
-            if (m.WParam.ToInt32() == 40 && (m.Msg == 0x0100 || m.Msg == 0x0101)) // 40 = Down arrow key
+            if (m.WParam.ToInt32() == (int)Keys.Down && (m.Msg == 0x0100 || m.Msg == 0x0101))
             {
                 if (m.Msg == 0x0100) // WM_KEYDOWN = 0x0100
                 {

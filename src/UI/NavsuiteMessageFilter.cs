@@ -203,7 +203,7 @@ namespace Torrimex.Navsuite.UI
                 }
                 // Leaving the state at WaitingForKeyUp rather than ReadyForKeyDown blocks new
                 // timed key-downs until a key-up resets the state.
-                _pressedKey = Keys.F24; // Suppress ShortKeyPress() processing on key up
+                _pressedKey = WaitingForKeyUp; // Suppress ShortKeyPress() processing on key up
             }
             else
             {
@@ -334,7 +334,7 @@ namespace Torrimex.Navsuite.UI
                             // not acted on.
                             if (_mainForm.PaneContentManager.ActivePane is PaneBaseControl)
                             {
-                                PaneBaseControl _pbc = (PaneBaseControl)_mainForm.PaneContentManager.ActivePane;
+                                PaneBaseControl _pbc = _mainForm.PaneContentManager.ActivePane;
                                 if (_pbc != null && _pbc.IsFullScreen())
                                 {
                                     _mainForm.PaneContentManager.ActivePane.ReturnFromFullScreen();
@@ -402,11 +402,11 @@ namespace Torrimex.Navsuite.UI
                                 case Keys.Right: // Focus Right
                                 case Keys.Down: // Focus Down
 
-                                    PaneBaseControl _pane = (PaneBaseControl)_mainForm.PaneContentManager.ActivePane;
+                                    PaneBaseControl _pane = _mainForm.PaneContentManager.ActivePane;
                                     // Panning applies only to the Standard product on a pane with
                                     // a canvas and no open dialogs. Every other case moves focus
-                                    // instead. The cast throws if the active pane is not a
-                                    // PaneBaseControl, and the outer catch then swallows the key.
+                                    // instead. On the Standard product a missing active pane
+                                    // throws here, and the outer catch then swallows the key.
                                     if (AppSettingsHelper.Product == ProductCode.Standard && _pane.GetCanvas() != null && _pane.HasOpenDialogs == false && !_ctrlClicked)
                                         _mainForm.HandlePanButton(keyCode);
                                     else
@@ -431,7 +431,7 @@ namespace Torrimex.Navsuite.UI
                         {
                             Keys keyCode = (Keys)m.WParam.ToInt32();
                             // Key codes 37 to 40 are the four arrow keys.
-                            if ((int)keyCode >= 37 && (int)keyCode <= 40)
+                            if (keyCode >= Keys.Left && keyCode <= Keys.Down)
                                 _mainForm.ArrowKeyUp();
                             else if (keyCode == Keys.ControlKey)
                                 _ctrlClicked = false;
