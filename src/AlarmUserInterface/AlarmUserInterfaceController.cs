@@ -173,8 +173,7 @@ namespace Torrimex.Navsuite.AlarmUserInterface
                 return;
             }
 
-            // Audible's first value (0) is the silent one.
-            if (!audible.Equals(default(Audible)))
+            if (audible != Audible.Silent)
             {
                 _sounding.Add(alarmID);
             }

@@ -50,7 +50,7 @@ namespace Torrimex.Navsuite.ServerStatusTracking
             {
                 return;
             }
-            if (args.MasterStatusFlags.Equals(default(MasterStatusFlags)))
+            if (args.MasterStatusFlags == MasterStatusFlags.None)
             {
                 ShowMasterStatusDialog(args, paneContentManager);
             }
@@ -83,7 +83,7 @@ namespace Torrimex.Navsuite.ServerStatusTracking
             }
             _dialog._text.Text = args == null
                 ? LT.Get("No master status yet")
-                : LT.Get("Master status") + ": " + (args.MasterStatusFlags.Equals(default(MasterStatusFlags)) ? LT.Get("Master not available") : args.MasterStatusFlags.ToString());
+                : LT.Get("Master status") + ": " + (args.MasterStatusFlags == MasterStatusFlags.None ? LT.Get("Master not available") : args.MasterStatusFlags.ToString());
             _dialog.Show();
         }
 
