@@ -33,7 +33,7 @@ namespace Torrimex.Navsuite.Tests
             return said;
         }
 
-        #region One test per job
+        #region Jobs
 
         [Fact]
         public void EnterAndEscCloseThePaneDialogs()

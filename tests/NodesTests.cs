@@ -13,7 +13,7 @@ using Xunit;
 namespace Torrimex.Navsuite.Tests
 {
     /// <summary>
-    /// Issue #6: alarms, node status and master/client events on the main window. Two harness
+    /// Alarms, node status and master/client events on the main window. Two harness
     /// starts (this node as master, and as a client of another node) are shared by the tests.
     /// </summary>
     public class NodesTests

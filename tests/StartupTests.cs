@@ -103,7 +103,7 @@ namespace Torrimex.Navsuite.Tests
                 {
                     form.Show();
                     RecoveryFormMessageFilter filter = new RecoveryFormMessageFilter(form);
-                    Message down = Message.Create(IntPtr.Zero, 0x0100, new IntPtr(40), IntPtr.Zero);
+                    Message down = Message.Create(IntPtr.Zero, 0x0100, new IntPtr((int)Keys.Down), IntPtr.Zero);
                     NavTreeButton retry = Gui.Get<NavTreeButton>(form, "btnRetryStartup");
                     Color highlight = retry.BackColor;
 

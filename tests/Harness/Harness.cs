@@ -150,7 +150,7 @@ namespace Torrimex.Navsuite.Harness
         /// </summary>
         private static void PressKey(Keys key)
         {
-            Message message = Message.Create(_splash.Handle, 0x0100, new IntPtr((int)key), IntPtr.Zero);
+            Message message = Message.Create(_splash.Handle, WM_KEYDOWN, new IntPtr((int)key), IntPtr.Zero);
             if (!_startup.NavsuiteMessageFilter.PreFilterMessage(ref message))
             {
                 _splash.PreProcessMessage(ref message);

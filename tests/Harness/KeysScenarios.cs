@@ -409,7 +409,7 @@ namespace Torrimex.Navsuite.Harness
         /// </summary>
         private static void Wheel(int delta)
         {
-            Send(frmMain.Instance, WM_MOUSEWHEEL, new IntPtr((long)(uint)(delta << 16)));
+            Send(frmMain.Instance, WM_MOUSEWHEEL, new IntPtr((uint)(delta << 16)));
         }
 
         private static void Click(Control target)

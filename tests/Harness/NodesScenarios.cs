@@ -29,7 +29,7 @@ using Welmelio.SimNet;
 namespace Torrimex.Navsuite.Harness
 {
     /// <summary>
-    /// Issue #6 scenarios: alarms, node status and master/client events, published through the
+    /// Scenarios of alarms, node status and master/client events, published through the
     /// program's event mediator as another node or a device would send them.
     /// </summary>
     internal static partial class Harness
@@ -315,7 +315,7 @@ namespace Torrimex.Navsuite.Harness
 
         /// <summary>
         /// Listens to what the nodes publish; a restart request is recorded instead of restarting
-        /// the process (issue #7 restarts).
+        /// the process.
         /// </summary>
         private static bool Begin()
         {
