@@ -85,14 +85,15 @@ namespace Torrimex.Navsuite.ServerStatusTracking
         {
             get
             {
+                string path = Path.Combine(DataDirectoryHelper.NodeConfigPath, FileName);
                 lock (_lock)
                 {
-                    if (!File.Exists(Path.Combine(DataDirectoryHelper.NodeConfigPath, FileName)))
+                    if (!File.Exists(path))
                     {
                         FileSystemHelper.CopyDirectory(DataDirectoryHelper.NodeConfigDefaultPath, DataDirectoryHelper.NodeConfigPath, new string[] { FileName });
                     }
                 }
-                return new SettingsFile(Path.Combine(DataDirectoryHelper.NodeConfigPath, FileName));
+                return new SettingsFile(path);
             }
         }
 
